@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Concrete component over ConstantRotationReactorImpl. It adds only iCoreBehavior.
+/// </summary>
+public class ConstantRotationReactor : ConstantRotationReactorImpl, iCoreBehavior {}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Concrete component over DestroyObjectBySuffixReactorImpl. It adds only iCoreBehavior.
+/// </summary>
+public class DestroyObjectBySuffixReactor : DestroyObjectBySuffixReactorImpl, iCoreBehavior {}

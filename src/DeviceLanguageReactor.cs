@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Concrete component over DeviceLanguageReactorImpl. It adds only iCoreBehavior.
+/// </summary>
+public class DeviceLanguageReactor : DeviceLanguageReactorImpl, iCoreBehavior {}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Concrete component over DragObjectTriggerImpl. It adds only iCoreBehavior.
+/// </summary>
+public class DragObjectTrigger : DragObjectTriggerImpl, iCoreBehavior {}

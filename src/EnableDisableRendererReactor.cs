@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Concrete component over EnableDisableRendererReactorImpl. It adds only iCoreBehavior.
+/// </summary>
+public class EnableDisableRendererReactor : EnableDisableRendererReactorImpl, iCoreBehavior {}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Attachable float value built on FloatLogicBase.
+/// </summary>
+public class FloatLogic : FloatLogicBase, iCoreBehavior {}

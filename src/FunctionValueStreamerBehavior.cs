@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Concrete component over FunctionValueStreamerBehaviorImpl. It adds only iCoreBehavior.
+/// </summary>
+public class FunctionValueStreamerBehavior : FunctionValueStreamerBehaviorImpl, iCoreBehavior {}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Attachable int value built on IntLogicBase.
+/// </summary>
+public class IntLogic : IntLogicBase, iCoreBehavior {}

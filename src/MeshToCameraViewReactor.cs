@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Concrete component over MeshToCameraViewReactorImpl. It adds only iCoreBehavior.
+/// </summary>
+public class MeshToCameraViewReactor : MeshToCameraViewReactorImpl, iCoreBehavior {}

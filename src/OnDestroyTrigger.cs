@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Concrete component over OnDestroyTriggerImpl. It adds only iCoreBehavior.
+/// </summary>
+public class OnDestroyTrigger : OnDestroyTriggerImpl, iCoreBehavior {}

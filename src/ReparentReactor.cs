@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Concrete component over ReparentReactorImpl. It adds only iCoreBehavior.
+/// </summary>
+public class ReparentReactor : ReparentReactorImpl, iCoreBehavior {}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Concrete component over ResetSuperTimerReactorImpl. It adds only iCoreBehavior.
+/// </summary>
+public class ResetSuperTimerReactor : ResetSuperTimerReactorImpl, iCoreBehavior {}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Concrete component over RotationResetReactorImpl. It adds only iCoreBehavior.
+/// </summary>
+public class RotationResetReactor : RotationResetReactorImpl, iCoreBehavior {}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Concrete component over SetMaterialColorReactorImpl. It adds only iCoreBehavior.
+/// </summary>
+public class SetMaterialColorReactor : SetMaterialColorReactorImpl, iCoreBehavior {}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Concrete component over SolarSystemSetupBehaviorImpl. It adds only iCoreBehavior.
+/// </summary>
+public class SolarSystemSetupBehavior : SolarSystemSetupBehaviorImpl, iCoreBehavior {}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Concrete component over SuperFadeReactorImpl. It adds only iCoreBehavior.
+/// </summary>
+public class SuperFadeReactor : SuperFadeReactorImpl, iCoreBehavior {}

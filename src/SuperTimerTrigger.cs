@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// This behavior returns timer event when a countdown is completed.
+/// </summary>
+
+public class SuperTimerTrigger : SuperTimerTriggerImpl, iCoreBehavior {}

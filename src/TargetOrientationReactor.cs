@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Concrete component over TargetOrientationReactorImpl. It adds only iCoreBehavior.
+/// </summary>
+public class TargetOrientationReactor : TargetOrientationReactorImpl, iCoreBehavior {}

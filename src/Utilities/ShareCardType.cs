@@ -1,0 +1,11 @@
+namespace Utilities
+{
+    public enum ShareCardType
+    {
+        /// <summary>
+        /// Lowercase member names; ToString yields exactly app or content.
+        /// </summary>
+        app,
+        content
+    }
+}

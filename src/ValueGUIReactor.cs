@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Concrete component over ValueGUIReactorImpl. It adds only iCoreBehavior.
+/// </summary>
+public class ValueGUIReactor : ValueGUIReactorImpl, iCoreBehavior {}

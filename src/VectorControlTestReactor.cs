@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Concrete component over VectorControlTestReactorImpl. It adds only iCoreBehavior.
+/// </summary>
+public class VectorControlTestReactor : VectorControlTestReactorImpl, iCoreBehavior {}

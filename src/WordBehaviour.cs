@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Adds nothing; all behaviour is inherited from WordAbstractBehaviour.
+/// </summary>
+public class WordBehaviour : WordAbstractBehaviour
+{
+}
