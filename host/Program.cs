@@ -1,0 +1,86 @@
+// The host: does the engine's part. Inits the player, builds the start-up objects, runs frames about 30 times a second
+// and turns lines on stdin into the player's input (see README).
+using System;
+using System.Collections.Concurrent;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+
+static class Program
+{
+	const float FrameTime = 1f / 30f;
+
+	static int Main(string[] args)
+	{
+		string dataFolder = args.Length > 0 ? args[0] : Path.Combine(Environment.CurrentDirectory, "data");
+		Player.Init(AppContext.BaseDirectory, dataFolder);
+
+		var lines = new BlockingCollection<string>();
+		var reader = new Thread(() =>
+		{
+			string line;
+			while ((line = Console.In.ReadLine()) != null) lines.Add(line);
+			lines.CompleteAdding();
+		}) { IsBackground = true };
+		reader.Start();
+
+		while (!Player.HasQuit)
+		{
+			while (lines.TryTake(out string line)) Command(line.Trim());
+			if (Player.HasQuit) break;
+			Player.Frame(FrameTime);
+			if (lines.IsCompleted && lines.Count == 0 && !Player.HasQuit) { Player.Quit(); break; }
+			Thread.Sleep((int)(FrameTime * 1000));
+		}
+		return 0;
+	}
+
+	static void Command(string line)
+	{
+		string[] words = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0) return;
+		string arg = words.Length > 1 ? words[1] : "";
+		switch (words[0])
+		{
+			case "quit":
+				Player.Quit();
+				break;
+			case "tap":
+				float[] xy = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
+				Player.Tap(xy[0], xy[1]);
+				break;
+			case "key":
+				if (Enum.TryParse(arg, true, out KeyCode key)) Player.Key(key);
+				else Console.WriteLine("host: no key " + arg);
+				break;
+			case "click":
+				Player.ClickButton(arg);
+				break;
+			case "dump":
+				Dump();
+				break;
+			default:
+				Console.WriteLine("host: unknown command " + words[0]);
+				break;
+		}
+	}
+
+	// The screen as text: the active objects under the UI roots.
+	static void Dump()
+	{
+		foreach (string rootName in new[] { "Element Root", "Experience UI Root" })
+		{
+			GameObject root = GameObject.Find(rootName);
+			if (root != null) Dump(root.transform, 0);
+		}
+	}
+
+	static void Dump(Transform t, int depth)
+	{
+		if (!t.gameObject.activeInHierarchy) return;
+		Console.WriteLine(new string(' ', depth * 2) + t.gameObject.name);
+		foreach (Transform child in t) Dump(child, depth + 1);
+	}
+}

@@ -1,0 +1,43 @@
+// Stand-in for the Unity engine: the attributes scripts put on classes and fields.
+using System;
+
+namespace UnityEngine
+{
+	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
+	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)] public sealed class ContextMenu : Attribute { public ContextMenu(string name) { } }
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class AddComponentMenu : Attribute
+	{
+		public readonly string componentMenu;
+		public AddComponentMenu(string menuName) { componentMenu = menuName; }
+	}
+
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		public Type m_Type0, m_Type1, m_Type2;
+		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
+		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
+	}
+
+	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
+	public abstract class PropertyAttribute : Attribute { }
+
+	public sealed class RangeAttribute : PropertyAttribute
+	{
+		public readonly float min, max;
+		public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+	}
+
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+	public class HeaderAttribute : PropertyAttribute
+	{
+		public readonly string header;
+		public HeaderAttribute(string header) { this.header = header; }
+	}
+}
