@@ -1544,7 +1544,7 @@ public class DebugMenu
 	public string GenerateSampleTargetData()
 	{
 		// First, fill out some test experience
-        VideoExperience videoTest = new VideoExperience("/path/to/video.m4v", new Vector4(1, 2.8f, 13, 100), new VideoExperience.ChromaSettings(Color.red, 10, 0), new VideoExperience.BorderSettings(32, Color.green), new MediaExperience.StartOptions(MediaExperience.StartOptions.Option.Paused, "/path/to/keyframe.png", 10), new MediaExperience.TouchOptions(MediaExperience.TouchOptions.Option.PlayPause), new MediaExperience.EndOptions(MediaExperience.EndOptions.Option.Menu, MediaExperience.EndOptions.MenuOptions.Exit | MediaExperience.EndOptions.MenuOptions.Redirect, "http://www.google.com/", 5));
+        VideoExperience videoTest = new VideoExperience("/path/to/video.m4v", new Vector4(1, 2.8f, 13, 100), new VideoExperience.ChromaSettings(Color.red, 10, 0), new VideoExperience.BorderSettings(32, Color.green), new MediaExperience.StartOptions(MediaExperience.StartOptions.Option.Paused, "/path/to/keyframe.png", 10), new MediaExperience.TouchOptions(MediaExperience.TouchOptions.Option.PlayPause, null, false), new MediaExperience.EndOptions(MediaExperience.EndOptions.Option.Menu, MediaExperience.EndOptions.MenuOptions.Exit | MediaExperience.EndOptions.MenuOptions.Redirect, "http://www.google.com/", 5));
 
         ARExperience arTest = new ARExperience("/path/to/bundle.assetbundle", null, Vector3.one, new Vector3(28, 0, 10), Vector3.one, "chapter://2");
         ARExperience arTest2 = new ARExperience("/path/to/bundle.assetbundle", null, Vector3.one, new Vector3(10, 0, 2), new Vector3(10, 0, 2), "http://www.google.com");
@@ -1632,7 +1632,7 @@ public class DebugMenu
 		ManagerDataBase[] testManagerData = new ManagerDataBase[]
 		{
 			new ARData(scannerTest, new TargetManager()),
-			new AnalyticsData(testAnalyticsImplementationData),
+			new AnalyticsData(testAnalyticsImplementationData, 5),
 			new UI.UISystem.Data.UIData(
                 testLayers, "Intro", true, "Splash", true, "CarouselMenu", new UI.UISystem.Data.CardData()
 				{

@@ -775,7 +775,7 @@ public class DownloadManager : IConnectivityResponder
 
     public IEnumerator GetIdentity(IOManager.AssetReturned<Identity> callback)
     {
-        string url = Path.Combine( DeviceData.StreamingAssetsPath, GlobalDataKeys.IO.FileNames.IDENTITY_JSON_FILE_NAME );
+        string url = Path.Combine( Utilities.DeviceData.StreamingAssetsPath, GlobalDataKeys.IO.FileNames.IDENTITY_JSON_FILE_NAME );
         Utilities.Log.Debug("Getting identity.json from '" + url + "'");
         using (WWW www = SetUpWWW( url ))
         {
@@ -804,7 +804,7 @@ public class DownloadManager : IConnectivityResponder
 
     public IEnumerator GetLocalization(KeyValuePair<string, IOManager.AssetReturned<LocalizationConfig.Data>> args)
     {
-        string url = !string.IsNullOrEmpty(args.Key) ? args.Key : Path.Combine( (DeviceData.StreamingAssetsPath ), GlobalDataKeys.IO.FileNames.JSON_LOCAL_TEXT_FILE_NAME);
+        string url = !string.IsNullOrEmpty(args.Key) ? args.Key : Path.Combine( (Utilities.DeviceData.StreamingAssetsPath ), GlobalDataKeys.IO.FileNames.JSON_LOCAL_TEXT_FILE_NAME);
         IOManager.AssetReturned<LocalizationConfig.Data> callback = args.Value;
         using (WWW www = SetUpWWW(url))
         {

@@ -50,7 +50,7 @@ public class FileCacheManager : IFileCacheManager
     
     public FileCacheManager(string downloadDirectory, string manifestPath, ISerializationHandler serializationHandler)
     {
-        ApplicationCachePath = DeviceData.ApplicationCachePath;
+        ApplicationCachePath = Utilities.DeviceData.ApplicationCachePath;
         StreamingAssetsPath = Application.streamingAssetsPath;
         
         this.downloadDirectory = downloadDirectory;

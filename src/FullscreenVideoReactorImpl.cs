@@ -19,7 +19,7 @@ public abstract class FullscreenVideoReactorImpl : FireReactorBase
         // An empty or missing address means nothing is logged and no playback starts.
         if (!string.IsNullOrEmpty(url))
         {
-            Log.ReportEvent("PlayFullScreenMovie", url);
+            Utilities.Log.ReportEvent("PlayFullScreenMovie", url);
             Handheld.PlayFullScreenMovie(url);
         }
     }

@@ -77,8 +77,8 @@ public class IOManager : MonoBehaviour
         ISerializationHandler serializer = new SerializationHandler();
         // The manifest sits beside the download folder, not inside it, and the same serializer is
         // shared by the cache and the download manager.
-        downloadManager = new DownloadManager(new FileCacheManager(Path.Combine(DeviceData.ApplicationCachePath, IO.DirectoryNames.FILE_CACHE_DIRECTORY),
-            Path.Combine(DeviceData.ApplicationCachePath, IO.FileNames.JSON_MANIFEST_FILE_NAME), serializer), 
+        downloadManager = new DownloadManager(new FileCacheManager(Path.Combine(Utilities.DeviceData.ApplicationCachePath, IO.DirectoryNames.FILE_CACHE_DIRECTORY),
+            Path.Combine(Utilities.DeviceData.ApplicationCachePath, IO.FileNames.JSON_MANIFEST_FILE_NAME), serializer), 
             new FileDownloader(10 * 1000, 400), serializer);
         // The download manager is registered as a responder before Start, so it is already
         // listening when the first connectivity result arrives.
@@ -350,19 +350,19 @@ public class IOManager : MonoBehaviour
 
         // A path outside DeviceData.StreamingAssetsPath is rejected, because the relative part is
         // cut out by prefix length.
-        if (!streamingAssetPath.StartsWith(DeviceData.StreamingAssetsPath))
+        if (!streamingAssetPath.StartsWith(Utilities.DeviceData.StreamingAssetsPath))
         {
-            callback(null, string.Format("IO Manager: LocalLoad: The url \"{0}\" did not start with the streaming asset path \"{1}\".", streamingAssetPath, DeviceData.StreamingAssetsPath));
+            callback(null, string.Format("IO Manager: LocalLoad: The url \"{0}\" did not start with the streaming asset path \"{1}\".", streamingAssetPath, Utilities.DeviceData.StreamingAssetsPath));
             yield break;
         }
 
         // The extra 1 skips the separator after the prefix. Root "a/b.png" becomes
         // temporaryCachePath/a/b.png. A path equal to the prefix throws here rather than reaching
         // the empty check.
-        string root = streamingAssetPath.Remove(0, DeviceData.StreamingAssetsPath.Length + 1);
+        string root = streamingAssetPath.Remove(0, Utilities.DeviceData.StreamingAssetsPath.Length + 1);
         if (string.IsNullOrEmpty(root))
         {
-            callback(null, string.Format("IO Manager: LocalLoad: The url \"{0}\" did not have any path beyond the streaming asset path \"{1}\".", streamingAssetPath, DeviceData.StreamingAssetsPath));
+            callback(null, string.Format("IO Manager: LocalLoad: The url \"{0}\" did not have any path beyond the streaming asset path \"{1}\".", streamingAssetPath, Utilities.DeviceData.StreamingAssetsPath));
             yield break;
         }
 

@@ -16,7 +16,7 @@ public class IOWriterImplementation : AAnalyticsImplementation
         : base(interfaces)
     {
         // The file sits in the application cache, and the name is combined under that folder.
-        this.filePath = Path.Combine(DeviceData.ApplicationCachePath, filename); 
+        this.filePath = Path.Combine(Utilities.DeviceData.ApplicationCachePath, filename); 
         this.maxSizeBytes = maxSizeBytes;
         this.serializationHandle = serializationHandle;
     }

@@ -17,7 +17,7 @@ public class OpenSharePanelButton : MonoBehaviour {
 			Utilities.SharePanels.ShowSharePanelForURL(url, message, sharejSubject, shareType, null, -1, null);
 		}
 		else {
-			Utilities.SharePanels.ShowSharePanelForImage(System.IO.Path.Combine(DeviceData.StreamingAssetsPath, imagePath), message, sharejSubject, shareType, null, -1, null);
+			Utilities.SharePanels.ShowSharePanelForImage(System.IO.Path.Combine(Utilities.DeviceData.StreamingAssetsPath, imagePath), message, sharejSubject, shareType, null, -1, null);
 		}
 	}
 		

@@ -39,14 +39,14 @@ public class VideoExperienceFactory : MediaExperienceFactory
     }
 
     /// <summary>
-    /// With a keyframe URL, the image is read from its local download. Without one, only the Load
+    /// With a keyframe URL, the image is read from its local download. Without one, only the Paused
     /// start option gets a black placeholder; otherwise there is no texture and no keyframe part.
     /// </summary>
     private void GenerateKeyFrameTexture()
     {
         if (!string.IsNullOrEmpty(startOptions.keyframeURL))
             IOManager.GetBytes(IOManager.GetLocalPath(startOptions.keyframeURL), CreateKeyFrameTexture);
-        else if (startOptions.option == StartOptions.Option.Load)
+        else if (startOptions.option == StartOptions.Option.Paused)
             CreateKeyFrameTexture(null, null, null);
     }
 

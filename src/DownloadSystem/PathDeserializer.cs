@@ -13,8 +13,8 @@ namespace DownloadSystem
         private static readonly Dictionary<string, Func<string>> pathReplacementDictionary = new Dictionary
             <string, Func<string>>
             {
-                {"#Sideloaded", () => DeviceData.ApplicationCachePath},
-                {"#StreamingAssets", () => DeviceData.StreamingAssetsPath},
+                {"#Sideloaded", () => Utilities.DeviceData.ApplicationCachePath},
+                {"#StreamingAssets", () => Utilities.DeviceData.StreamingAssetsPath},
             };
 
         public static string Deserialize(string url)

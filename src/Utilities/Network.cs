@@ -79,13 +79,8 @@ namespace Utilities
 				}), request);
 			};
 			
-			// The delegate is started asynchronously and EndInvoke is called in its callback so
-			// the async invocation is completed.
-			wrapperAction.BeginInvoke(new AsyncCallback((iar) =>
-			                                            {
-				var action = (Action)iar.AsyncState;
-				action.EndInvoke(iar);
-			}), wrapperAction);
+			// The delegate runs on the thread pool.
+			System.Threading.ThreadPool.QueueUserWorkItem(state => wrapperAction());
 		}
 
 	}

@@ -18,7 +18,7 @@ namespace Utilities
 			Presentations.notifyApplicationWillPause = notifyApplicationWillPause;
 		}
 
-		public static void PresentWebPage(String url, String shareMessage, GlobalDataKeys.ShareType shareTypes, bool showExtendedControls, String experienceId, String targetId, String projectId, String contentId)
+		public static void PresentWebPage(String url, String shareMessage = "", GlobalDataKeys.ShareType shareTypes = GlobalDataKeys.ShareType.NONE, bool showExtendedControls = false, String experienceId = "", String targetId = "", String projectId = "", String contentId = "")
 		{
 			int returnCode = -1;
 			// The analytics event is recorded and pause is announced before the native view takes

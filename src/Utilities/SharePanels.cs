@@ -32,7 +32,7 @@ namespace Utilities
             plugins.ShowSharePanelForMessage(shareMessage, subject, shareMethods, eventId);
         }
 
-        public static void ShowSharePanelForURL(string shareURL, string shareMessage, string subject, GlobalDataKeys.ShareType shareMethods, AExperience experience, int cardId = -1, string mediaURL = null)
+        public static void ShowSharePanelForURL(string shareURL, string shareMessage, string subject, GlobalDataKeys.ShareType shareMethods, AExperience experience = null, int cardId = -1, string mediaURL = null)
         {
             int eventId;
 

@@ -1,7 +1,6 @@
 using System;
 using UI.Cards.Element.Buttons;
 using Utilities;
-using GlobalDataKeys = Utilities.GlobalDataKeys;
 
 namespace UI.Cards {
 	/// <summary>

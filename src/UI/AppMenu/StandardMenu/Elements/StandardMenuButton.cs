@@ -40,11 +40,11 @@ namespace UI.AppMenu.StandardMenu.Elements {
 			// is used; a non-external URL only sets MenuBehavior.webViewSettings and then falls
 			// through.
 			if (!string.IsNullOrEmpty(webViewSettings.webViewURL)) {
-				MenuBehavior.webViewSettings = webViewSettings;
-				if (MenuBehavior.webViewSettings.externalWebView) {
+				WebView.MenuBehavior.webViewSettings = webViewSettings;
+				if (WebView.MenuBehavior.webViewSettings.externalWebView) {
 					// Paths under the streaming assets folder go through IOManager.LocalLoad
 					// first, whose callback may arrive off the main thread.
-					if (webViewSettings.webViewURL.StartsWith(DeviceData.StreamingAssetsPath)) {
+					if (webViewSettings.webViewURL.StartsWith(Utilities.DeviceData.StreamingAssetsPath)) {
 						IOManager.LocalLoad(webViewSettings.webViewURL, PresentWebPage);
 					}
 					else {
