@@ -1,5 +1,6 @@
 public class AnimatorControllerDataInHook : InHook<AnimatorControllerDataOutHook, AnimatorControllerNode.AnimatorControllerTransferData> {
     public AnimatorControllerDataInHook() { }
+    public AnimatorControllerDataInHook(BehaviorTreeNode node) : this(node, null) { }
     public AnimatorControllerDataInHook(BehaviorTreeNode node, ValuePusher<AnimatorControllerNode.AnimatorControllerTransferData> pusher) : base(node, pusher, true) { }
 
     public override AnimatorControllerNode.AnimatorControllerTransferData GetValue() {

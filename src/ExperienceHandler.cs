@@ -1,3 +1,4 @@
+using Targets.Chapters;
 using System.Collections;
 using System.Collections.Generic;
 using UI;

@@ -7,6 +7,8 @@ public class FloatInHook : InHook<FloatOutHook, float> {
     public FloatInHook() {
 
     }
+    public FloatInHook(BehaviorTreeNode node)
+        : this(node, null) { }
     public FloatInHook(BehaviorTreeNode node, ValuePusher<float> pusher)
         : base(node, pusher, false) {
 

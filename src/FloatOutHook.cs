@@ -6,6 +6,8 @@ using UnityEngine;
 public class FloatOutHook : OutHook<FloatInHook, float> {
     public FloatOutHook() {
     }
+    public FloatOutHook(BehaviorTreeNode node)
+        : this(node, null) { }
     public FloatOutHook(BehaviorTreeNode node, ValuePuller<float> puller)
         : base(node, puller, true) {
     }

@@ -7,6 +7,8 @@ public class IntInHook : InHook<IntOutHook, int> {
     public IntInHook() {
 
     }
+    public IntInHook(BehaviorTreeNode node)
+        : this(node, null) { }
     public IntInHook(BehaviorTreeNode node, ValuePusher<int> pusher)
         : base(node, pusher, false) {
 

@@ -8,6 +8,8 @@ public class StringInHook : InHook<StringOutHook, string> {
 
     }
 
+    public StringInHook(BehaviorTreeNode node)
+        : this(node, null) { }
     public StringInHook(BehaviorTreeNode node, ValuePusher<string> pusher)
         : base(node, pusher, false) {
 

@@ -8,6 +8,8 @@ public class StringOutHook : OutHook<StringInHook, string> {
 
     }
 
+    public StringOutHook(BehaviorTreeNode node)
+        : this(node, null) { }
     public StringOutHook(BehaviorTreeNode node, ValuePuller<string> puller)
         : base(node, puller, true) {
     }

@@ -7,6 +7,8 @@ public class Vector3InHook : InHook<Vector3OutHook, Vector3> {
     public Vector3InHook() {
 
     }
+    public Vector3InHook(BehaviorTreeNode node)
+        : this(node, null) { }
     public Vector3InHook(BehaviorTreeNode node, ValuePusher<Vector3> pusher)
         : base(node, pusher, false) {
     }

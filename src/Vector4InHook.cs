@@ -7,6 +7,8 @@ public class Vector4InHook : InHook<Vector4OutHook, Vector4> {
     public Vector4InHook() {
 
     }
+    public Vector4InHook(BehaviorTreeNode node)
+        : this(node, null) { }
     public Vector4InHook(BehaviorTreeNode node, ValuePusher<Vector4> pusher)
         : base(node, pusher, false) {
     }

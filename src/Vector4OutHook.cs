@@ -6,6 +6,8 @@ using UnityEngine;
 public class Vector4OutHook : OutHook<Vector4InHook, Vector4> {
     public Vector4OutHook() {
     }
+    public Vector4OutHook(BehaviorTreeNode node)
+        : this(node, null) { }
     public Vector4OutHook(BehaviorTreeNode node, ValuePuller<Vector4> puller)
         : base(node, puller, true) {
     }

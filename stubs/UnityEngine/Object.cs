@@ -15,7 +15,12 @@ namespace UnityEngine
 		internal bool pendingDestroy;
 		string objectName = "";
 
-		public string name { get { return objectName; } set { objectName = value ?? ""; } }
+		// A component's name is its GameObject's, as in Unity.
+		public string name
+		{
+			get { return this is Component c && c.gameObject != null ? c.gameObject.name : objectName; }
+			set { if (this is Component c && c.gameObject != null) c.gameObject.name = value; else objectName = value ?? ""; }
+		}
 		public HideFlags hideFlags { get; set; }
 
 		public int GetInstanceID() { return instanceID; }

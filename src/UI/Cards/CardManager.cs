@@ -96,7 +96,7 @@ namespace UI.Cards {
 						} else { 
 							ApplicationManager.Instance.AnalyticsReporter.LogFavorite(card.ID.ToString(), card.URL, card.Experience.TargetID, card.Experience.id, card.Experience.ProjectID, card.Experience.ContentID);
 						}
-					});
+					}, null);
 					break;
 				case CardColumnType.Experience:
 					newColumn = new ColumnDataHashTable();

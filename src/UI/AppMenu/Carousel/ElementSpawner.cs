@@ -58,8 +58,8 @@ namespace UI.AppMenu.Carousel {
       // We place the allowed card columns on the card column spinner...
       int startingIndex = 0;
       int index = 0;
-      // Walks every enum value below OfferDetail, so this depends on the order of CardColumnType.
-      for (CardColumnType columnIt = CardColumnType.Discover; columnIt < CardColumnType.OfferDetail; ++columnIt) {
+      // Walks every enum value below Total, so this depends on the order of CardColumnType.
+      for (CardColumnType columnIt = CardColumnType.Discover; columnIt < CardColumnType.Total; ++columnIt) {
 
         bool columnTypeAllowedInMenu = (columnIt == CardColumnType.Discover ||
                                         columnIt == CardColumnType.Offers ||

@@ -231,7 +231,7 @@ namespace UI.Cards.Lists
 		/// </summary>
 		public void Register(int id, out CardState startingState, out CardBase cardBase)
 		{
-			startingState = listType == CardColumnType.Experience ? CardState.Teaser : CardState.Normal;
+			startingState = listType == CardColumnType.Experience ? CardState.Front : CardState.None;
 			cardBase = cardsToSpawn.ContainsKey(id) ? cardsToSpawn[id] : null;
 			cardsToSpawn.Remove(id);
 

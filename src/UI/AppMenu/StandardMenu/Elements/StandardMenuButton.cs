@@ -56,7 +56,7 @@ namespace UI.AppMenu.StandardMenu.Elements {
 			
 			// Only these three column types open cards, and only after the network check; any
 			// other type falls back to linkView.
-			if (cardColumnType == CardColumnType.Magazines || cardColumnType == CardColumnType.Favorites || cardColumnType == CardColumnType.Offers) {
+			if (cardColumnType == CardColumnType.Discover || cardColumnType == CardColumnType.Favorites || cardColumnType == CardColumnType.Offers) {
 				ElementSpawner.startingCardColumn = cardColumnType;
 				CheckNetwork();
 			}

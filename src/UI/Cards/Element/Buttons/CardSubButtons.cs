@@ -20,10 +20,10 @@ namespace UI.Cards.Element.Buttons
         private CardState lastState;
 
         /// <summary>
-        /// One list per ButtonType, indexed by the enum value. Only LinkLoot holds more than one
+        /// One list per ButtonType, indexed by the enum value. Only Cards holds more than one
         /// button (one per linked card ID); every other type holds at most one button, at index 0.
         /// </summary>
-        private List<UIButton>[] buttons = new List<UIButton>[(int)ButtonType.Length];
+        private List<UIButton>[] buttons = new List<UIButton>[(int)ButtonType.Total];
 
         private static string[] _buttonNames;
         private static GameObject[] _buttonPrefabs = null;
@@ -35,8 +35,8 @@ namespace UI.Cards.Element.Buttons
                     return _buttonPrefabs;
                 }
 
-                _buttonPrefabs = new GameObject[(int)ButtonType.Length];
-                for (ButtonType i = 0; i < ButtonType.Length; i++) {
+                _buttonPrefabs = new GameObject[(int)ButtonType.Total];
+                for (ButtonType i = 0; i < ButtonType.Total; i++) {
                     // The asset path is built from the enum name, so each prefab under
                     // _Cards/_SubMenuButtons must be named exactly like its ButtonType.
                     _buttonPrefabs[(int)i] = (GameObject)Resources.Load("_Cards/_SubMenuButtons/" + i.ToString());
@@ -52,8 +52,8 @@ namespace UI.Cards.Element.Buttons
                     return _buttonNames;
                 }
 
-                _buttonNames = new string[(int)ButtonType.Length];
-                for (int i = 0; i < (int)ButtonType.Length; i++) {
+                _buttonNames = new string[(int)ButtonType.Total];
+                for (int i = 0; i < (int)ButtonType.Total; i++) {
                     // Index 0 becomes "a " plus its enum name, index 2 "c " plus its enum name.
                     // ButtonClicked maps a clicked object's name back to its type through this
                     // array, so button objects must keep these names.
@@ -114,7 +114,7 @@ namespace UI.Cards.Element.Buttons
         }
 
         public void ButtonClicked() {
-            // LinkLoot buttons are named by card ID rather than from buttonNames. For them IndexOf
+            // Cards buttons are named by card ID rather than from buttonNames. For them IndexOf
             // returns -1, which falls through to default.
             ButtonType type = (ButtonType)Array.IndexOf(buttonNames, UIButton.current.name);
             switch (type) {
@@ -125,7 +125,7 @@ namespace UI.Cards.Element.Buttons
                 case ButtonType.AddToFavorites:
                     if (CardManager.HasCardColumn(CardColumnType.Favorites)) {
                         CardManager.favorites.Add(cardElement.card);
-                        cardElement.Close(playAttachedSound: true);
+                        cardElement.Close(destroy: true);
                     }
                     else {
                         Utilities.Log.Error("CardSubButtons: ButtonClicked: AddToFavorites pressed when manager does not have favorites configured.");
@@ -134,7 +134,7 @@ namespace UI.Cards.Element.Buttons
                 case ButtonType.DeleteFromFavorites:
                     if (CardManager.HasCardColumn(CardColumnType.Favorites)) {
                         CardManager.favorites.Remove(cardElement.card);
-                        cardElement.Close(playAttachedSound: true);
+                        cardElement.Close(destroy: true);
                     }
                     else {
                         Utilities.Log.Error("CardSubButtons: ButtonClicked: DeleteFromFavorites pressed when manager does not have favorites configured.");
@@ -152,7 +152,7 @@ namespace UI.Cards.Element.Buttons
                 default:
                     // If another card in the favorite column is the clicked button, switch to it.
                     int cardID = -1;
-                    // A name that parses as an int is a LinkLoot button. Any other name that
+                    // A name that parses as an int is a Cards button. Any other name that
                     // reached default is passed on to the card.
                     if (int.TryParse(UIButton.current.name, out cardID)) {
                         if (CardManager.HasCardColumn(CardColumnType.Favorites)) {
@@ -164,7 +164,7 @@ namespace UI.Cards.Element.Buttons
                                     cardElement.List.SwitchToCard(cardID, CardColumnType.Favorites);
                                 };
 
-                                cardElement.Close(playAttachedSound: false);
+                                cardElement.Close(destroy: false);
                             }
                         }
                     }
@@ -180,11 +180,11 @@ namespace UI.Cards.Element.Buttons
 
 			Boolean changedActiveStatus = false;
 			
-			for (int i = 0; i < (int)ButtonType.Length; i++) {
+			for (int i = 0; i < (int)ButtonType.Total; i++) {
 				if (buttons[i] == null || buttons[i].Count <= 0) continue;
 
-				// Non-LinkLoot types have only the button at index 0 to toggle.
-				if (i != (int)ButtonType.LinkLoot) {
+				// Non-Cards types have only the button at index 0 to toggle.
+				if (i != (int)ButtonType.Cards) {
 					Boolean activeStatus = buttonActivationFunctions[i](cardElement.card, state);
 					GameObject buttonObject = buttons[i][0].gameObject;
 					if (buttonObject.activeSelf != activeStatus) {
@@ -194,7 +194,7 @@ namespace UI.Cards.Element.Buttons
 					continue;
 				}
 
-				// Every LinkLoot button gets the same state, because the activation function
+				// Every Cards button gets the same state, because the activation function
 				// depends only on the card and the state. numCardButtons must not exceed the list
 				// count.
 				for (int j = 0; j < numCardButtons; j++) {
@@ -236,7 +236,7 @@ namespace UI.Cards.Element.Buttons
                 numCardButtons = (cardElement.card as GeneralCard).CardIDs.Length;
             }
 
-            for (int i = 0; i < (int)ButtonType.Length; i++) {
+            for (int i = 0; i < (int)ButtonType.Total; i++) {
 
                 // Old buttons are destroyed before the list is replaced, so a rebuild never leaves
                 // duplicates under the grid.
@@ -261,7 +261,7 @@ namespace UI.Cards.Element.Buttons
                 // This uses the card's overall mask, which decides which buttons exist. The
                 // per-state mask only decides which of them are visible.
                 if ((cardElement.card.GetButtonMask() & (1 << i)) == (1 << i)) {
-                    if (i != (int)ButtonType.LinkLoot) {
+                    if (i != (int)ButtonType.Cards) {
                         AddButton(i, buttonNames[i], 0, buttonPrefabs[i]);
                     }
                     else {
@@ -330,17 +330,17 @@ namespace UI.Cards.Element.Buttons
                     if (cardElement.card is MissionCard) {
                         // Mission cards show collected or not-collected variants depending on
                         // whether the linked card is in favourites.
-                        prefab = haveCard ? buttonPrefabs[(int)ButtonType.LinkLootCollected] : buttonPrefabs[(int)ButtonType.LinkLootNotCollected];
+                        prefab = haveCard ? buttonPrefabs[(int)ButtonType.MissionComplete] : buttonPrefabs[(int)ButtonType.Mission];
                     }
                     else {
-                        prefab = buttonPrefabs[(int)ButtonType.LinkLoot];
+                        prefab = buttonPrefabs[(int)ButtonType.Cards];
                     }
 
                     // Add the buttons as a link loot
-                    AddButton((int)ButtonType.LinkLoot, id.ToString(), i, prefab);
+                    AddButton((int)ButtonType.Cards, id.ToString(), i, prefab);
 
                     // Set the label
-                    SetLabel((int)ButtonType.LinkLoot, i, cardName);
+                    SetLabel((int)ButtonType.Cards, i, cardName);
                 }
             }
         }

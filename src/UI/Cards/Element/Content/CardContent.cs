@@ -77,7 +77,7 @@ namespace UI.Cards.Element.Content {
         /// </summary>
         public void CloseContent() {
             if (ParentCardElement != null) {
-                ParentCardElement.Close(playAttachedSound: false);
+                ParentCardElement.Close(destroy: false);
             }
         }
 

@@ -98,7 +98,7 @@ namespace UI.Cards.Element.Header
                 return;
             }
 
-            if (cardElement.FlipAnimation.State != CardFlipAnimation.CardFlipState.Still)
+            if (cardElement.FlipAnimation.IsTransitioning)
             {
                 return;
             }

@@ -1,0 +1,4 @@
+public interface IConnectivityResponder
+{
+	void GotConnectionResponse(ConnectivityStatus connectivityStatus);
+}

@@ -1,0 +1,6 @@
+public interface ISerializationHandler
+{
+	string Serialize(object data, bool indented);
+
+	T Deserialize<T>(string json);
+}

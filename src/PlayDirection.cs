@@ -1,0 +1,6 @@
+public enum PlayDirection
+{
+	Forward = 0,
+	Reverse = 1,
+	Stopped = 2,
+}
