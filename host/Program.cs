@@ -16,6 +16,7 @@ static class Program
 	{
 		string dataFolder = args.Length > 0 ? args[0] : Path.Combine(Environment.CurrentDirectory, "data");
 		Player.Init(AppContext.BaseDirectory, dataFolder);
+		Scene.Load();
 
 		var lines = new BlockingCollection<string>();
 		var reader = new Thread(() =>
@@ -56,7 +57,18 @@ static class Program
 				else Console.WriteLine("host: no key " + arg);
 				break;
 			case "click":
-				Player.ClickButton(arg);
+				// An NGUI object of that name is clicked through the UI camera; otherwise a GUI button with that text.
+				if (!UICamera.Click(arg)) Player.ClickButton(arg);
+				break;
+			case "found":
+			case "lost":
+				if (!Vuforia.VuforiaHost.SetFound(arg, words[0] == "found")) Console.WriteLine("host: no trackable " + arg);
+				break;
+			case "cloud":
+				if (!Vuforia.VuforiaHost.CloudResult(arg, arg, "")) Console.WriteLine("host: cloud recognition is not running");
+				break;
+			case "camera":
+				if (!Vuforia.VuforiaHost.SetCameraImage(arg)) Console.WriteLine("host: no picture at " + arg);
 				break;
 			case "dump":
 				Dump();
@@ -67,7 +79,7 @@ static class Program
 		}
 	}
 
-	// The screen as text: the active objects under the UI roots.
+	// The screen as text: the active objects under the UI roots with their labels, and the GUI drawn last frame.
 	static void Dump()
 	{
 		foreach (string rootName in new[] { "Element Root", "Experience UI Root" })
@@ -75,12 +87,14 @@ static class Program
 			GameObject root = GameObject.Find(rootName);
 			if (root != null) Dump(root.transform, 0);
 		}
+		foreach (string line in GUI.lastFrameContents) Console.WriteLine("GUI " + line);
 	}
 
 	static void Dump(Transform t, int depth)
 	{
 		if (!t.gameObject.activeInHierarchy) return;
-		Console.WriteLine(new string(' ', depth * 2) + t.gameObject.name);
+		UILabel label = t.GetComponent<UILabel>();
+		Console.WriteLine(new string(' ', depth * 2) + t.gameObject.name + (label != null ? ": \"" + label.text + "\"" : ""));
 		foreach (Transform child in t) Dump(child, depth + 1);
 	}
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
@@ -70,6 +71,22 @@ public static class Vector3Extensions
 	public static Vector3 RotatePointAroundPivot(this Vector3 point, Vector3 pivot, Quaternion rotation)
 	{
 		return rotation * (point - pivot) + pivot;
+	}
+}
+
+public static class DictionaryExtensions
+{
+	// The same keys, each with a value the comparer finds equal.
+	public static bool Equivalent<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, IDictionary<TKey, TValue> other, IEqualityComparer<TValue> comparer)
+	{
+		if (dictionary == other) return true;
+		if (dictionary == null || other == null || dictionary.Count != other.Count) return false;
+		foreach (KeyValuePair<TKey, TValue> pair in dictionary)
+		{
+			TValue value;
+			if (!other.TryGetValue(pair.Key, out value) || !comparer.Equals(pair.Value, value)) return false;
+		}
+		return true;
 	}
 }
 

@@ -383,6 +383,20 @@ public class QCARScanner : ScannerBase, IConnectivityResponder
 		}
 	}
 
+	void AddTargets (IEnumerable<TrackableBehaviour> trackables)
+	{
+		foreach (TrackableBehaviour trackableBehaviour in trackables)
+		{
+			Targets.IInitializableTarget data;
+			if (!targetDatas.TryGetValue(trackableBehaviour.TrackableName, out data))
+			{
+				Utilities.Log.Warning("(" + instanceID + ")QCAR Scanner: Add Targets: No target data for " + trackableBehaviour.TrackableName);
+				continue;
+			}
+			addTarget(new QCARTargetData(data as Target, trackableBehaviour));
+		}
+	}
+
 	void DestroyTargets ()
 	{
 		if (!PluginFactory.TrackerManager.IsStateManagerAvailable() || dataSet == null)

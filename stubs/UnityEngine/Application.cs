@@ -134,3 +134,13 @@ namespace UnityEngine
 		public static void Break() { }
 	}
 }
+
+namespace UnityEngine
+{
+	public class UnityException : Exception
+	{
+		public UnityException() { }
+		public UnityException(string message) : base(message) { }
+		public UnityException(string message, Exception innerException) : base(message, innerException) { }
+	}
+}

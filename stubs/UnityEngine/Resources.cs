@@ -45,6 +45,8 @@ namespace UnityEngine
 				string file = Path.Combine(Root, path + ext);
 				if (!File.Exists(file)) continue;
 				Object asset = AssetFile.Read(file, systemTypeInstance);
+				// A prefab asked for by one of its components' types gives that component, as in Unity.
+				if (asset is GameObject prefab && typeof(Component).IsAssignableFrom(systemTypeInstance)) asset = prefab.GetComponent(systemTypeInstance);
 				if (asset == null || !systemTypeInstance.IsInstanceOfType(asset)) continue;
 				asset.name = Path.GetFileName(path);
 				loaded[key] = asset;

@@ -123,7 +123,7 @@ namespace UI.AppMenu.StandardMenu
 		public void Instantiate(ViewElementBranch branch, int parentIndex, int index, ref float totalDelay)
 		{
 			// append the branch with the local branch
-			branch.SetBranchElements(GetBranchName(parentIndex, index), BUTTON_PATH);
+			branch.SetBranchElements(GetBranchName(parentIndex, index), new[] { BUTTON_PATH });
 
 			// update the delay to offset the next element
 			totalDelay				+= BUTTON_INTRO_DELAY;

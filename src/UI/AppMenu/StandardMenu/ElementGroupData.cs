@@ -109,7 +109,7 @@ namespace UI.AppMenu.StandardMenu
 		public void Instantiate(ViewElementBranch branch, int index, ref float totalDelay)
 		{
 			// append the branch with the local branch
-			branch.SetBranchElements(GetBranchName(index), headerPath);
+			branch.SetBranchElements(GetBranchName(index), new[] { headerPath });
 
 			// update the delay to offset the next header
 			totalDelay += headerIntroDelay;
