@@ -16,7 +16,7 @@ static class Program
 	{
 		string dataFolder = args.Length > 0 ? args[0] : Path.Combine(Environment.CurrentDirectory, "data");
 		Player.Init(AppContext.BaseDirectory, dataFolder);
-		Scene.Load();
+		StartupScene.Load();
 
 		var lines = new BlockingCollection<string>();
 		var reader = new Thread(() =>

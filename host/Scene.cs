@@ -4,7 +4,7 @@ using System;
 using System.Reflection;
 using UnityEngine;
 
-static class Scene
+public static class StartupScene
 {
 	// USE_LOCAL_CONFIG=NO makes the app ask the server for its configuration (the scene's useLocalConfig field).
 	static bool UseLocalConfig { get { return !string.Equals(Environment.GetEnvironmentVariable("USE_LOCAL_CONFIG"), "NO", StringComparison.OrdinalIgnoreCase); } }

@@ -6,7 +6,7 @@ using Utilities;
 using Xunit;
 
 // Scripts that stand on the engine alone, driven through the player loop.
-public class StandaloneScriptsTests : Scene
+public class StandaloneScriptsTests : PlayerTest
 {
 	[Fact]
 	public void AnimationHelperHandsTheEventParameterToItsDelegate()
