@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Fires from a method named OnStart.
+/// Fires once when the component starts.
 /// </summary>
 public abstract class OnStartTriggerImpl : FireTriggerBase
 {
@@ -12,7 +12,7 @@ public abstract class OnStartTriggerImpl : FireTriggerBase
     //---------------------------------------------------------------------
     // NonPublic Members
 
-    private void OnStart()
+    private void Start()
     {
         Fire();
     }

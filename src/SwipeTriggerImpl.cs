@@ -72,9 +72,8 @@ public abstract class SwipeTriggerImpl : FireTriggerBase
             return;
         }
 
-        // Requires every bit of direction to be in the gesture's direction; All bypasses the test
-        // so any swipe passes.
-        if( direction == SwipeDirection.All || ((int)gesture.Direction & (int)direction) == (int)direction)
+        // Passes when the gesture's direction is one of the directions set; All passes any swipe.
+        if( direction == SwipeDirection.All || ((int)gesture.Direction & (int)direction) != 0)
         {
             // Check target of trigger
             if( triggerObject == null || gesture.Selection == triggerObject)
