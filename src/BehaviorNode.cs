@@ -7,6 +7,7 @@ using Newtonsoft.Json;
 
 public abstract class BehaviorNode : BehaviorTreeNode
 {
+    [JsonIgnore]
     private bool alive = false;
 
     [JsonIgnore]

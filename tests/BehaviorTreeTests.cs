@@ -1,0 +1,78 @@
+using System;
+using System.IO;
+using PathologicalGames;
+using UnityEngine;
+using Xunit;
+
+// Behaviour trees: a tree JSON from Resources/BehaviorTrees under an experience handler, run by the app's BehaviorTreeController.
+public class BehaviorTreeTests : PlayerTest
+{
+	public BehaviorTreeTests()
+	{
+		// The views of an earlier test's scene are gone with it.
+		View.activeViews.Clear();
+		StartApp();
+		Assert.True(BehaviorTreeController.Alive);
+	}
+
+	// The tree on its own object under the handler, as an experience carries it; Start runs in the next frame.
+	static BehaviorTree Tree(string file, params (string id, UnityEngine.Object obj)[] refs)
+	{
+		var handler = new GameObject("Experience").AddComponent<ToolkitExperienceHandler>();
+		var tree = new GameObject("Tree").AddComponent<BehaviorTree>();
+		tree.transform.parent = handler.transform;
+		tree.treeDataFile = Resources.Load<TextAsset>("BehaviorTrees/" + file);
+		foreach (var r in refs) tree.objectReferenceDataList.Add(new BehaviorTreeBase.ObjectReferenceData(r.id, r.obj));
+		Frames(1);
+		return tree;
+	}
+
+	// What the app logs while the action runs.
+	static string Log(Action action)
+	{
+		TextWriter console = Console.Out;
+		var log = new StringWriter();
+		Console.SetOut(log);
+		try { action(); } finally { Console.SetOut(console); }
+		return log.ToString();
+	}
+
+	[Fact]
+	public void TreeLoadsLinksAndRunsItsNodes()
+	{
+		BehaviorTree tree = Tree("Load");
+		Assert.Equal(2, tree.data.nodes.Count);
+		var log = (TestReactorNode)tree.data.FindNode("log");
+		Assert.Equal("tick", log.text);
+		Assert.Equal("Log", log.GetNodeName());
+		Assert.Equal(HookState.Connected, log.inputs["react"].hookState);
+		Assert.True(log.Alive);
+		Assert.Contains("tick", Log(() => Frames(1)));
+
+		BehaviorTreeController.Alive = false;
+		Assert.DoesNotContain("tick", Log(() => Frames(2)));
+		BehaviorTreeController.Alive = true;
+		Assert.Contains("tick", Log(() => Frames(1)));
+	}
+
+	[Fact]
+	public void SavedTreeLoadsBackTheSame()
+	{
+		BehaviorTree tree = Tree("Load");
+		string json = NodeSerializer.Serialize(tree);
+		BehaviorTreeData data = new JSONSerializer().Deserialize<BehaviorTreeData>(json);
+		Assert.Equal(new[] { "update", "log" }, data.nodes.ConvertAll(n => n.GetNodeID()));
+		Assert.Equal("tick", ((TestReactorNode)data.nodes[1]).text);
+		Assert.False(((BehaviorNode)data.nodes[1]).Alive);
+		Assert.Equal(tree.data.links, data.links);
+	}
+
+	[Fact]
+	public void TreeThatFailsToLoadLogsAndDoesNothing()
+	{
+		BehaviorTree tree = null;
+		string log = Log(() => { tree = Tree("Broken"); Frames(2); });
+		Assert.Contains("NoSuchNode", log);
+		Assert.Null(tree.data);
+	}
+}
