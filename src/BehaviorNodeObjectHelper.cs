@@ -167,6 +167,18 @@ public class BehaviorNodeObjectHelper : MonoBehaviour
         destroyEvent += destroyed;
     }
 
+    private void OnEnable() {
+        if (enableEvent != null) {
+            enableEvent(gameObject);
+        }
+    }
+
+    private void OnDisable() {
+        if (disableEvent != null) {
+            disableEvent(gameObject);
+        }
+    }
+
     /// <summary>
     /// Helper Function for Destroy
     /// </summary>

@@ -75,4 +75,25 @@ public class BehaviorTreeTests : PlayerTest
 		Assert.Contains("NoSuchNode", log);
 		Assert.Null(tree.data);
 	}
+
+	[Fact]
+	public void TriggerNodesFireOnTimeTapEnableAndDestroy()
+	{
+		var lamp = new GameObject("Lamp");
+		lamp.SetActive(false);
+		var cube = new GameObject("Cube");
+		Tree("Triggers", ("lamp", lamp), ("cube", cube));
+		string log = Log(() => Frames(20));
+		Assert.Contains("timer fired", log);
+		Assert.Contains("cube destroyed", log);
+		Assert.False(cube);
+		Assert.DoesNotContain("both fired", log);
+
+		Player.Tap(540, 960);
+		log = Log(() => Frames(4));
+		Assert.Contains("tapped", log);
+		Assert.True(lamp.activeSelf);
+		Assert.Contains("lamp on", log);
+		Assert.Contains("both fired", log);
+	}
 }
