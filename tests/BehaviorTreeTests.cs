@@ -108,4 +108,23 @@ public class BehaviorTreeTests : PlayerTest
 		Assert.Contains("ShowSharePanel urlOrPath = http://127.0.0.1:8480/share, message = Look, subject = , shareType = EMAIL, usingScreenshot = False", log);
 		Assert.Contains("Change Chapter to 2", log);
 	}
+
+	[Fact]
+	public void ObjectReactorsCloneReparentHideAndPaint()
+	{
+		var cube = new GameObject("Cube");
+		cube.AddComponent<MeshRenderer>();
+		var holder = new GameObject("Holder");
+		var ball = new GameObject("Ball");
+		var box = new GameObject("Box");
+		var red = new Material(Shader.Find("Diffuse")) { name = "Red" };
+		Tree("Objects", ("cube", cube), ("holder", holder), ("ball", ball), ("box", box), ("red", red));
+		Frames(2);
+		Transform copy = holder.transform.Find("Copy0");
+		Assert.NotNull(copy);
+		Assert.Equal(new Vector3(1, 2, 3), copy.localPosition);
+		Assert.Same(holder.transform, ball.transform.parent);
+		Assert.False(box.activeSelf);
+		Assert.Same(red, cube.GetComponent<Renderer>().sharedMaterial);
+	}
 }
