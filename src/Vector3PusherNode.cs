@@ -26,7 +26,11 @@ public abstract class PusherNode<T, U, V>
         outHook.Init(this, null);
         outputs.Add(typeString, outHook);
 
-        outputs.Add("string", new StringOutHook(this));
+        // A string pusher's typed output is its "string" output already.
+        if (typeof(T) != typeof(string))
+        {
+            outputs.Add("string", new StringOutHook(this));
+        }
     }
 
     private void React(NodeHookBase trigger, NodeHookBase hook)
@@ -41,7 +45,7 @@ public abstract class PusherNode<T, U, V>
                 (outputs[typeString] as V).SetValue(t);
             }
 
-            if (outputs["string"].GetHook() != null)
+            if (typeof(T) != typeof(string) && outputs["string"].GetHook() != null)
             {
                 (outputs["string"] as StringOutHook).SetValue(t.ToString());
             }

@@ -127,4 +127,17 @@ public class BehaviorTreeTests : PlayerTest
 		Assert.False(box.activeSelf);
 		Assert.Same(red, cube.GetComponent<Renderer>().sharedMaterial);
 	}
+
+	[Fact]
+	public void ValueLogicAndRelayNodesComputeAndPush()
+	{
+		var ball = new GameObject("Ball");
+		string log = Log(() => { Tree("Logic", ("ball", ball)); Frames(2); });
+		Assert.Contains("sum is eight", log);
+		Assert.Contains("hello", log);
+		Assert.Contains("y is ten", log);
+		Assert.Equal(8, PlayerPrefs.GetInt("scoreExb"));
+		Frames(20);
+		Assert.Equal(new Vector3(0, 10, 0), ball.transform.position);
+	}
 }
