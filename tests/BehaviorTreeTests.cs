@@ -1,0 +1,143 @@
+using System;
+using System.IO;
+using PathologicalGames;
+using UnityEngine;
+using Xunit;
+
+// Behaviour trees: a tree JSON from Resources/BehaviorTrees under an experience handler, run by the app's BehaviorTreeController.
+public class BehaviorTreeTests : PlayerTest
+{
+	public BehaviorTreeTests()
+	{
+		// The views of an earlier test's scene are gone with it.
+		View.activeViews.Clear();
+		StartApp();
+		Assert.True(BehaviorTreeController.Alive);
+	}
+
+	// The tree on its own object under the handler, as an experience carries it; Start runs in the next frame.
+	static BehaviorTree Tree(string file, params (string id, UnityEngine.Object obj)[] refs)
+	{
+		var handler = new GameObject("Experience").AddComponent<ToolkitExperienceHandler>();
+		var tree = new GameObject("Tree").AddComponent<BehaviorTree>();
+		tree.transform.parent = handler.transform;
+		tree.treeDataFile = Resources.Load<TextAsset>("BehaviorTrees/" + file);
+		foreach (var r in refs) tree.objectReferenceDataList.Add(new BehaviorTreeBase.ObjectReferenceData(r.id, r.obj));
+		Frames(1);
+		return tree;
+	}
+
+	// What the app logs while the action runs.
+	static string Log(Action action)
+	{
+		TextWriter console = Console.Out;
+		var log = new StringWriter();
+		Console.SetOut(log);
+		try { action(); } finally { Console.SetOut(console); }
+		return log.ToString();
+	}
+
+	[Fact]
+	public void TreeLoadsLinksAndRunsItsNodes()
+	{
+		BehaviorTree tree = Tree("Load");
+		Assert.Equal(2, tree.data.nodes.Count);
+		var log = (TestReactorNode)tree.data.FindNode("log");
+		Assert.Equal("tick", log.text);
+		Assert.Equal("Log", log.GetNodeName());
+		Assert.Equal(HookState.Connected, log.inputs["react"].hookState);
+		Assert.True(log.Alive);
+		Assert.Contains("tick", Log(() => Frames(1)));
+
+		BehaviorTreeController.Alive = false;
+		Assert.DoesNotContain("tick", Log(() => Frames(2)));
+		BehaviorTreeController.Alive = true;
+		Assert.Contains("tick", Log(() => Frames(1)));
+	}
+
+	[Fact]
+	public void SavedTreeLoadsBackTheSame()
+	{
+		BehaviorTree tree = Tree("Load");
+		string json = NodeSerializer.Serialize(tree);
+		BehaviorTreeData data = new JSONSerializer().Deserialize<BehaviorTreeData>(json);
+		Assert.Equal(new[] { "update", "log" }, data.nodes.ConvertAll(n => n.GetNodeID()));
+		Assert.Equal("tick", ((TestReactorNode)data.nodes[1]).text);
+		Assert.False(((BehaviorNode)data.nodes[1]).Alive);
+		Assert.Equal(tree.data.links, data.links);
+	}
+
+	[Fact]
+	public void TreeThatFailsToLoadLogsAndDoesNothing()
+	{
+		BehaviorTree tree = null;
+		string log = Log(() => { tree = Tree("Broken"); Frames(2); });
+		Assert.Contains("NoSuchNode", log);
+		Assert.Null(tree.data);
+	}
+
+	[Fact]
+	public void TriggerNodesFireOnTimeTapEnableAndDestroy()
+	{
+		var lamp = new GameObject("Lamp");
+		lamp.SetActive(false);
+		var cube = new GameObject("Cube");
+		Tree("Triggers", ("lamp", lamp), ("cube", cube));
+		string log = Log(() => Frames(20));
+		Assert.Contains("timer fired", log);
+		Assert.Contains("cube destroyed", log);
+		Assert.False(cube);
+		Assert.DoesNotContain("both fired", log);
+
+		Player.Tap(540, 960);
+		log = Log(() => Frames(4));
+		Assert.Contains("tapped", log);
+		Assert.True(lamp.activeSelf);
+		Assert.Contains("lamp on", log);
+		Assert.Contains("both fired", log);
+	}
+
+	[Fact]
+	public void HandlerReactorsCallTheExperienceHandler()
+	{
+		string log = Log(() => { Tree("Handler"); Frames(2); });
+		Assert.Contains("Open Webview url = http://127.0.0.1:8480/page", log);
+		Assert.Contains("Redirect called", log);
+		Assert.Contains("Add to favorites", log);
+		Assert.Contains("Open video URL in fullscreen - videoUrl", log);
+		Assert.Contains("ShowSharePanel urlOrPath = http://127.0.0.1:8480/share, message = Look, subject = , shareType = EMAIL, usingScreenshot = False", log);
+		Assert.Contains("Change Chapter to 2", log);
+	}
+
+	[Fact]
+	public void ObjectReactorsCloneReparentHideAndPaint()
+	{
+		var cube = new GameObject("Cube");
+		cube.AddComponent<MeshRenderer>();
+		var holder = new GameObject("Holder");
+		var ball = new GameObject("Ball");
+		var box = new GameObject("Box");
+		var red = new Material(Shader.Find("Diffuse")) { name = "Red" };
+		Tree("Objects", ("cube", cube), ("holder", holder), ("ball", ball), ("box", box), ("red", red));
+		Frames(2);
+		Transform copy = holder.transform.Find("Copy0");
+		Assert.NotNull(copy);
+		Assert.Equal(new Vector3(1, 2, 3), copy.localPosition);
+		Assert.Same(holder.transform, ball.transform.parent);
+		Assert.False(box.activeSelf);
+		Assert.Same(red, cube.GetComponent<Renderer>().sharedMaterial);
+	}
+
+	[Fact]
+	public void ValueLogicAndRelayNodesComputeAndPush()
+	{
+		var ball = new GameObject("Ball");
+		string log = Log(() => { Tree("Logic", ("ball", ball)); Frames(2); });
+		Assert.Contains("sum is eight", log);
+		Assert.Contains("hello", log);
+		Assert.Contains("y is ten", log);
+		Assert.Equal(8, PlayerPrefs.GetInt("scoreExb"));
+		Frames(20);
+		Assert.Equal(new Vector3(0, 10, 0), ball.transform.position);
+	}
+}
