@@ -9,8 +9,6 @@ public class BehaviorTreeTests : PlayerTest
 {
 	public BehaviorTreeTests()
 	{
-		// The views of an earlier test's scene are gone with it.
-		View.activeViews.Clear();
 		StartApp();
 		Assert.True(BehaviorTreeController.Alive);
 	}

@@ -14,6 +14,8 @@ public abstract class PlayerTest : IDisposable
 	protected PlayerTest()
 	{
 		Player.Init(AppContext.BaseDirectory, DataFolder);
+		// Each test is a new launch: the views of an earlier test's scene are gone with it.
+		View.activeViews.Clear();
 	}
 
 	protected static void Frames(int count, float deltaTime = 1f / 30f)
