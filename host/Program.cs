@@ -52,6 +52,10 @@ static class Program
 				float[] xy = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
 				Player.Tap(xy[0], xy[1]);
 				break;
+			case "drag":
+				float[] p = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
+				Player.Drag(new Vector2(p[0], p[1]), new Vector2(p[2], p[3]), 6);
+				break;
 			case "key":
 				if (Enum.TryParse(arg, true, out KeyCode key)) Player.Key(key);
 				else Console.WriteLine("host: no key " + arg);

@@ -33,6 +33,9 @@ public static class StartupScene
 		guiCamera.depth = 1;
 		guiCamera.cullingMask = 1 << LayerMask.NameToLayer("GUI");
 		gui.AddComponent<UICamera>();
+		// The UI root's input lock over its cameras and the Android back key.
+		gui.AddComponent<InputController>();
+		gui.AddComponent("AndroidBackButtonHandler");
 
 		GameObject light = Inactive("Directional light");
 		Light defaultLight = light.AddComponent<Light>();
