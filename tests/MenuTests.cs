@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UI.AppMenu.Carousel;
 using UI.AppMenu.Styles;
 using UnityEngine;
@@ -9,20 +8,6 @@ using Xunit;
 // the carousel and the buttons between them, as the host's clicks, drags and keys reach them.
 public class MenuTests : PlayerTest
 {
-	// The UI's statics outlive a quit (they last the process in Unity): a test starts from a fresh session.
-	public MenuTests()
-	{
-		const BindingFlags S = BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
-		typeof(UIManager).GetField("menuState", S).SetValue(null, UIManager.MENU_STATE_NONE);
-		typeof(UIManager).GetField("hasShownSplash", S).SetValue(null, false);
-		typeof(UIManager).GetField("appRunning", S).SetValue(null, true);
-		typeof(UIManager).GetField("activeUIRootTransition", S).SetValue(null, null);
-		typeof(ViewElementLoadingStatus).GetProperty("Disabled", S).SetValue(null, false);
-		typeof(InputController).GetField("disallow_count", S).SetValue(null, 0);
-		typeof(UIManager).Assembly.GetType("Scheduler").GetField("killed", S).SetValue(null, false);
-		View.activeViews.Clear();
-	}
-
 	static ApplicationManager StartMenu(bool showedIntro)
 	{
 		PlayerPrefs.SetInt(UIManager.INTRO_SHOWN_KEY, showedIntro ? 1 : 0);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -14,7 +15,15 @@ public abstract class PlayerTest : IDisposable
 	protected PlayerTest()
 	{
 		Player.Init(AppContext.BaseDirectory, DataFolder);
-		// Each test is a new launch: the views of an earlier test's scene are gone with it.
+		// Each test is a new launch: the app's statics outlive a quit (they last the process in Unity).
+		const BindingFlags S = BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
+		typeof(UIManager).GetField("menuState", S).SetValue(null, UIManager.MENU_STATE_NONE);
+		typeof(UIManager).GetField("hasShownSplash", S).SetValue(null, false);
+		typeof(UIManager).GetField("appRunning", S).SetValue(null, true);
+		typeof(UIManager).GetField("activeUIRootTransition", S).SetValue(null, null);
+		typeof(ViewElementLoadingStatus).GetProperty("Disabled", S).SetValue(null, false);
+		typeof(InputController).GetField("disallow_count", S).SetValue(null, 0);
+		typeof(UIManager).Assembly.GetType("Scheduler").GetField("killed", S).SetValue(null, false);
 		View.activeViews.Clear();
 	}
 
