@@ -14,6 +14,8 @@ public abstract class PlayerTest : IDisposable
 	protected PlayerTest()
 	{
 		Player.Init(AppContext.BaseDirectory, DataFolder);
+		// The views of an app started by an earlier test are gone with its scene.
+		View.activeViews.Clear();
 	}
 
 	protected static void Frames(int count, float deltaTime = 1f / 30f)

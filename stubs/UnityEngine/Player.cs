@@ -23,7 +23,10 @@ namespace UnityEngine
 		// Sets the folders: the project (dataPath, streamingAssetsPath) and the data (persistentDataPath, temporaryCachePath).
 		public static void Init(string projectFolder, string dataFolder)
 		{
-			foreach (GameObject go in sceneObjects.ToList()) if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
+			// OnDestroy handlers may make new objects (a Loom for their last callbacks): those go too.
+			List<GameObject> roots;
+			while ((roots = sceneObjects.Where(go => !go.destroyed && go.transform.parent == null).ToList()).Count > 0)
+				foreach (GameObject go in roots) DestroyNow(go);
 			sceneObjects.Clear();
 			destroyQueue.Clear();
 			inputSteps.Clear();
