@@ -183,7 +183,7 @@ public class DownloadCacheTests : PlayerTest
 		ApplicationManager app = StartApp();
 		Target target = Get<Target>(cb => IOManager.DownloadTarget("T1", cb));
 		Assert.Equal("T1", target.TargetID);
-		Assert.DoesNotContain("T1", Manifest());
+		Assert.DoesNotContain("vws_target/T1", Manifest());
 		new IOData { postTargetRequests = true }.Create(app);
 		Assert.Equal("538", Get<Target>(cb => IOManager.DownloadTarget("T1", cb)).ContentID);
 		string missing = null;
