@@ -262,7 +262,8 @@ public class ApplicationManager : MonoBehaviour
 
 		Core core = gameObject.AddComponent<Core>();
 
-		core.Init(doOnApplicationWillPause);
+		// A call through the event, so presentations reach the will-pause subscribers added after Awake too.
+		core.Init(() => doOnApplicationWillPause());
 	}
 
 	private void Start()
@@ -381,7 +382,14 @@ public class ApplicationManager : MonoBehaviour
 		errorSystem = new ErrorSystem(AnalyticsReporter);
 
 		GetComponent<Core>().Init(AnalyticsReporter);
+	}
 
+	/// <summary>
+	/// Runs once the managers are built, so the event reaches the analytics implementations of the
+	/// configuration.
+	/// </summary>
+	private void LogInstallOrUpgrade()
+	{
 		string appVersion = PlayerPrefs.GetString(GlobalDataKeys.PlayerPrefKeys.APP_VERSION_KEY, string.Empty);
 
 		// An empty stored version counts as a fresh install; any other difference counts as an
@@ -448,6 +456,8 @@ public class ApplicationManager : MonoBehaviour
 		}
 
 		managers = configurationManager.GetManagers(this);
+
+		LogInstallOrUpgrade();
 
 		LogInitialSession();
 
