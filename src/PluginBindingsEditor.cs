@@ -264,7 +264,7 @@ public class PluginBindingsEditor : NativePluginBindingsBase, IAlertViews, IAnal
 		}
 	}
 
-	public void ShowSharePanelForImage(string imagePath, string mediaURL, string shareMessage, string subject, GlobalDataKeys.ShareType shareMethods, int outsideEventId) {
+	public void ShowSharePanelForImage(string imagePath, string shareMessage, string subject, string mediaURL, GlobalDataKeys.ShareType shareMethods, int outsideEventId) {
 		Utilities.Log.Debug("Plugin Bindings: Show Share Panel For Image: " + imagePath + " " + shareMessage + " " + subject + " " + shareMethods);
 
 		SimulateAlert("Share " + shareMessage + " Subject " + subject + " imagePath " + imagePath);

@@ -32,6 +32,8 @@ public abstract class SpoofGPSReactorImpl : FireReactorBase
             // Stored as (lat, lng) in x and y order.
             Utilities.LocationProvider.spoofedCoords.coordinates = new Vector2(lat, lng);
         }
+        // A location already acquired, or given up on, is read again, so the change takes effect.
+        Utilities.LocationProvider.ResetLocationProvider();
         Utilities.LocationProvider.UpdateLocation();
     }
 }
