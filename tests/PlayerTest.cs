@@ -36,6 +36,10 @@ public abstract class PlayerTest : IDisposable
 	// The app's scene as the host builds it, then frames until the start-up reached its default state.
 	protected static ApplicationManager StartApp()
 	{
+		// The views of an earlier test's scene are gone with it, and so are its main-thread helper and the actions queued
+		// for it (late ones from that test's worker threads may have made a helper outside the new scene).
+		View.activeViews.Clear();
+		Loom.ShutDown();
 		StartupScene.Load();
 		FramesUntil(() => ApplicationManager.Instance != null && ApplicationManager.Instance.State != ApplicationManager.ApplicationState.None
 			&& ApplicationManager.Instance.State != ApplicationManager.ApplicationState.StartUp);
