@@ -25,6 +25,12 @@ public abstract class PlayerTest : IDisposable
 		typeof(InputController).GetField("disallow_count", S).SetValue(null, 0);
 		typeof(UIManager).Assembly.GetType("Scheduler").GetField("killed", S).SetValue(null, false);
 		View.activeViews.Clear();
+		// Subscribers of earlier tests' apps stay on the static lifecycle events; this test's app subscribes its own.
+		foreach (string name in new[] { "doOnApplicationPause", "doOnApplicationWillPause", "doOnApplicationQuit" })
+		{
+			FieldInfo field = typeof(ApplicationManager).GetField(name, S);
+			field.SetValue(null, name == "doOnApplicationPause" ? (Action<bool>)(p => { }) : (object)(Action)(() => { }));
+		}
 	}
 
 	protected static void Frames(int count, float deltaTime = 1f / 30f)
@@ -47,6 +53,10 @@ public abstract class PlayerTest : IDisposable
 	// The app's scene as the host builds it, then frames until the start-up reached its default state.
 	protected static ApplicationManager StartApp()
 	{
+		// The views of an earlier test's scene are gone with it, and so are its main-thread helper and the actions queued
+		// for it (late ones from that test's worker threads may have made a helper outside the new scene).
+		View.activeViews.Clear();
+		Loom.ShutDown();
 		StartupScene.Load();
 		FramesUntil(() => ApplicationManager.Instance != null && ApplicationManager.Instance.State != ApplicationManager.ApplicationState.None
 			&& ApplicationManager.Instance.State != ApplicationManager.ApplicationState.StartUp);
