@@ -24,6 +24,7 @@ public abstract class PlayerTest : IDisposable
 		typeof(ViewElementLoadingStatus).GetProperty("Disabled", S).SetValue(null, false);
 		typeof(InputController).GetField("disallow_count", S).SetValue(null, 0);
 		typeof(UIManager).Assembly.GetType("Scheduler").GetField("killed", S).SetValue(null, false);
+		typeof(Utilities.LocationProvider).GetField("_allowGPS", S).SetValue(null, null);
 		View.activeViews.Clear();
 		// Subscribers of earlier tests' apps stay on the static lifecycle events; this test's app subscribes its own.
 		foreach (string name in new[] { "doOnApplicationPause", "doOnApplicationWillPause", "doOnApplicationQuit" })

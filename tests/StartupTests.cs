@@ -53,7 +53,7 @@ public class StartupTests : PlayerTest
 		Assert.NotNull(app.AnalyticsReporter);
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType<UIManager>());
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType<ARManager>());
-		Assert.Equal("CarouselMenu", UIManager.CurrentState);
+		Assert.Equal("Intro", UIManager.CurrentState);
 		Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
 		Assert.Equal(0, PlayerPrefs.GetInt("firstRun", 1));
 		Assert.Equal("English", Localization.language);
@@ -216,6 +216,7 @@ public class StartupTests : PlayerTest
 		Environment.SetEnvironmentVariable("LOCATION_LATLON", "47.5,-122.25");
 		LocationProvider.ResetLocationProvider();
 		StartApp();
+		LocationProvider.AllowGPS = true;
 		LocationProvider.AllowGPS = false;
 		Assert.Equal(0, PlayerPrefs.GetInt("ARClientallowGPS", -1));
 		Assert.False(LocationProvider.Coordinates.acquired);
