@@ -11,6 +11,9 @@ public abstract class PlayerTest : IDisposable
 {
 	protected readonly string DataFolder = Path.Combine(Path.GetTempPath(), "arclient-tests", Guid.NewGuid().ToString("N"));
 
+	// Requests to outside hosts (the weather lookups) go through the server stand-in as HTTP proxy; local ones go direct.
+	static PlayerTest() { Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + Server.Program.DefaultPort); }
+
 	protected PlayerTest()
 	{
 		Player.Init(AppContext.BaseDirectory, DataFolder);

@@ -76,14 +76,14 @@ namespace Utilities
 		}
 		
 		/// <summary>
-		/// When set, UpdateCoordinates returns this object instead of reading the device, bypassing
+		/// When set, Coordinates returns this object instead of the device's reading, bypassing
 		/// the AllowGPS check.
 		/// </summary>
 		public static CoordinateResult spoofedCoords = null;
 		public static CoordinateResult Coordinates {
 			get
 			{
-				return currentCoordinates;
+				return spoofedCoords ?? currentCoordinates;
 			}
 		}
 

@@ -228,6 +228,12 @@ namespace UnityEngine
 			touch = new[] { new Touch { fingerId = 0, position = position, deltaPosition = delta, deltaTime = dt, tapCount = tapCount, phase = phase } };
 		}
 
+		// Two fingers at once, for the host's pinch.
+		internal static void SetTouches(TouchPhase phase, Vector2 a, Vector2 b)
+		{
+			touch = new[] { new Touch { fingerId = 0, position = a, phase = phase }, new Touch { fingerId = 1, position = b, phase = phase } };
+		}
+
 		internal static void KeyDown(KeyCode key)
 		{
 			if (key == KeyCode.Mouse0) { Press(pointer); return; }
@@ -246,12 +252,16 @@ namespace UnityEngine
 			down = up = false;
 			keysDown.Clear();
 			keysUp.Clear();
-			if (touch.Length == 0) return;
-			Touch t = touch[0];
-			if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) { touch = new Touch[0]; return; }
-			t.phase = TouchPhase.Stationary;
-			t.deltaPosition = Vector2.zero;
-			touch = new[] { t };
+			var resting = new List<Touch>();
+			foreach (Touch t in touch)
+			{
+				if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) continue;
+				Touch r = t;
+				r.phase = TouchPhase.Stationary;
+				r.deltaPosition = Vector2.zero;
+				resting.Add(r);
+			}
+			touch = resting.ToArray();
 		}
 	}
 }

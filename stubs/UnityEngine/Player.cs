@@ -104,6 +104,18 @@ namespace UnityEngine
 			steps.Add(() => Input.Release(to));
 			AddSteps(steps.ToArray());
 		}
+		// Two fingers pressed 'from' px apart about the centre, moved to 'to' px apart over the given frames, released.
+		public static void Pinch(Vector2 centre, float from, float to, int moveFrames)
+		{
+			var steps = new List<Action>();
+			for (int i = 0; i <= moveFrames + 1; i++)
+			{
+				var half = new Vector2(Mathf.Lerp(from, to, Mathf.Min(i, moveFrames) / (float)moveFrames) / 2f, 0f);
+				TouchPhase phase = i == 0 ? TouchPhase.Began : i > moveFrames ? TouchPhase.Ended : TouchPhase.Moved;
+				steps.Add(() => Input.SetTouches(phase, centre - half, centre + half));
+			}
+			AddSteps(steps.ToArray());
+		}
 		public static void Key(KeyCode key) { AddSteps(() => Input.KeyDown(key), () => Input.KeyUp(key)); }
 		// A GUI button with this text answers true in the coming frame.
 		public static void ClickButton(string text) { AddSteps(() => GUI.Click(text)); }
