@@ -16,7 +16,11 @@ public class BehaviorTreeTests : PlayerTest
 	// The tree on its own object under the handler, as an experience carries it; Start runs in the next frame.
 	static BehaviorTree Tree(string file, params (string id, UnityEngine.Object obj)[] refs)
 	{
-		var handler = new GameObject("Experience").AddComponent<ToolkitExperienceHandler>();
+		return Tree(new GameObject("Experience").AddComponent<ToolkitExperienceHandler>(), file, refs);
+	}
+
+	static BehaviorTree Tree(Component handler, string file, params (string id, UnityEngine.Object obj)[] refs)
+	{
 		var tree = new GameObject("Tree").AddComponent<BehaviorTree>();
 		tree.transform.parent = handler.transform;
 		tree.treeDataFile = Resources.Load<TextAsset>("BehaviorTrees/" + file);
@@ -93,6 +97,68 @@ public class BehaviorTreeTests : PlayerTest
 		Assert.True(lamp.activeSelf);
 		Assert.Contains("lamp on", log);
 		Assert.Contains("both fired", log);
+	}
+
+	class Chapters : IExperienceReactor
+	{
+		public bool ready;
+		public void Redirect(string redirectUrl, string experienceId) { }
+		public void ChangeChapterIndex(int index) { }
+		public void Back() { }
+		public bool CanGoBack() { return false; }
+		public void OpenWebview(string url, string experienceId) { }
+		public void ShowSharePanel(string urlOrPath, string message, string subject, GlobalDataKeys.ShareType shareType, AExperience experience, bool usingScreenshot) { }
+		public bool IsChapterReady(int index) { return ready && index == 0; }
+	}
+
+	static GameObject Box(string name, Vector3 position)
+	{
+		var go = new GameObject(name);
+		go.AddComponent<BoxCollider>();
+		go.transform.position = position;
+		return go;
+	}
+
+	[Fact]
+	public void TriggerNodesFireOnChapterOrientationAnimationFocusAndGestures()
+	{
+		var chapters = new Chapters();
+		var handler = new GameObject("Experience").AddComponent<ExperienceHandler>();
+		handler.Init(new ARExperience(), chapters, null, null, null, null);
+		var button = Box("Button", new Vector3(0, 0, 10));
+		var spinner = new GameObject("Spinner");
+		var clip = new AnimationClip { name = "spin", length = 1f };
+		spinner.AddComponent<Animation>().AddClip(clip, "spin");
+		string log = Log(() => { Tree(handler, "Triggers2", ("button", button), ("spinner", spinner), ("spin", clip)); Frames(2); });
+		Assert.Contains("focused", log);
+		Assert.DoesNotContain("unfocused", log);
+		Assert.DoesNotContain("chapter ready", log);
+		chapters.ready = true;
+		Player.SetDeviceOrientation(DeviceOrientation.LandscapeLeft);
+		spinner.GetComponent<Animation>().Play("spin");
+		log = Log(() => Frames(20));
+		Assert.Contains("chapter ready", log);
+		Assert.Contains("landscape left", log);
+		Assert.Contains("animation event", log);
+
+		Player.Tap(540, 960);
+		log = Log(() => Frames(4));
+		Assert.Contains("button touched", log);
+		Assert.Contains("screen pressed", log);
+		Assert.Contains("button pressed", log);
+		Assert.DoesNotContain("released", log);
+		Player.Drag(new Vector2(540, 960), new Vector2(540, 960), 6);
+		log = Log(() => Frames(9));
+		Assert.Contains("screen released", log);
+		Assert.Contains("button released", log);
+		Player.Drag(new Vector2(540, 960), new Vector2(900, 960), 3);
+		log = Log(() => Frames(6));
+		Assert.Contains("swiped right", log);
+		Assert.DoesNotContain("swiped left", log);
+		Assert.Contains("button swiped", log);
+
+		button.transform.position = new Vector3(0, 50, 10);
+		Assert.Contains("unfocused", Log(() => Frames(2)));
 	}
 
 	[Fact]

@@ -105,6 +105,8 @@ namespace UnityEngine
 			AddSteps(steps.ToArray());
 		}
 		public static void Key(KeyCode key) { AddSteps(() => Input.KeyDown(key), () => Input.KeyUp(key)); }
+		// The device turned to this orientation from the coming frame on.
+		public static void SetDeviceOrientation(DeviceOrientation orientation) { AddSteps(() => Input.deviceOrientation = orientation); }
 		// A GUI button with this text answers true in the coming frame.
 		public static void ClickButton(string text) { AddSteps(() => GUI.Click(text)); }
 		public static void Type(string text) { AddSteps(() => GUI.Type(text)); }
