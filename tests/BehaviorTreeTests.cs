@@ -164,13 +164,18 @@ public class BehaviorTreeTests : PlayerTest
 	[Fact]
 	public void HandlerReactorsCallTheExperienceHandler()
 	{
-		string log = Log(() => { Tree("Handler"); Frames(2); });
+		var panel = new GameObject("Panel");
+		panel.SetActive(false);
+		string log = Log(() => { Tree("Handler", ("panel", panel)); Frames(2); });
+
 		Assert.Contains("Open Webview url = http://127.0.0.1:8480/page", log);
 		Assert.Contains("Redirect called", log);
 		Assert.Contains("Add to favorites", log);
 		Assert.Contains("Open video URL in fullscreen - videoUrl", log);
 		Assert.Contains("ShowSharePanel urlOrPath = http://127.0.0.1:8480/share, message = Look, subject = , shareType = EMAIL, usingScreenshot = False", log);
 		Assert.Contains("Change Chapter to 2", log);
+		Assert.Equal(new[] { "Panel" }, View.activeViews["Experience UI Root"].elements);
+		Assert.NotNull(GameObject.Find("Experience UI Root/Panel(Clone)"));
 	}
 
 	[Fact]
