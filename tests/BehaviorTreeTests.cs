@@ -198,6 +198,39 @@ public class BehaviorTreeTests : PlayerTest
 	}
 
 	[Fact]
+	public void ObjectReactorsDriveBodiesAnimationSoundDragAndScreenshot()
+	{
+		var heavy = new GameObject("Heavy");
+		heavy.AddComponent<Rigidbody>().mass = 2;
+		var walker = new GameObject("Walker");
+		Animator animator = walker.AddComponent<Animator>();
+		var walk = new RuntimeAnimatorController { name = "Walk" };
+		var dancer = new GameObject("Dancer");
+		var dance = new AnimationClip { name = "dance", length = 5f };
+		Animation animation = dancer.AddComponent<Animation>();
+		animation.AddClip(dance, "dance");
+		var speaker = new GameObject("Speaker");
+		AudioSource audio = speaker.AddComponent<AudioSource>();
+		audio.playOnAwake = false;
+		audio.clip = new AudioClip { name = "beep", length = 5f };
+		var crate = Box("Crate", new Vector3(0, 0, 10));
+		string log = Log(() => { Tree("Objects2", ("heavy", heavy), ("walker", walker), ("walk", walk), ("dancer", dancer), ("dance", dance), ("speaker", speaker), ("crate", crate)); Frames(12); });
+		Assert.Equal(new Vector3(0, -19.6f, 0), heavy.constantForce.force);
+		Assert.Same(walk, animator.runtimeAnimatorController);
+		Assert.True(animation.IsPlaying("dance"));
+		Assert.Equal(2f, animation["dance"].speed);
+		Assert.True(audio.isPlaying);
+		string shot = Path.Combine(DataFolder, "Screenshot.png");
+		Assert.True(File.Exists(shot));
+		Assert.Contains(shot, log);
+
+		Player.Drag(new Vector2(540, 960), new Vector2(740, 960), 4);
+		Frames(7);
+		Assert.Equal(740f, Camera.main.WorldToScreenPoint(crate.transform.position).x, 1);
+		Assert.Equal(0f, crate.transform.position.y);
+	}
+
+	[Fact]
 	public void ValueLogicAndRelayNodesComputeAndPush()
 	{
 		var ball = new GameObject("Ball");
