@@ -103,9 +103,7 @@ public class Vector4SplitterNode : BehaviorNode, iRelayNode
 			float X = (inputs["X"] as FloatInHook).GetValue();
 			float Y = (inputs["Y"] as FloatInHook).GetValue();
 			float Z = (inputs["Z"] as FloatInHook).GetValue();
-            // The first argument of the Vector4 constructor is x, so W lands in x, X in y, Y in z
-            // and Z in w.
-            return new Vector4(W, X, Y, Z);
+            return new Vector4(X, Y, Z, W);
 		}
 
 		// Logs an error and returns 0 when no vector4 input is connected. The other three

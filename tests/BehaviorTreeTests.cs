@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using PathologicalGames;
 using UnityEngine;
 using Xunit;
@@ -241,5 +242,34 @@ public class BehaviorTreeTests : PlayerTest
 		Assert.Equal(8, PlayerPrefs.GetInt("scoreExb"));
 		Frames(20);
 		Assert.Equal(new Vector3(0, 10, 0), ball.transform.position);
+	}
+
+	[Fact]
+	public void ValuesMathSplittersLerpsAndLookupsComputeAndPush()
+	{
+		var diffuse = Shader.Find("Diffuse");
+		var beep = new AudioClip { name = "beep", length = 1f };
+		var notes = Resources.Load<TextAsset>("BehaviorTrees/Load");
+		BehaviorTree tree = null;
+		string[] lines = Log(() => { tree = Tree("Logic2", ("shader", diffuse), ("sound", beep), ("notes", notes)); Frames(1); }).Split('\n').Select(l => l.Trim()).ToArray();
+		Transform experience = tree.transform.parent;
+		experience.localPosition = new Vector3(1, 2, 3);
+		var sign = new GameObject("Sign");
+		sign.transform.parent = experience;
+		foreach (string name in new[] { "Item1", "Other", "Item2" }) new GameObject(name).transform.parent = experience;
+		lines = lines.Concat(Log(() => Frames(20)).Split('\n').Select(l => l.Trim())).ToArray();
+		Assert.Empty(new[] { "bool is true", "strings match", "target not vertical", "2.5", "RGBA(1.000, 0.000, 0.000, 1.000)", "RGBA(255, 0, 0, 255)",
+			"(3.0, 4.0)", "(1.0, 2.0, 3.0, 4.0)", DateTime.Now.Year.ToString(), "hi there", "90", "3.5", "(1.0, 1.0, 0.0)", "(6.0, 8.0)",
+			"(0.5, 1.0, 1.5, 2.0)", "4", "(2.0, 2.5, 4.0, 7.0)", "(1.0, 2.0, 3.0)" }.Except(lines));
+		Assert.Single(lines, "step one");
+		Assert.Single(lines, "step two");
+		Assert.Equal(7f, ((FloatValueNode)tree.data.FindNode("flerpOut")).value);
+		Assert.Equal(new Vector2(3, 4), ((Vector2ValueNode)tree.data.FindNode("v2lerpOut")).value);
+		Assert.Equal(new Vector4(1, 2, 3, 4), ((Vector4ValueNode)tree.data.FindNode("v4lerpOut")).value);
+		Assert.Same(diffuse, ((ShaderOutHook)tree.data.FindNode("shader").outputs["Shader"]).GetValue());
+		Assert.Same(beep, ((AudioClipOutHook)tree.data.FindNode("sound").outputs["aud"]).GetAudioClip());
+		Assert.Same(notes, ((TextAssetOutHook)tree.data.FindNode("notes").outputs["text"]).GetTextAsset());
+		Assert.False(sign.activeSelf);
+		Assert.Equal(new[] { "Item1", "Item2" }, ((ObjectListOutHook)tree.data.FindNode("byPrefix").outputs["objectList"]).GetObjectList().Select(o => o.name));
 	}
 }
