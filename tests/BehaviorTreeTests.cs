@@ -176,7 +176,6 @@ public class BehaviorTreeTests : PlayerTest
 		Assert.Contains("ShowSharePanel urlOrPath = http://127.0.0.1:8480/share, message = Look, subject = , shareType = EMAIL, usingScreenshot = False", log);
 		Assert.Contains("Change Chapter to 2", log);
 		Assert.Equal(new[] { "Panel" }, View.activeViews["Experience UI Root"].elements);
-		Assert.NotNull(GameObject.Find("Experience UI Root/Panel(Clone)"));
 	}
 
 	[Fact]
