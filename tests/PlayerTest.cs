@@ -10,10 +10,16 @@ using Xunit;
 // The engine stand-in is one process-wide player: each test starts it afresh on its own data folder.
 public abstract class PlayerTest : IDisposable
 {
-	protected readonly string DataFolder = Path.Combine(Path.GetTempPath(), "arclient-tests", Guid.NewGuid().ToString("N"));
+	static readonly string Root = Path.Combine(Path.GetTempPath(), "arclient-tests");
+	protected readonly string DataFolder = Path.Combine(Root, Guid.NewGuid().ToString("N"));
 
 	// Requests to outside hosts (the weather lookups) go through the server stand-in as HTTP proxy; local ones go direct.
-	static PlayerTest() { Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + Server.Program.DefaultPort); }
+	static PlayerTest()
+	{
+		Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + Server.Program.DefaultPort);
+		Environment.SetEnvironmentVariable("NO_PROXY", "127.0.0.1,localhost");
+		try { Directory.Delete(Root, true); } catch (IOException) { }
+	}
 
 	protected PlayerTest()
 	{
@@ -67,10 +73,11 @@ public abstract class PlayerTest : IDisposable
 		return ApplicationManager.Instance;
 	}
 
+	// The data folder stays: downloads of this test's app may still land in it after the test (the run's folders are
+	// cleared at the start of the next run).
 	public virtual void Dispose()
 	{
 		Player.Quit();
-		try { Directory.Delete(DataFolder, true); } catch (IOException) { }
 	}
 }
 
