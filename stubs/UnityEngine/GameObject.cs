@@ -65,12 +65,20 @@ namespace UnityEngine
 		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+		[ThreadStatic] static HashSet<Type> requiring;
 		public Component AddComponent(Type componentType)
 		{
 			if (componentType == typeof(Transform)) return transformValue;
-			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-					if (t != null && GetComponent(t) == null) AddComponent(t);
+			// Two types that require each other are added once each (the one being added counts as there).
+			requiring ??= new HashSet<Type>();
+			bool outer = requiring.Add(componentType);
+			try
+			{
+				foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+					foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+						if (t != null && GetComponent(t) == null && !requiring.Contains(t)) AddComponent(t);
+			}
+			finally { if (outer) requiring.Remove(componentType); }
 			var c = (Component)Activator.CreateInstance(componentType, true);
 			AttachComponent(c);
 			Player.ComponentAdded(c);

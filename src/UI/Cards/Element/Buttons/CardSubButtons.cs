@@ -374,7 +374,7 @@ namespace UI.Cards.Element.Buttons
 
         private void SetLabel(int buttonIt, int index, String text) {
             GameObject obj = buttons[buttonIt][index].gameObject;
-            UILabel label = obj.transform.GetComponentInChildren<UILabel>();
+            UILabel label = obj.transform.GetComponentInChildren<UILabel>(true);
             label.text = text;
         }
 
