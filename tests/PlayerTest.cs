@@ -14,6 +14,12 @@ public abstract class PlayerTest : IDisposable
 
 	protected PlayerTest()
 	{
+		Launch();
+	}
+
+	// A new launch of the app on the test's data folder (after Player.Quit for a restart).
+	protected void Launch()
+	{
 		Player.Init(AppContext.BaseDirectory, DataFolder);
 		// Each test is a new launch: the app's statics outlive a quit (they last the process in Unity).
 		const BindingFlags S = BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
@@ -25,6 +31,7 @@ public abstract class PlayerTest : IDisposable
 		typeof(InputController).GetField("disallow_count", S).SetValue(null, 0);
 		typeof(UIManager).Assembly.GetType("Scheduler").GetField("killed", S).SetValue(null, false);
 		View.activeViews.Clear();
+		typeof(UI.Cards.Element.Header.ThumbnailManager).GetField("applicationHasStartedQuitting", S).SetValue(null, false);
 	}
 
 	protected static void Frames(int count, float deltaTime = 1f / 30f)
