@@ -23,6 +23,12 @@ public abstract class PlayerTest : IDisposable
 
 	protected PlayerTest()
 	{
+		Launch();
+	}
+
+	// A new launch of the app on the test's data folder (after Player.Quit for a restart).
+	protected void Launch()
+	{
 		Player.Init(AppContext.BaseDirectory, DataFolder);
 		// Each test is a new launch: the app's statics outlive a quit (they last the process in Unity).
 		const BindingFlags S = BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
@@ -41,6 +47,7 @@ public abstract class PlayerTest : IDisposable
 			FieldInfo field = typeof(ApplicationManager).GetField(name, S);
 			field.SetValue(null, name == "doOnApplicationPause" ? (Action<bool>)(p => { }) : (object)(Action)(() => { }));
 		}
+		typeof(UI.Cards.Element.Header.ThumbnailManager).GetField("applicationHasStartedQuitting", S).SetValue(null, false);
 	}
 
 	protected static void Frames(int count, float deltaTime = 1f / 30f)
