@@ -194,7 +194,7 @@ public class DownloadCacheTests : PlayerTest
 		Assert.Equal("Card seven", Get<CardBase>(cb => IOManager.DownloadCard(7, cb)).Title);
 		CardBase[] stream = Get<CardBase[]>(cb => IOManager.GetCardStream(cb, 2));
 		Assert.Equal(2, stream.Length);
-		Assert.IsType<OfferCard>(stream[1]);
+		Assert.IsType<ARCard>(stream[1]);
 		Configuration config = Get<Configuration>(cb => IOManager.DownloadConfiguration(cb));
 		Assert.Equal(ApplicationManager.ApplicationState.Menu, config.defaultState);
 
