@@ -64,6 +64,10 @@ static class Program
 				// An NGUI object of that name is clicked through the UI camera; otherwise a GUI button with that text.
 				if (!UICamera.Click(arg)) Player.ClickButton(arg);
 				break;
+			case "type":
+				// The text goes to the GUI's first text field in the coming frame; lines given together go to the next fields.
+				Player.Type(arg);
+				break;
 			case "found":
 			case "lost":
 				if (!Vuforia.VuforiaHost.SetFound(arg, words[0] == "found")) Console.WriteLine("host: no trackable " + arg);

@@ -1710,7 +1710,7 @@ public class DebugMenu
 
 	public void CreateAnalyticsImplementation2()
 	{
-		Utilities.Log.Debug("Analytics Manager: Creating Analytics Implementation 1");
+		Utilities.Log.Debug("Analytics Manager: Creating Analytics Implementation 2");
 
 		AnalyticsDebugImplementation debugImplementation = new AnalyticsDebugImplementation(AnalyticInterface.ApplicationAnalytics | AnalyticInterface.ExperienceAnalytics);
 		ApplicationManager.Instance.AnalyticsManager.AddImplementation(debugImplementation);
