@@ -173,7 +173,8 @@ namespace UnityEngine
 		{
 			string key = content?.Key ?? "";
 			Record(kind, key);
-			if (!enabled || !clickedThisFrame.Remove(key)) return false;
+			// The host names a button by its text without the blanks around it (its lines are trimmed).
+			if (!enabled || !(clickedThisFrame.Remove(key) || clickedThisFrame.Remove(key.Trim()))) return false;
 			changed = true;
 			return true;
 		}
