@@ -3,3 +3,4 @@ using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("Plugins")]
 [assembly: InternalsVisibleTo("host")]
+[assembly: InternalsVisibleTo("tests")]
