@@ -18,8 +18,11 @@ public class DebugMenuTests : PlayerTest
 	{
 		synced = TextWriter.Synchronized(output);
 		Console.SetOut(synced);
-		// The views of an earlier test's scene are gone with it.
+		// The views of an earlier test's scene are gone with it, and its main-thread queue too: the queue is made again on
+		// this test's thread, as the app's first use on the main thread makes it.
 		View.activeViews.Clear();
+		Loom.ShutDown();
+		_ = Loom.Current;
 	}
 
 	public override void Dispose()
@@ -262,5 +265,10 @@ public class DebugMenuTests : PlayerTest
 		Assert.False(BehaviorController.Alive);
 		Click("Behaviors: Enable");
 		Assert.True(BehaviorController.Alive);
+
+		// The UI manager rebuilt by a reload takes the menu's remaining views with the old one.
+		Click("Display Configuration Menu");
+		Click("Reload Current Configuration");
+		Assert.True(FramesUntil(() => Count("NativeWebViewEditor: destroy web view") == 2));
 	}
 }
