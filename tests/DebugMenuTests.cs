@@ -136,7 +136,7 @@ public class DebugMenuTests : PlayerTest
 		Frames(1);
 		Click("Submit");
 		Assert.Contains("[Button] Display Functional Test Menu", Drawn);
-		app.AnalyticsManager.ForceEventFlush();
+		Assert.True(FramesUntil(() => { app.AnalyticsManager.ForceEventFlush(); return Log.Contains("Firing Event: debug_identify;"); }));
 		Assert.Matches("Firing Event: debug_identify;.*device_name, \"dev1\"; device_department, \"qa\"", Log);
 	}
 
@@ -188,11 +188,11 @@ public class DebugMenuTests : PlayerTest
 		// The configuration's implementation takes every kind; 1 takes experience and error events, 2 app and experience events.
 		Click("Create Analytics Implementation: 1", "Create Analytics Implementation: 2");
 		Click("Fire Analytic: Single");
-		app.AnalyticsManager.ForceEventFlush();
+		Assert.True(FramesUntil(() => { app.AnalyticsManager.ForceEventFlush(); return Count("Firing Event: menu_button_pressed;") >= 2; }));
 		Assert.Equal(2, Count("Firing Event: menu_button_pressed;"));
 
 		Click("Fire Analytic: Multiple");
-		app.AnalyticsManager.ForceEventFlush();
+		Assert.True(FramesUntil(() => { app.AnalyticsManager.ForceEventFlush(); return Count("Firing Event: error;") >= 2; }));
 		Assert.Equal(4, Count("Firing Event: menu_button_pressed;"));
 		Assert.Equal(1, Count("Firing Event: target_acquired;"));
 		Assert.Equal(3, Count("Firing Event: experience_started;"));
