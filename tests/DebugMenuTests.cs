@@ -18,9 +18,8 @@ public class DebugMenuTests : PlayerTest
 	{
 		synced = TextWriter.Synchronized(output);
 		Console.SetOut(synced);
-		// The views of an earlier test's scene are gone with it, and its main-thread queue too: the queue is made again on
-		// this test's thread, as the app's first use on the main thread makes it.
-		View.activeViews.Clear();
+		// The main-thread queue of an earlier test's app is gone with its scene: it is made again on this test's thread, as
+		// the app's first use on the main thread makes it.
 		Loom.ShutDown();
 		_ = Loom.Current;
 	}
@@ -28,7 +27,6 @@ public class DebugMenuTests : PlayerTest
 	public override void Dispose()
 	{
 		base.Dispose();
-		View.activeViews.Clear();
 		Console.SetOut(console);
 	}
 
@@ -191,12 +189,14 @@ public class DebugMenuTests : PlayerTest
 		Assert.True(FramesUntil(() => { app.AnalyticsManager.ForceEventFlush(); return Count("Firing Event: menu_button_pressed;") >= 2; }));
 		Assert.Equal(2, Count("Firing Event: menu_button_pressed;"));
 
+		// The app's own errors go out too: the menu's error event is counted on top of them.
+		int errors = Count("Firing Event: error;");
 		Click("Fire Analytic: Multiple");
-		Assert.True(FramesUntil(() => { app.AnalyticsManager.ForceEventFlush(); return Count("Firing Event: error;") >= 2; }));
+		Assert.True(FramesUntil(() => { app.AnalyticsManager.ForceEventFlush(); return Count("Firing Event: experience_ended;") >= 3; }));
 		Assert.Equal(4, Count("Firing Event: menu_button_pressed;"));
 		Assert.Equal(1, Count("Firing Event: target_acquired;"));
 		Assert.Equal(3, Count("Firing Event: experience_started;"));
-		Assert.Equal(2, Count("Firing Event: error;"));
+		Assert.Equal(errors + 2, Count("Firing Event: error;"));
 	}
 
 	[Fact]
