@@ -20,6 +20,8 @@ namespace UnityEngine
 		public static bool HasQuit { get; private set; }
 		public static bool Paused { get; private set; }
 
+		static bool threadExceptionsLogged;
+
 		// Sets the folders: the project (dataPath, streamingAssetsPath) and the data (persistentDataPath, temporaryCachePath).
 		public static void Init(string projectFolder, string dataFolder)
 		{
@@ -42,6 +44,13 @@ namespace UnityEngine
 			Directory.CreateDirectory(Application.temporaryCachePath);
 			Resources.Root = Path.Combine(projectFolder, "Resources");
 			PlayerPrefs.Load(Path.Combine(dataFolder, "PlayerPrefs.json"));
+			// As in Unity, an exception that escapes a worker or pool thread is logged and ends only that work.
+			if (!threadExceptionsLogged)
+			{
+				threadExceptionsLogged = true;
+				try { System.Runtime.ExceptionServices.ExceptionHandling.SetUnhandledExceptionHandler(e => { Debug.LogException(e); return true; }); }
+				catch (InvalidOperationException) { }
+			}
 		}
 
 		// Runs one frame of the player loop.
