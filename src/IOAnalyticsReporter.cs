@@ -23,8 +23,6 @@ public class IOAnalyticsReporter : IAnalyticsReporter
 		this.filePath = System.IO.Path.Combine( Utilities.DeviceData.ApplicationCachePath, filename );
 		this.serializationHandler = serializationHandler;
 		this.enqueueEvents = enqueueEvents;
-		// Flush leftover analytics
-		Flush();
 	}
 
 	public void RegisterEnqueueMethods( System.Action<AnalyticEvent> enqueueEvent, System.Action<AnalyticEvent[]> enqueueEvents, System.Action forceFlush )
