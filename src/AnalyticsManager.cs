@@ -13,6 +13,7 @@ public class AnalyticsManager : IAnalyticsManager
 {
 	private readonly List<IAnalyticsImplementation> implementations = new List<IAnalyticsImplementation>();
 	private readonly List<IAnalyticsReporter> reporters = new List<IAnalyticsReporter>();
+	private readonly List<AnalyticEvent> waitingEvents = new List<AnalyticEvent>();
 	private readonly object listsLock = new object();
 	private readonly object timerLock = new object();
 	private Timer flushTimer;
@@ -126,7 +127,7 @@ public class AnalyticsManager : IAnalyticsManager
 	/// <summary>
 	/// Each implementation gets its own copy of the event data, because an implementation may change
 	/// it (Mixpanel adds its token) and must not change what the others send. An event arriving
-	/// while there are no implementations is dropped.
+	/// while there are no implementations (before the configuration) waits for them.
 	/// </summary>
 	public void EnqueueEvent(AnalyticEvent analyticEvent)
 	{
@@ -136,18 +137,7 @@ public class AnalyticsManager : IAnalyticsManager
 			return;
 		}
 
-		IAnalyticsImplementation[] targets = GetImplementations();
-
-		if (targets.Length == 0)
-		{
-			Utilities.Log.Verbose("Analytics Manager: Enqueue Event: No implementation for " + analyticEvent.name);
-			return;
-		}
-
-		foreach (IAnalyticsImplementation implementation in targets)
-		{
-			implementation.AddEvent(new AnalyticEvent(analyticEvent.name, new Dictionary<string, object>(analyticEvent.data), analyticEvent.membership));
-		}
+		HandOutEvents(analyticEvent);
 	}
 
 	public void EnqueueEvents(AnalyticEvent[] analyticEvents)
@@ -195,6 +185,8 @@ public class AnalyticsManager : IAnalyticsManager
 	/// </summary>
 	private void FireEvents()
 	{
+		HandOutEvents(null);
+
 		foreach (IAnalyticsImplementation implementation in GetImplementations())
 		{
 			try
@@ -204,6 +196,39 @@ public class AnalyticsManager : IAnalyticsManager
 			catch (Exception e)
 			{
 				ErrorSystem.RaiseSoftError(new Exception("Analytics Manager: Fire Events: " + implementation.GetType().Name + " failed: " + e.Message, e));
+			}
+		}
+	}
+
+	// The waiting events, then the new one, to every implementation; with none they all wait.
+	private void HandOutEvents(AnalyticEvent newEvent)
+	{
+		IAnalyticsImplementation[] targets;
+		AnalyticEvent[] events;
+
+		lock (listsLock)
+		{
+			if (newEvent != null)
+			{
+				waitingEvents.Add(newEvent);
+			}
+
+			targets = implementations.ToArray();
+
+			if (targets.Length == 0)
+			{
+				return;
+			}
+
+			events = waitingEvents.ToArray();
+			waitingEvents.Clear();
+		}
+
+		foreach (AnalyticEvent analyticEvent in events)
+		{
+			foreach (IAnalyticsImplementation implementation in targets)
+			{
+				implementation.AddEvent(new AnalyticEvent(analyticEvent.name, new Dictionary<string, object>(analyticEvent.data), analyticEvent.membership));
 			}
 		}
 	}
