@@ -32,6 +32,7 @@ public class AnalyticsReporter : IAnalyticsApp, IAnalyticsAudio, IAnalyticsError
     private readonly object incompleteEventsLock = new object();
     private readonly Queue<AnalyticEvent> incompleteEvents = new Queue<AnalyticEvent>();
     private Thread queueThread;
+    private bool flushAfterQueue;
     #endregion
 
     #region Constructor/Deconstructor
@@ -209,7 +210,16 @@ public class AnalyticsReporter : IAnalyticsApp, IAnalyticsAudio, IAnalyticsError
         }
     }
 
+    /// <summary>
+    /// While events are still being completed, the flush waits until they are enqueued.
+    /// </summary>
     protected void ForceFlush() {
+        lock (incompleteEventsLock) {
+            if (queueThread != null) {
+                flushAfterQueue = true;
+                return;
+            }
+        }
         forceFlush();
     }
 
@@ -268,7 +278,8 @@ public class AnalyticsReporter : IAnalyticsApp, IAnalyticsAudio, IAnalyticsError
                 enqueueEvent(analytic);
             }
 
-            if (force) {
+            if (force || flushAfterQueue) {
+                flushAfterQueue = false;
                 forceFlush();
             }
 
