@@ -15,9 +15,10 @@ static class Program
 	static int Main(string[] args)
 	{
 		string dataFolder = args.Length > 0 ? args[0] : Path.Combine(Environment.CurrentDirectory, "data");
-		// The server stand-in answers the outside hosts the app names (the IP check) as HTTP proxy.
-		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("HTTP_PROXY")))
-			Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:8480");
+		// The server stand-in is the proxy: it answers the outside hosts the app names (the IP check) and refuses https.
+		foreach (string proxy in new[] { "HTTP_PROXY", "HTTPS_PROXY" })
+			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable(proxy)))
+				Environment.SetEnvironmentVariable(proxy, "http://127.0.0.1:8480");
 		Player.Init(AppContext.BaseDirectory, dataFolder);
 		StartupScene.Load();
 
