@@ -11,6 +11,14 @@ public abstract class PlayerTest : IDisposable
 {
 	protected readonly string DataFolder = Path.Combine(Path.GetTempPath(), "arclient-tests", Guid.NewGuid().ToString("N"));
 
+	// As the host's start: the server stand-in is the proxy that answers the outside hosts (the IP check).
+	static PlayerTest()
+	{
+		foreach (string proxy in new[] { "HTTP_PROXY", "HTTPS_PROXY" })
+			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable(proxy)))
+				Environment.SetEnvironmentVariable(proxy, "http://127.0.0.1:" + Server.Program.DefaultPort);
+	}
+
 	protected PlayerTest()
 	{
 		Player.Init(AppContext.BaseDirectory, DataFolder);
@@ -36,6 +44,11 @@ public abstract class PlayerTest : IDisposable
 	// The app's scene as the host builds it, then frames until the start-up reached its default state.
 	protected static ApplicationManager StartApp()
 	{
+		// Unity starts each run on fresh statics: an earlier run here left its views, its Loom (which a pool thread of
+		// that run may have remade off the scene) and, by its quit, view loading off.
+		View.activeViews.Clear();
+		Loom.ShutDown();
+		typeof(ViewElementLoadingStatus).GetProperty("Disabled").SetValue(null, false);
 		StartupScene.Load();
 		FramesUntil(() => ApplicationManager.Instance != null && ApplicationManager.Instance.State != ApplicationManager.ApplicationState.None
 			&& ApplicationManager.Instance.State != ApplicationManager.ApplicationState.StartUp);
