@@ -36,11 +36,9 @@ namespace UnityEngine
 
 	public struct Resolution
 	{
-		// Unity's fields behind the properties, which the app's JSON writes.
-		int m_Width, m_Height, m_RefreshRate;
-		public int width { get { return m_Width; } set { m_Width = value; } }
-		public int height { get { return m_Height; } set { m_Height = value; } }
-		public int refreshRate { get { return m_RefreshRate; } set { m_RefreshRate = value; } }
+		public int width { get; set; }
+		public int height { get; set; }
+		public int refreshRate { get; set; }
 		public override string ToString() { return string.Format("{0} x {1} @ {2}Hz", width, height, refreshRate); }
 	}
 
