@@ -13,10 +13,12 @@ public abstract class PlayerTest : IDisposable
 	static readonly string Root = Path.Combine(Path.GetTempPath(), "arclient-tests");
 	protected readonly string DataFolder = Path.Combine(Root, Guid.NewGuid().ToString("N"));
 
-	// Requests to outside hosts (the weather lookups) go through the server stand-in as HTTP proxy; local ones go direct.
+	// As the host's start: the server stand-in is the proxy that answers the outside hosts (the IP check, the weather
+	// lookups); local addresses go direct.
 	static PlayerTest()
 	{
-		Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + Server.Program.DefaultPort);
+		foreach (string proxy in new[] { "HTTP_PROXY", "HTTPS_PROXY" })
+			Environment.SetEnvironmentVariable(proxy, "http://127.0.0.1:" + Server.Program.DefaultPort);
 		Environment.SetEnvironmentVariable("NO_PROXY", "127.0.0.1,localhost");
 		try { Directory.Delete(Root, true); } catch (IOException) { }
 	}
