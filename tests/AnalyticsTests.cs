@@ -38,6 +38,7 @@ public class AnalyticsTests : PlayerTest
 		LocationProvider.ResetLocationProvider();
 		ApplicationManager app = StartApp();
 		OnlyForcedFlushes(app);
+		LocationProvider.AllowGPS = true;
 		Assert.True(FramesUntil(() => LocationProvider.Coordinates.acquired));
 
 		Core.UrlVisitedEvent("http://example.test/", "", "", "", "");
