@@ -23,11 +23,13 @@ public class VideoExperienceFactory : MediaExperienceFactory
         this.chromaSettings = chromaSettings;
         this.borderSettings = borderSettings;
 
-        // This must run before CreateVideoPlayer, which hands mKeyFrameTexture to the mesh. A null
-        // texture at that point means no keyframe part.
+        // CreateVideoPlayer hands mKeyFrameTexture to the mesh, so it runs once the keyframe is made: a
+        // downloaded keyframe is read in the background, and its texture then creates the player.
+        // A null texture means no keyframe part.
         GenerateKeyFrameTexture();
 
-        CreateVideoPlayer();
+        if (string.IsNullOrEmpty(startOptions.keyframeURL))
+            CreateVideoPlayer();
     }
 
     public static void CreateExperience(Transform parent, Vector2 targetSize, string videoURL, Vector4 region, VideoExperience.ChromaSettings chromaSettings, VideoExperience.BorderSettings borderSettings, StartOptions startOptions, TouchOptions touchOption, EndOptions endOptions, Action<GameObject> callback)
@@ -73,6 +75,8 @@ public class VideoExperienceFactory : MediaExperienceFactory
         texture.Apply();
 
         mKeyFrameTexture = texture;
+        if (!string.IsNullOrEmpty(startOptions.keyframeURL))
+            CreateVideoPlayer();
     }
 
     private void CreateVideoPlayer()

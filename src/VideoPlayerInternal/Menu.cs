@@ -268,12 +268,6 @@ namespace VideoPlayerInternal
 			// so a repeated event does nothing.
 			button.Activated += () =>
 				{
-					if (Application.isEditor)
-					{
-						Utilities.Log.Debug(typeof(Menu).FullName + ": " + "LoadTouchPlayPause: Cannot play videos in editor");
-						return;
-					}
-
 					if (media.GetState() != AVideoPlayerHelper.MediaState.PLAYING)
 					{
 						media.Play(false);

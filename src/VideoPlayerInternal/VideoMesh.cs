@@ -75,55 +75,57 @@ namespace VideoPlayerInternal
                 submeshAmount += 1;
 
             this.mesh.subMeshCount = submeshAmount;
-            renderer.materials = new Material[submeshAmount];
+            // Renderer.materials hands out a copy: the parts are filled in here and set on the renderer at once.
+            Material[] materials = new Material[submeshAmount];
 
             int index = 0;
             // Only a positive threshold selects the chroma key shader. Otherwise the video uses
             // the plain alpha shader with no keying.
             if (threshold > 0.0f)
             {
-                  renderer.materials[index] = new Material(SHADERS[(int)Part.Video]);
-                renderer.materials[index].shader = SHADERS[(int)Part.Video];
-                renderer.materials[index].SetColor("_ChromaKey", chromaSettings);
-                renderer.materials[index].SetFloat("_Threshold", threshold);
-                renderer.materials[index].SetFloat("_Smoothing", smoothing);
+                  materials[index] = new Material(SHADERS[(int)Part.Video]);
+                materials[index].shader = SHADERS[(int)Part.Video];
+                materials[index].SetColor("_ChromaKey", chromaSettings);
+                materials[index].SetFloat("_Threshold", threshold);
+                materials[index].SetFloat("_Smoothing", smoothing);
             }
             else
             {
-                renderer.materials[index] = new Material(SHADERS[(int)Part.KeyFrame]);
-                renderer.materials[index].shader = SHADERS[(int)Part.KeyFrame];
+                materials[index] = new Material(SHADERS[(int)Part.KeyFrame]);
+                materials[index].shader = SHADERS[(int)Part.KeyFrame];
             }
 
             // The video starts fully transparent, while the keyframe, if any, starts opaque and
             // shows in its place.
-            renderer.materials[index].SetFloat("_Alpha", 0.0f);
-            renderer.materials[index].name = Part.Video.ToString();
+            materials[index].SetFloat("_Alpha", 0.0f);
+            materials[index].name = Part.Video.ToString();
             index++;
 
             if (keyframe)
             {
-                renderer.materials[index] = new Material(SHADERS[(int)Part.KeyFrame]);
-                renderer.materials[index].shader = SHADERS[(int)Part.KeyFrame];
-                renderer.materials[index].name = Part.KeyFrame.ToString();
-                renderer.materials[index].SetTexture("_MainTex", keyFrameTexture);
-                renderer.materials[index].SetFloat("_Alpha", 1.0f);
+                materials[index] = new Material(SHADERS[(int)Part.KeyFrame]);
+                materials[index].shader = SHADERS[(int)Part.KeyFrame];
+                materials[index].name = Part.KeyFrame.ToString();
+                materials[index].SetTexture("_MainTex", keyFrameTexture);
+                materials[index].SetFloat("_Alpha", 1.0f);
                 index++;
             }
 
             if (border)
             {
-                renderer.materials[index] = new Material(SHADERS[(int)Part.Border]);
-                renderer.materials[index].shader = SHADERS[(int)Part.Border];
+                materials[index] = new Material(SHADERS[(int)Part.Border]);
+                materials[index].shader = SHADERS[(int)Part.Border];
 
                 Texture2D texture = new Texture2D(2, 2, TextureFormat.RGBA32, true);
                 texture.SetPixels32(DEFAULT_BORDER_COLORS);
                 texture.Apply();
 
-                renderer.materials[index].SetTexture("_MainTex", texture);
-                renderer.materials[index].SetColor("_Color", borderColor);
-                renderer.materials[index].name = Part.Border.ToString();
+                materials[index].SetTexture("_MainTex", texture);
+                materials[index].SetColor("_Color", borderColor);
+                materials[index].name = Part.Border.ToString();
                 index++;
             }
+            renderer.materials = materials;
 
             Generate();
         }

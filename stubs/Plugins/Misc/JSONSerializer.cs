@@ -52,6 +52,7 @@ namespace PathologicalGames
 			};
 			settings.Converters.Add(new StringEnumConverter());
 			settings.Converters.Add(new EngineObjectConverter());
+			settings.Converters.Add(new RegionConverter());
 			return settings;
 		}
 
@@ -221,6 +222,24 @@ namespace PathologicalGames
 		{
 			string n = a.GetName().Name;
 			return n == "mscorlib" || n == "netstandard" || n.StartsWith("System", StringComparison.Ordinal) || n.StartsWith("Microsoft", StringComparison.Ordinal) || n.StartsWith("Newtonsoft", StringComparison.Ordinal);
+		}
+	}
+
+	// A Vector4 read from a region {x, y, w, h} (width and height of a part of a target) is (x, y, w, h) in x, y, z, w; one
+	// written by its fields (x, y, z, w) reads back as written.
+	sealed class RegionConverter : JsonConverter
+	{
+		public override bool CanWrite { get { return false; } }
+		public override bool CanConvert(Type objectType) { return objectType == typeof(UnityEngine.Vector4) || objectType == typeof(UnityEngine.Vector4?); }
+
+		public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) { throw new NotSupportedException(); }
+
+		public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+		{
+			if (reader.TokenType == JsonToken.Null) return objectType == typeof(UnityEngine.Vector4) ? (object)default(UnityEngine.Vector4) : null;
+			JObject o = JObject.Load(reader);
+			float F(string name) { return o[name] != null ? (float)o[name] : 0f; }
+			return o["h"] != null ? new UnityEngine.Vector4(F("x"), F("y"), F("w"), F("h")) : new UnityEngine.Vector4(F("x"), F("y"), F("z"), F("w"));
 		}
 	}
 
