@@ -124,7 +124,8 @@ public class ExperienceTests : PlayerTest
 		Assert.False(GameObject.Find("Menu Replay").GetComponent<VideoPlayerInternal.MenuButton>().enabled);
 		Assert.True(FramesUntil(() => player.GetState() == AVideoPlayerHelper.MediaState.REACHED_END, 200));
 		Assert.True(Logged("video_played"));
-		Assert.Contains("ReachedEnd", log.ToString());
+		Assert.Contains("reason_stopped, \"ReachedEnd\"", log.ToString());
+		Assert.Contains("pause_count, 1", log.ToString());
 		Frames(2);
 		Assert.True(GameObject.Find("Menu Replay").GetComponent<VideoPlayerInternal.MenuButton>().enabled);
 		Assert.True(UICamera.Click("Menu Replay"));
@@ -233,5 +234,24 @@ public class ExperienceTests : PlayerTest
 		Assert.True(handler.CanGoBack());
 		handler.Back();
 		Assert.True(FramesUntil(() => Shown("bundle"), 600));
+	}
+
+	[Fact]
+	public void VideoPausesWhileItsTargetIsLostAndCountsTheLoss()
+	{
+		Found();
+		Chapter(1, "video");
+		GameObject video = Created("video");
+		MediaPlayer player = Media(video);
+		Assert.True(FramesUntil(() => video.GetComponent<Renderer>().materials[0].GetFloat("_Alpha") == 1f));
+
+		target.Deactivate();
+		Frames(3);
+		Assert.Equal(AVideoPlayerHelper.MediaState.PAUSED, player.GetState());
+		target.Activate(null);
+		Assert.True(FramesUntil(() => player.GetState() == AVideoPlayerHelper.MediaState.PLAYING, 10));
+		Assert.True(Logged("video_played"));
+		Assert.Contains("target_loss_count, 1", log.ToString());
+		Assert.Contains("pause_count, 0", log.ToString());
 	}
 }
