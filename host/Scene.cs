@@ -24,6 +24,11 @@ public static class StartupScene
 		objects.transform.parent = arCamera.transform;
 		Camera objectCamera = objects.AddComponent<Camera>();
 		objectCamera.cullingMask = ~((1 << LayerMask.NameToLayer("GUI")) | (1 << LayerMask.NameToLayer("Background")));
+		// Tells the app when the SDK is up (ARManager.BeginVuforiaInitialization) and keeps the background camera's
+		// projection on the AR camera's.
+		RenderCamera renderCamera = arCamera.AddComponent<RenderCamera>();
+		renderCamera.fromCam = objectCamera;
+		renderCamera.toCam = backgroundCamera;
 
 		GameObject gui = Inactive("GUI Camera");
 		gui.layer = LayerMask.NameToLayer("GUI");

@@ -101,8 +101,8 @@ public class CameraDevice_Vuforia : ICameraDevice
 		switch (crossPlatformPixelFormat)
 		{
 			case CameraPixelFormat.RGBA8888:
-				// RGBA8888 is the only accepted format and is requested from Vuforia as grayscale,
-				// so callers receive single-channel images.
+				return Image.PIXEL_FORMAT.RGBA8888;
+			case CameraPixelFormat.GRAYSCALE:
 				return Image.PIXEL_FORMAT.GRAYSCALE;
 		}
 		throw new NotImplementedException();

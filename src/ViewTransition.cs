@@ -79,8 +79,8 @@ public class ViewTransition
                             }
                         }
                     }
-                    // A name can map to null when loading failed. Its key is still recorded, so
-                    // the outro pass treats the element as kept.
+                    // A name can map to null when loading failed. Its key is still recorded; the
+                    // outro pass skips it.
                     to_view.element_instances[name] = result;
                 }
             }
@@ -123,7 +123,8 @@ public class ViewTransition
 
                 // This throws if a name in elements was never recorded in element_instances.
                 var element = from_view.element_instances[name];
-                to_outro.Add(element);
+                if (element != null)
+                    to_outro.Add(element);
             }
         }
     }

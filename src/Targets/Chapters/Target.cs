@@ -740,7 +740,7 @@ namespace Targets.Chapters
             if (effectsCallbacks != null)
                 effectsCallbacks.TargetIsDeActive(chapterData);
 
-            IEnumerable<ITransitionable> toDeactivate = null;
+            IEnumerable<ITransitionable> toDeactivate = new ITransitionable[0];
 
             string[] chapterKeys = index != INVALID_CHAPTER_INDEX ? 
                 chapterData.Chapters[index].experienceKeys : null;

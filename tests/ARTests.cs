@@ -1,0 +1,182 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// AR: scanners, targets with chapters and transitions, driven by the host's Vuforia input (found, lost, cloud, camera).
+public class ARTests : PlayerTest
+{
+	readonly StringWriter console = new StringWriter();
+	readonly TextWriter previousOut = Console.Out;
+
+	public ARTests()
+	{
+		Console.SetOut(TextWriter.Synchronized(console));
+	}
+
+	public override void Dispose()
+	{
+		Vuforia.VuforiaHost.SetCameraImage(null);
+		foreach (string name in new[] { "poster", "flyer", "magazine" }) Vuforia.VuforiaHost.SetFound(name, false);
+		// The AR manager and its scanners keep process-wide state (SDK up, cloud recognition handed to the tracker
+		// manager) that only their teardown on ReInit clears.
+		if (ApplicationManager.Instance != null) ApplicationManager.Instance.ChangeState(ApplicationManager.ApplicationState.ReInit);
+		Frames(2);
+		base.Dispose();
+		Console.SetOut(previousOut);
+	}
+
+	// The app in AR once the QCAR data set and its targets are loaded.
+	static ApplicationManager StartAR()
+	{
+		ContentServer.Ensure();
+		ApplicationManager app = StartApp();
+		// The main thread's queue for the downloads' worker threads: the test runner may run this test on another
+		// thread than the one that made the last one.
+		Assert.NotNull(Loom.Current);
+		UIManager.ChangeApplicationState(ApplicationManager.ApplicationState.AR);
+		Assert.True(FramesUntil(() => TargetOf("poster") != null && TargetOf("flyer") != null && PluginFactory.TrackerManager.IsCloudRecognitionActive()));
+		return app;
+	}
+
+	static Target TargetOf(string trackable)
+	{
+		GameObject go = GameObject.Find(trackable);
+		CoreTrackableEventHandler handler = go != null ? go.GetComponent<CoreTrackableEventHandler>() : null;
+		return handler == null ? null : (Target)typeof(CoreTrackableEventHandler).GetField("target", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(handler);
+	}
+
+	static bool Shown(Target target, string experience)
+	{
+		GameObject go = target.Experiences[experience].transitionGameObject;
+		return go != null && go.activeInHierarchy;
+	}
+
+	static bool Found(string trackable, Target target, string experience)
+	{
+		Vuforia.VuforiaHost.SetFound(trackable, true);
+		return FramesUntil(() => Shown(target, experience));
+	}
+
+	[Fact]
+	public void ARStateStartsAndStopsCamerasTrackersAndCloudRecognition()
+	{
+		StartAR();
+		Assert.True(ApplicationManager.ObjectCamera.enabled);
+		Assert.Equal(1 << LayerMask.NameToLayer(GlobalDataKeys.Layers.BACKGROUND_CAMERA_LAYER), ApplicationManager.BackgroundCamera.cullingMask);
+		Assert.True(PluginFactory.TrackerManager.IsImageTrackerActive());
+		Target poster = TargetOf("poster");
+		Assert.True(Found("poster", poster, "cube"));
+
+		UIManager.ChangeApplicationState(ApplicationManager.ApplicationState.Menu);
+		Frames(2);
+		Assert.False(ApplicationManager.ObjectCamera.enabled);
+		Assert.Equal(0, ApplicationManager.BackgroundCamera.cullingMask);
+		Assert.False(PluginFactory.TrackerManager.IsImageTrackerActive());
+		Assert.False(PluginFactory.TrackerManager.IsCloudRecognitionActive());
+		Assert.Equal(Targets.TrackingStatus.Untracked, poster.CurrentTrackingStatus);
+	}
+
+	[Fact]
+	public void ImageTargetFoundLostFoundAgainAndTheCacheEvictsTheOldTarget()
+	{
+		StartAR();
+		Target poster = TargetOf("poster");
+		Assert.True(Found("poster", poster, "cube"));
+		Assert.Equal(Targets.TrackingStatus.Tracking, poster.CurrentTrackingStatus);
+		Assert.False(PluginFactory.TrackerManager.IsCloudRecognitionActive());
+
+		Vuforia.VuforiaHost.SetFound("poster", false);
+		Assert.True(FramesUntil(() => !Shown(poster, "cube")));
+		Assert.Equal(Targets.TrackingStatus.Untracked, poster.CurrentTrackingStatus);
+		Assert.True(PluginFactory.TrackerManager.IsCloudRecognitionActive());
+
+		Assert.True(Found("poster", poster, "cube"));
+		Assert.False(poster.CanGoBack());
+		Vuforia.VuforiaHost.SetFound("poster", false);
+		Frames(2);
+
+		// The cache holds one target: finding the flyer disposes the untracked poster.
+		Target flyer = TargetOf("flyer");
+		Vuforia.VuforiaHost.SetFound("flyer", true);
+		Assert.True(FramesUntil(() => flyer.CurrentTrackingStatus == Targets.TrackingStatus.Tracking));
+		Assert.Equal(Targets.TrackingStatus.Unloaded, poster.CurrentTrackingStatus);
+	}
+
+	[Fact]
+	public void CloudResultCreatesATargetFromTheServersJsonAndTracksIt()
+	{
+		StartAR();
+		Assert.True(Vuforia.VuforiaHost.CloudResult("magazine", "magazine", ""));
+		Assert.True(FramesUntil(() => TargetOf("magazine") != null && TargetOf("magazine").CurrentTrackingStatus == Targets.TrackingStatus.Tracking));
+		Target magazine = TargetOf("magazine");
+		Assert.Equal(typeof(VWSTargetData), magazine.OriginType);
+		Assert.True(FramesUntil(() => Shown(magazine, "cube")));
+		Assert.False(PluginFactory.TrackerManager.IsCloudRecognitionActive());
+	}
+
+	[Fact]
+	public void QRCodeInFrontOfTheCameraOpensItsURL()
+	{
+		StartAR();
+		string picture = Path.Combine(DataFolder, "qr.png");
+		WriteQRCode("http://127.0.0.1:8480/ping.txt", picture);
+		Assert.True(Vuforia.VuforiaHost.SetCameraImage(picture));
+		Assert.True(FramesUntil(() => console.ToString().Contains("Plugin Bindings: Present Web Page: http://127.0.0.1:8480/ping.txt"), 200));
+	}
+
+	[Fact]
+	public void ChaptersChangeGoBackAndRedirectWithTheirSettings()
+	{
+		StartAR();
+		Target poster = TargetOf("poster");
+		Assert.True(Found("poster", poster, "cube"));
+		Assert.True(ApplicationManager.DefaultLight.enabled);
+
+		poster.ChangeChapterIndex(1);
+		Assert.True(FramesUntil(() => Shown(poster, "sphere") && !Shown(poster, "cube") && !ApplicationManager.DefaultLight.enabled));
+		Assert.True(poster.CanGoBack());
+
+		poster.Redirect("back://", "2");
+		Assert.True(FramesUntil(() => Shown(poster, "cube") && !Shown(poster, "sphere") && ApplicationManager.DefaultLight.enabled));
+
+		poster.Redirect("chapter://1", "1");
+		Assert.True(FramesUntil(() => Shown(poster, "sphere")));
+		poster.Redirect("127.0.0.1:8480/ping.txt", "2");
+		Assert.Contains("Plugin Bindings: Present Web Page: http://127.0.0.1:8480/ping.txt", console.ToString());
+	}
+
+	[Fact]
+	public void ARedirectExperienceMovesOnAndPersistKeepsExperiencesWhenLost()
+	{
+		StartAR();
+		Target flyer = TargetOf("flyer");
+		// Chapter 0 holds a redirect to chapter 1, whose experience flips in.
+		Assert.True(Found("flyer", flyer, "sphere"));
+		Assert.True(FramesUntil(() => !Shown(flyer, "cube") && !ApplicationManager.DefaultLight.enabled));
+
+		Target poster = TargetOf("poster");
+		Vuforia.VuforiaHost.SetFound("flyer", false);
+		Assert.True(FramesUntil(() => flyer.CurrentTrackingStatus == Targets.TrackingStatus.Untracked));
+		Assert.True(Found("poster", poster, "cube"));
+		poster.ChangeChapterIndex(1);
+		Assert.True(FramesUntil(() => Shown(poster, "sphere") && !Shown(poster, "cube")));
+		Vuforia.VuforiaHost.SetFound("poster", false);
+		Assert.True(FramesUntil(() => poster.CurrentTrackingStatus == Targets.TrackingStatus.Untracked));
+		Frames(10);
+		Assert.True(Shown(poster, "sphere"));
+	}
+
+	static void WriteQRCode(string text, string path)
+	{
+		ZXing.Common.BitMatrix matrix = new ZXing.QrCode.QRCodeWriter().encode(text, ZXing.BarcodeFormat.QR_CODE, 200, 200);
+		var texture = new Texture2D(matrix.Width, matrix.Height);
+		var pixels = new Color32[matrix.Width * matrix.Height];
+		for (int y = 0; y < matrix.Height; y++)
+			for (int x = 0; x < matrix.Width; x++)
+				pixels[y * matrix.Width + x] = matrix[x, y] ? new Color32(0, 0, 0, 255) : new Color32(255, 255, 255, 255);
+		texture.SetPixels32(pixels);
+		File.WriteAllBytes(path, texture.EncodeToPNG());
+	}
+}
