@@ -79,8 +79,8 @@ public class ViewTransition
                             }
                         }
                     }
-                    // A name can map to null when loading failed. Its key is still recorded; the
-                    // outro pass skips it.
+                    // A name can map to null when loading failed. Its key is still recorded, so
+                    // the outro pass treats the element as kept.
                     to_view.element_instances[name] = result;
                 }
             }
@@ -123,8 +123,7 @@ public class ViewTransition
 
                 // This throws if a name in elements was never recorded in element_instances.
                 var element = from_view.element_instances[name];
-                if (element != null)
-                    to_outro.Add(element);
+                to_outro.Add(element);
             }
         }
     }

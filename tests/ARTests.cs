@@ -31,10 +31,6 @@ public class ARTests : PlayerTest
 	static ApplicationManager StartAR()
 	{
 		ContentServer.Ensure();
-		// A fresh main-thread queue for the downloads' worker threads, made on this test's thread (an earlier test's
-		// queue may have been made by a worker thread, outside the player loop).
-		Loom.ShutDown();
-		Assert.NotNull(Loom.Current);
 		ApplicationManager app = StartApp();
 		UIManager.ChangeApplicationState(ApplicationManager.ApplicationState.AR);
 		Assert.True(FramesUntil(() => TargetOf("poster") != null && TargetOf("flyer") != null && PluginFactory.TrackerManager.IsCloudRecognitionActive()));

@@ -86,6 +86,8 @@ public abstract class PlayerTest : IDisposable
 	// cleared at the start of the next run).
 	public virtual void Dispose()
 	{
+		// Downloads still running (the AR data set, targets) would finish into the deleted folder.
+		IOManager.CancelDownloads();
 		Player.Quit();
 	}
 }
