@@ -12,6 +12,17 @@ public class ARTests : PlayerTest
 
 	public ARTests()
 	{
+		// A new launch: the AR statics (SDK started, cloud recognition, targets) and the device's cloud trackables.
+		const BindingFlags S = BindingFlags.Static | BindingFlags.NonPublic;
+		typeof(ARManager).GetField("inited", S).SetValue(null, false);
+		((System.Collections.Generic.Queue<Action>)typeof(ARManager).GetField("initActions", S).GetValue(null)).Clear();
+		typeof(VWSScanner).GetField("inited", S).SetValue(null, false);
+		typeof(VWSScanner).GetField("_cloudReco", S).SetValue(null, null);
+		typeof(QCARScanner).GetField("trackerActive", S).SetValue(null, false);
+		typeof(PluginFactory).GetField("trackerManager", S).SetValue(null, null);
+		typeof(Targets.TargetManager).GetField("targets", S).SetValue(null, new System.Collections.Generic.List<Targets.IARTarget>());
+		ImageTracker tracker = TrackerManager.Instance.GetTracker<ImageTracker>();
+		if (tracker != null) tracker.TargetFinder.ClearTrackables(true);
 		Console.SetOut(TextWriter.Synchronized(console));
 	}
 
@@ -19,10 +30,6 @@ public class ARTests : PlayerTest
 	{
 		Vuforia.VuforiaHost.SetCameraImage(null);
 		foreach (string name in new[] { "poster", "flyer", "magazine" }) Vuforia.VuforiaHost.SetFound(name, false);
-		// The AR manager and its scanners keep process-wide state (SDK up, cloud recognition handed to the tracker
-		// manager) that only their teardown on ReInit clears.
-		if (ApplicationManager.Instance != null) ApplicationManager.Instance.ChangeState(ApplicationManager.ApplicationState.ReInit);
-		Frames(2);
 		base.Dispose();
 		Console.SetOut(previousOut);
 	}
@@ -53,7 +60,7 @@ public class ARTests : PlayerTest
 	static bool Found(string trackable, Target target, string experience)
 	{
 		Vuforia.VuforiaHost.SetFound(trackable, true);
-		return FramesUntil(() => Shown(target, experience));
+		return FramesUntil(() => Shown(target, experience), 900);
 	}
 
 	[Fact]

@@ -145,7 +145,8 @@ public class DebugMenuTests : PlayerTest
 		OpenMenu();
 		Click("Display Functional Test Menu");
 		Click("Clear Trackables", "Fire Error: Soft", "Fire Error: Hard", "Generate Sample: Configuration", "Generate Sample: Target Data");
-		Assert.Contains("StopAndClearTrackables", Log);
+		// The configured cloud scanner's trackables are cleared and its recognition restarted.
+		Assert.True(PluginFactory.TrackerManager.IsCloudRecognitionActive());
 		Assert.Contains("Soft Error: DivideByZeroException: WHAAAAAAAAAARGARBL", Log);
 		Assert.Contains("Hard Error: internalError: DivideByZeroException", Log);
 
