@@ -86,7 +86,7 @@ public abstract class PlayerTest : IDisposable
 	// cleared at the start of the next run).
 	public virtual void Dispose()
 	{
-		// Downloads still running (the AR data set, targets) would finish into the deleted folder.
+		// Downloads still running (the AR data set, targets) must not finish into the next test's app.
 		IOManager.CancelDownloads();
 		Player.Quit();
 	}
