@@ -7,7 +7,7 @@ using Xunit;
 // AR: scanners, targets with chapters and transitions, driven by the host's Vuforia input (found, lost, cloud, camera).
 public class ARTests : PlayerTest
 {
-	readonly StringWriter console = new StringWriter();
+	readonly ConsoleLog console = new ConsoleLog();
 	readonly TextWriter previousOut = Console.Out;
 
 	public ARTests()
@@ -23,7 +23,7 @@ public class ARTests : PlayerTest
 		typeof(Targets.TargetManager).GetField("targets", S).SetValue(null, new System.Collections.Generic.List<Targets.IARTarget>());
 		ImageTracker tracker = TrackerManager.Instance.GetTracker<ImageTracker>();
 		if (tracker != null) tracker.TargetFinder.ClearTrackables(true);
-		Console.SetOut(TextWriter.Synchronized(console));
+		Console.SetOut(console.Writer);
 	}
 
 	public override void Dispose()

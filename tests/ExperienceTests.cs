@@ -9,14 +9,14 @@ using Xunit;
 // YouTube/Vimeo, slideshow); taps through the player's pointer or NGUI clicks.
 public class ExperienceTests : PlayerTest
 {
-	readonly StringWriter log = new StringWriter();
+	readonly ConsoleLog log = new ConsoleLog();
 	readonly TextWriter console = Console.Out;
 	ApplicationManager app;
 	Target target;
 
 	public ExperienceTests()
 	{
-		Console.SetOut(TextWriter.Synchronized(log));
+		Console.SetOut(log.Writer);
 	}
 
 	public override void Dispose()

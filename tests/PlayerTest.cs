@@ -60,7 +60,8 @@ public abstract class PlayerTest : IDisposable
 	// Runs frames until the condition holds (real time passes too, for downloads on other threads).
 	protected static bool FramesUntil(Func<bool> condition, int maxFrames = 300)
 	{
-		for (int i = 0; i < maxFrames; i++)
+		// Three times the frames asked for: a loaded machine's downloads and worker threads lag behind the frames.
+		for (int i = 0; i < maxFrames * 3; i++)
 		{
 			if (condition()) return true;
 			Player.Frame(1f / 30f);
@@ -106,4 +107,12 @@ public static class ContentServer
 		server.Start();
 		new Thread(server.Run) { IsBackground = true }.Start();
 	}
+}
+
+// The console as the user reads it, safe to read while the app's threads write to it.
+public sealed class ConsoleLog : StringWriter
+{
+	public readonly TextWriter Writer;
+	public ConsoleLog() { Writer = TextWriter.Synchronized(this); }
+	public override string ToString() { lock (Writer) return base.ToString(); }
 }

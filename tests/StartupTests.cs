@@ -11,12 +11,12 @@ using Xunit;
 public class StartupTests : PlayerTest
 {
 	// What the app logs (the console the user reads), kept from the test's start.
-	readonly StringWriter log = new StringWriter();
+	readonly ConsoleLog log = new ConsoleLog();
 	readonly TextWriter console = Console.Out;
 
 	public StartupTests()
 	{
-		Console.SetOut(TextWriter.Synchronized(log));
+		Console.SetOut(log.Writer);
 	}
 
 	public override void Dispose()
