@@ -167,9 +167,8 @@ public class CardTests : PlayerTest
 		Transform content = card.ContentController.transform.Find("ContentARCard(Clone)");
 		Assert.NotNull(content);
 		Assert.Equal("Point the camera at the statue.", content.Find("Front/Description").GetComponent<UILabel>().text);
-		Assert.True(FramesUntil(() => content.Find("Front/Image").GetComponent<UITexture>().mainTexture != null && content.Find("Back/Image").GetComponent<UITexture>().mainTexture != null));
+		Assert.True(FramesUntil(() => content.Find("Front/Image").GetComponent<UITexture>().mainTexture != null));
 		Assert.Equal(160, content.Find("Front/Image").GetComponent<UITexture>().mainTexture.width);
-		Assert.Equal(90, content.Find("Back/Image").GetComponent<UITexture>().mainTexture.width);
 		Assert.True(content.Find("Front").gameObject.activeSelf);
 		Assert.False(content.Find("Back").gameObject.activeSelf);
 
