@@ -124,8 +124,8 @@ public class ExperienceTests : PlayerTest
 		Assert.False(GameObject.Find("Menu Replay").GetComponent<VideoPlayerInternal.MenuButton>().enabled);
 		Assert.True(FramesUntil(() => player.GetState() == AVideoPlayerHelper.MediaState.REACHED_END, 200));
 		Assert.True(Logged("video_played"));
-		Assert.Contains("reason_stopped, \"ReachedEnd\"", log.ToString());
-		Assert.Contains("pause_count, 1", log.ToString());
+		Assert.True(Logged("reason_stopped, \"ReachedEnd\""));
+		Assert.True(Logged("pause_count, 1"));
 		Frames(2);
 		Assert.True(GameObject.Find("Menu Replay").GetComponent<VideoPlayerInternal.MenuButton>().enabled);
 		Assert.True(UICamera.Click("Menu Replay"));
@@ -156,7 +156,7 @@ public class ExperienceTests : PlayerTest
 		Assert.True(FramesUntil(() => materials[0].GetFloat("_Alpha") == 1f && materials[1].GetFloat("_Alpha") == 0f));
 		// Replay at the end: it plays again from the start.
 		Assert.True(Logged("video_played"));
-		Assert.Contains("ReachedEnd", log.ToString());
+		Assert.True(Logged("ReachedEnd"));
 		Assert.Equal(AVideoPlayerHelper.MediaState.PLAYING, player.GetState());
 
 		// The launch button: its image on a quad; a tap redirects to its web page.
@@ -175,7 +175,7 @@ public class ExperienceTests : PlayerTest
 		Assert.Equal(0.5f, player.Length, 3);
 		Assert.True(FramesUntil(() => Shown("slides"), 600));
 		Assert.True(Logged("audio_played"));
-		Assert.Contains("ReachedEnd", log.ToString());
+		Assert.True(Logged("ReachedEnd"));
 	}
 
 	[Fact]
@@ -251,7 +251,7 @@ public class ExperienceTests : PlayerTest
 		target.Activate(null);
 		Assert.True(FramesUntil(() => player.GetState() == AVideoPlayerHelper.MediaState.PLAYING, 10));
 		Assert.True(Logged("video_played"));
-		Assert.Contains("target_loss_count, 1", log.ToString());
-		Assert.Contains("pause_count, 0", log.ToString());
+		Assert.True(Logged("target_loss_count, 1"));
+		Assert.True(Logged("pause_count, 0"));
 	}
 }
