@@ -1,0 +1,84 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using TrackingEffects;
+using UnityEngine;
+using Xunit;
+
+// Tracking effects in AR: scanning, loading and the chapter change indicator, driven by the host's found/lost.
+public class TrackingEffectsTests : PlayerTest
+{
+	public TrackingEffectsTests()
+	{
+		// A new launch of the AR statics (as ARTests does).
+		const BindingFlags S = BindingFlags.Static | BindingFlags.NonPublic;
+		typeof(ARManager).GetField("inited", S).SetValue(null, false);
+		((System.Collections.Generic.Queue<Action>)typeof(ARManager).GetField("initActions", S).GetValue(null)).Clear();
+		typeof(VWSScanner).GetField("inited", S).SetValue(null, false);
+		typeof(VWSScanner).GetField("_cloudReco", S).SetValue(null, null);
+		typeof(QCARScanner).GetField("trackerActive", S).SetValue(null, false);
+		typeof(PluginFactory).GetField("trackerManager", S).SetValue(null, null);
+		typeof(Targets.TargetManager).GetField("targets", S).SetValue(null, new System.Collections.Generic.List<Targets.IARTarget>());
+	}
+
+	public override void Dispose()
+	{
+		foreach (string name in new[] { "poster", "flyer" }) Vuforia.VuforiaHost.SetFound(name, false);
+		base.Dispose();
+	}
+
+	static void StartAR()
+	{
+		ContentServer.Ensure();
+		StartApp();
+		UIManager.ChangeApplicationState(ApplicationManager.ApplicationState.AR);
+		Assert.True(FramesUntil(() => GameObject.Find("poster") != null && GameObject.Find("flyer") != null));
+	}
+
+	// The effects in the scene (not the loaded prefab, which has no parent).
+	static BasicTrackingEffect[] Effects() { return UnityEngine.Object.FindObjectsOfType<BasicTrackingEffect>().Where(e => e.transform.parent != null).ToArray(); }
+
+	static T Behaviour<T>(BasicTrackingEffect effect) where T : Component { return effect.GetComponentInChildren<T>(); }
+
+	static UIPanel Indicator()
+	{
+		var effect = (TrackingEffects.EffectBehaviors.EffectBehaviorBase)typeof(ChapterChangingIndicator).GetField("effect", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+		return effect.GetComponent<UIPanel>();
+	}
+
+	[Fact]
+	public void ScanningEffectInFrontOfTheCameraMovesOntoTheFoundTargetAndComesBackWhenLost()
+	{
+		StartAR();
+		Assert.True(FramesUntil(() => Effects().Length == 1));
+		BasicTrackingEffect scanning = Effects()[0];
+		Assert.Same(ApplicationManager.ObjectCamera.transform, scanning.transform.parent);
+		Assert.True(Behaviour<TrackingEffects.EffectBehaviors.LogoEffect>(scanning).IsActivated);
+
+		Vuforia.VuforiaHost.SetFound("poster", true);
+		Assert.True(FramesUntil(() => scanning != null && scanning.transform.parent.name == "poster"));
+		Assert.True(FramesUntil(() => scanning == null));
+
+		Vuforia.VuforiaHost.SetFound("poster", false);
+		Assert.True(FramesUntil(() => Effects().Any(e => e.transform.parent == ApplicationManager.ObjectCamera.transform)));
+	}
+
+	[Fact]
+	public void LoadingEffectGoesThroughDownloadAndDecompressWithTheIndicatorUntilTheChapterShows()
+	{
+		StartAR();
+		Vuforia.VuforiaHost.SetFound("poster", true);
+		Assert.True(FramesUntil(() => Effects().Any(e => e.Phase == TrackingEffects.TrackingPhase.Download)));
+		BasicTrackingEffect loading = Effects().First(e => e.Phase == TrackingEffects.TrackingPhase.Download);
+		Assert.True(Behaviour<ParticleSystem>(loading).isPlaying);
+
+		Assert.True(FramesUntil(() => loading != null && loading.Phase == TrackingEffects.TrackingPhase.Decompress));
+		Assert.Null(Behaviour<ParticleSystem>(loading));
+		UIPanel indicator = Indicator();
+		Assert.True(indicator.gameObject.activeSelf);
+		Assert.True(FramesUntil(() => indicator.alpha > 0.1f, 3) || loading == null);
+
+		Assert.True(FramesUntil(() => loading == null));
+		Assert.False(indicator.gameObject.activeSelf);
+	}
+}
