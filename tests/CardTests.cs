@@ -200,6 +200,12 @@ public class CardTests : PlayerTest
 		Click(CardPath(CardColumnType.Discover, 101) + "/Sub Buttons/h Print");
 		Assert.Equal(IOManager.GetLocalPath("http://127.0.0.1:8480/images/preview.png"), ReviewManager.PathToImageFile);
 		Assert.Equal(IOManager.GetLocalPath("http://127.0.0.1:8480/images/full.png"), ReviewManager.PrintImageFile);
+		// The review of the print comes over the carousel; cancelled, it returns there.
+		Assert.True(FramesUntil(() => UIManager.CurrentState == "ShowPrint" && !UIManager.Transitioning, 600));
+		Click("Cancel Button");
+		Assert.True(FramesUntil(() => UIManager.CurrentState == "CarouselMenu" && !UIManager.Transitioning, 600));
+		ar = Open(CardColumnType.Discover, 101);
+		Flip(ar, CardState.Back);
 		// Into the favourites: the card closes and the others come back.
 		Click(CardPath(CardColumnType.Discover, 101) + "/Sub Buttons/e AddToFavorites");
 		Assert.True(FramesUntil(() => UIManager.CurrentState == "CarouselMenu" && Ids(CardColumnType.Discover).Length == 5, 600));

@@ -84,7 +84,7 @@ public class MenuTests : PlayerTest
 		Click("Scan Button");
 		Settle();
 		Assert.Equal(ApplicationManager.ApplicationState.AR, app.State);
-		Assert.Equal(new[] { "4D" }, Shown());
+		Assert.Equal(new[] { "4D", "ARMenu" }, Shown());
 		// Android's back key runs the overlay's cancel entry: back to the menu, without the splash this time.
 		Player.Key(KeyCode.Escape);
 		Frames(3);

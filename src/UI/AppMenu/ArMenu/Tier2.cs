@@ -87,6 +87,7 @@ namespace UI.AppMenu.ArMenu {
 		/// Buttons are keyed by card title, so two cards with the same title share one name.
 		/// </summary>
 		protected override void CardAdded(UI.Cards.CardBase cardBase) {
+			if (!HasButton(cardBase.Title)) pendingCards.Enqueue(cardBase);
 			AddButton(cardBase.Title, CARD_BUTTON_PREFAB_PATH);
 		}
 		protected override void CardRemoved(CardBase cardBase) {
