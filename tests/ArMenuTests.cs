@@ -76,7 +76,7 @@ public class ArMenuTests : PlayerTest
 		Click("Tier Photo");
 		// The shutter sounds as the picture is taken.
 		Assert.Equal("cameraShutter", GameObject.Find("One shot audio").GetComponent<AudioSource>().clip.name);
-		Assert.True(FramesUntil(() => UIManager.CurrentState == "ShowPhoto" && !UIManager.Transitioning));
+		Assert.True(FramesUntil(() => UIManager.CurrentState == "ShowPhoto" && !UIManager.Transitioning, 600));
 		Settle();
 	}
 
@@ -207,7 +207,7 @@ public class ArMenuTests : PlayerTest
 		string picture = ReviewManager.PathToImageFile;
 		Click("Share Button");
 		Assert.False(GameObject.Find("Cancel Button").GetComponent<UIButton>().isEnabled);
-		Assert.True(FramesUntil(() => log.ToString().Contains("Plugin Bindings: Show Share Panel: http://127.0.0.1:8480/")));
+		Assert.True(FramesUntil(() => log.ToString().Contains("Plugin Bindings: Show Share Panel: http://127.0.0.1:8480/"), 600));
 		Assert.True(GameObject.Find("Cancel Button").GetComponent<UIButton>().isEnabled);
 		// The panel shares the page the server made for the uploaded picture.
 		string url = Line("Plugin Bindings: Show Share Panel: ").Split(' ')[0];
