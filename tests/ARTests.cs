@@ -12,15 +12,7 @@ public class ARTests : PlayerTest
 
 	public ARTests()
 	{
-		// A new launch: the AR statics (SDK started, cloud recognition, targets) and the device's cloud trackables.
-		const BindingFlags S = BindingFlags.Static | BindingFlags.NonPublic;
-		typeof(ARManager).GetField("inited", S).SetValue(null, false);
-		((System.Collections.Generic.Queue<Action>)typeof(ARManager).GetField("initActions", S).GetValue(null)).Clear();
-		typeof(VWSScanner).GetField("inited", S).SetValue(null, false);
-		typeof(VWSScanner).GetField("_cloudReco", S).SetValue(null, null);
-		typeof(QCARScanner).GetField("trackerActive", S).SetValue(null, false);
-		typeof(PluginFactory).GetField("trackerManager", S).SetValue(null, null);
-		typeof(Targets.TargetManager).GetField("targets", S).SetValue(null, new System.Collections.Generic.List<Targets.IARTarget>());
+		// A new launch: the device's cloud trackables.
 		ImageTracker tracker = TrackerManager.Instance.GetTracker<ImageTracker>();
 		if (tracker != null) tracker.TargetFinder.ClearTrackables(true);
 		Console.SetOut(console.Writer);

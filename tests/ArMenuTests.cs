@@ -39,20 +39,6 @@ public class ArMenuTests : PlayerTest
 		return menu;
 	}
 
-	static void Click(string name)
-	{
-		Assert.True(UICamera.Click(name), "no " + name);
-		Frames(1);
-	}
-
-	// Past the menu transition and the tiers' intro clips, with input allowed again.
-	static void Settle()
-	{
-		Assert.True(FramesUntil(() => !UIManager.Transitioning));
-		Frames(15);
-		Assert.True(FramesUntil(() => GameObject.Find("GUI Camera").GetComponent<UICamera>().enabled));
-	}
-
 	static bool Has(string name)
 	{
 		return GameObject.Find(name) != null;

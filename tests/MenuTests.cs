@@ -22,20 +22,6 @@ public class MenuTests : PlayerTest
 		return root == null ? new string[0] : root.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.name != "").Select(t => t.name.Replace("(Clone)", "")).OrderBy(n => n).ToArray();
 	}
 
-	static void Click(string name)
-	{
-		Assert.True(UICamera.Click(name), "no " + name);
-		Frames(1);
-	}
-
-	// Also past the intro pages' own transitions (0.4 s).
-	static void Settle()
-	{
-		Assert.True(FramesUntil(() => !UIManager.Transitioning));
-		Frames(15);
-		Assert.True(FramesUntil(() => GameObject.Find("GUI Camera").GetComponent<UICamera>().enabled));
-	}
-
 	[Fact]
 	public void FirstStartShowsTheIntroWhosePagesSwipeAndSkip()
 	{

@@ -50,6 +50,14 @@ public abstract class PlayerTest : IDisposable
 			field.SetValue(null, name == "doOnApplicationPause" ? (Action<bool>)(p => { }) : (object)(Action)(() => { }));
 		}
 		typeof(UI.Cards.Element.Header.ThumbnailManager).GetField("applicationHasStartedQuitting", S).SetValue(null, false);
+		// The AR statics: SDK started, cloud recognition, targets.
+		typeof(ARManager).GetField("inited", S).SetValue(null, false);
+		((System.Collections.Generic.Queue<Action>)typeof(ARManager).GetField("initActions", S).GetValue(null)).Clear();
+		typeof(VWSScanner).GetField("inited", S).SetValue(null, false);
+		typeof(VWSScanner).GetField("_cloudReco", S).SetValue(null, null);
+		typeof(QCARScanner).GetField("trackerActive", S).SetValue(null, false);
+		typeof(PluginFactory).GetField("trackerManager", S).SetValue(null, null);
+		typeof(Targets.TargetManager).GetField("targets", S).SetValue(null, new System.Collections.Generic.List<Targets.IARTarget>());
 	}
 
 	protected static void Frames(int count, float deltaTime = 1f / 30f)
@@ -68,6 +76,20 @@ public abstract class PlayerTest : IDisposable
 			Thread.Sleep(5);
 		}
 		return condition();
+	}
+
+	protected static void Click(string name)
+	{
+		Assert.True(UICamera.Click(name), "no " + name);
+		Frames(1);
+	}
+
+	// Past the menu transition and the elements' intro clips, with input allowed again.
+	protected static void Settle()
+	{
+		Assert.True(FramesUntil(() => !UIManager.Transitioning));
+		Frames(15);
+		Assert.True(FramesUntil(() => GameObject.Find("GUI Camera").GetComponent<UICamera>().enabled));
 	}
 
 	// The app's scene as the host builds it, then frames until the start-up reached its default state.

@@ -8,19 +8,6 @@ using Xunit;
 // Tracking effects in AR: scanning, loading and the chapter change indicator, driven by the host's found/lost.
 public class TrackingEffectsTests : PlayerTest
 {
-	public TrackingEffectsTests()
-	{
-		// A new launch of the AR statics (as ARTests does).
-		const BindingFlags S = BindingFlags.Static | BindingFlags.NonPublic;
-		typeof(ARManager).GetField("inited", S).SetValue(null, false);
-		((System.Collections.Generic.Queue<Action>)typeof(ARManager).GetField("initActions", S).GetValue(null)).Clear();
-		typeof(VWSScanner).GetField("inited", S).SetValue(null, false);
-		typeof(VWSScanner).GetField("_cloudReco", S).SetValue(null, null);
-		typeof(QCARScanner).GetField("trackerActive", S).SetValue(null, false);
-		typeof(PluginFactory).GetField("trackerManager", S).SetValue(null, null);
-		typeof(Targets.TargetManager).GetField("targets", S).SetValue(null, new System.Collections.Generic.List<Targets.IARTarget>());
-	}
-
 	public override void Dispose()
 	{
 		foreach (string name in new[] { "poster", "flyer" }) Vuforia.VuforiaHost.SetFound(name, false);
