@@ -68,4 +68,52 @@ public class TrackingEffectsTests : PlayerTest
 		Assert.True(FramesUntil(() => loading == null));
 		Assert.False(indicator.gameObject.activeSelf);
 	}
+	[Fact]
+	public void ChapterChangeShowsTheIndicatorAfterItsDelayAndHidesItAfter()
+	{
+		StartAR();
+		Assert.True(FramesUntil(() => GameObject.Find("poster").GetComponent<CoreTrackableEventHandler>() != null));
+		Target poster = (Target)typeof(CoreTrackableEventHandler).GetField("target", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameObject.Find("poster").GetComponent<CoreTrackableEventHandler>());
+		Vuforia.VuforiaHost.SetFound("poster", true);
+		Assert.True(FramesUntil(() => Effects().Length == 0 && poster.Experiences["cube"].transitionGameObject.activeInHierarchy, 900));
+		UIPanel indicator = Indicator();
+		Assert.False(indicator.gameObject.activeSelf);
+
+		// Frames as slow as the delay: the change is still preparing when the delayed call comes.
+		poster.ChangeChapterIndex(1);
+		Assert.True(FramesUntil(() => { System.Threading.Thread.Sleep(ChapterChangingIndicator.MilliSecondDelay); return indicator.gameObject.activeSelf; }, 5));
+		Assert.True(FramesUntil(() => poster.Experiences["sphere"].transitionGameObject != null && poster.Experiences["sphere"].transitionGameObject.activeInHierarchy));
+		Frames(10);
+		Assert.False(indicator.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void LogoFadesInParticlesPlayThenFadeAndTheSpinningMeterFadesInAndOut()
+	{
+		StartAR();
+		Assert.True(FramesUntil(() => Effects().Length == 1));
+		var logo = Behaviour<TrackingEffects.EffectBehaviors.LogoEffect>(Effects()[0]);
+		object state = ((Array)typeof(TrackingEffects.EffectBehaviors.LogoEffect).GetField("states", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(logo)).GetValue(0);
+		Func<float> alpha = () => (float)state.GetType().GetProperty("Alpha").GetValue(state);
+		Assert.InRange(alpha(), 0f, 0.5f);
+		Assert.True(FramesUntil(() => alpha() == 1f));
+
+		var particles = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Effects/Loading"))).GetComponent<TrackingEffects.EffectBehaviors.ParticleEffect>();
+		particles.Activate();
+		ParticleSystem system = particles.GetComponent<ParticleSystem>();
+		Assert.True(system.isPlaying);
+		Assert.True(FramesUntil(() => !system.isPlaying));
+		Material material = system.renderer.material;
+		Assert.True(FramesUntil(() => material.GetFloat("_Alpha") < 1f && material.GetFloat("_Alpha") > 0f));
+		Assert.True(FramesUntil(() => particles == null));
+
+		var meter = (TrackingEffects.EffectBehaviors.EffectBehaviorBase)typeof(ChapterChangingIndicator).GetField("effect", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+		UIPanel panel = Indicator();
+		meter.Activate();
+		Assert.True(FramesUntil(() => panel.alpha == 1f));
+		Assert.Equal(4, meter.transform.Find("Spin").childCount - 1);
+		meter.DeActivate();
+		Assert.True(FramesUntil(() => panel.alpha < 1f));
+		Assert.True(FramesUntil(() => meter == null));
+	}
 }
