@@ -21,8 +21,6 @@ namespace UnityEngine
 		public static string unityVersion { get { return "4.6.9f1"; } }
 		public static string version { get { return "1.0"; } }
 		public static bool runInBackground { get; set; }
-		public static int targetFrameRate { get; set; } = -1;
-		public static string loadedLevelName { get; private set; } = "";
 
 		// Reachability comes from a setting: NETWORK_REACHABILITY=NotReachable|ReachableViaCarrierDataNetwork|ReachableViaLocalAreaNetwork.
 		public static NetworkReachability internetReachability
@@ -58,7 +56,6 @@ namespace UnityEngine
 		// There are no scenes here: loading a level destroys the objects that are not kept across loads.
 		public static void LoadLevel(string name)
 		{
-			loadedLevelName = name;
 			Debug.Log("Application.LoadLevel: " + name);
 			Player.UnloadScene();
 		}
@@ -69,21 +66,16 @@ namespace UnityEngine
 	{
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
-		public static float unscaledTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
 		public static float timeSinceLevelLoad { get { return time; } }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static int frameCount { get; private set; }
 		public static float timeScale { get; set; } = 1f;
 
-		internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0f; frameCount = 0; timeScale = 1f; }
+		internal static void Reset() { time = deltaTime = realtimeSinceStartup = 0f; frameCount = 0; timeScale = 1f; }
 		internal static void Advance(float dt)
 		{
 			frameCount++;
-			unscaledDeltaTime = dt;
-			unscaledTime += dt;
 			realtimeSinceStartup += dt;
 			deltaTime = dt * timeScale;
 			time += deltaTime;
@@ -97,13 +89,7 @@ namespace UnityEngine
 		public static float dpi { get { return 320f; } }
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-		public static bool fullScreen { get; set; } = true;
-		public static bool autorotateToPortrait { get; set; } = true;
-		public static bool autorotateToPortraitUpsideDown { get; set; } = true;
-		public static bool autorotateToLandscapeLeft { get; set; } = true;
-		public static bool autorotateToLandscapeRight { get; set; } = true;
 		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
 	}
 
 	public enum LogType { Error, Assert, Warning, Log, Exception }
@@ -126,12 +112,6 @@ namespace UnityEngine
 		public static void LogError(object message, Object context) { Write(LogType.Error, message, context); }
 		public static void LogException(Exception exception) { Write(LogType.Exception, exception, null); }
 		public static void LogException(Exception exception, Object context) { Write(LogType.Exception, exception, context); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void Break() { }
 	}
 }
 

@@ -94,8 +94,6 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout { get; set; } = true;
-
 		public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
@@ -104,14 +102,12 @@ namespace UnityEngine
 			if (!found) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
 			return routine == null ? null : Coroutines.Start(this, routine, methodName);
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, routine); }
 		public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, routine); }
 		public void StopCoroutine(string methodName) { Coroutines.Stop(this, methodName); }
 		public void StopAllCoroutines() { Coroutines.StopAll(this); }
 
-		public void Invoke(string methodName, float time) { Coroutines.Invoke(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Coroutines.Invoke(this, methodName, time, repeatRate); }
+		public void Invoke(string methodName, float time) { Coroutines.Invoke(this, methodName, time); }
 		public void CancelInvoke() { Coroutines.CancelInvoke(this, null); }
 		public void CancelInvoke(string methodName) { Coroutines.CancelInvoke(this, methodName); }
 		public bool IsInvoking() { return Coroutines.IsInvoking(this, null); }

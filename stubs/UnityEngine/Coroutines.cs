@@ -16,20 +16,11 @@ namespace UnityEngine
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public void Reset() { }
-	}
-
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; } = true;
 		public float progress { get { return isDone ? 1f : 0f; } }
 		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	public sealed class Coroutine : YieldInstruction
@@ -56,7 +47,7 @@ namespace UnityEngine
 	{
 		static readonly List<Coroutine> running = new List<Coroutine>();
 
-		sealed class Invocation { public MonoBehaviour owner; public string method; public float time; public float repeat; }
+		sealed class Invocation { public MonoBehaviour owner; public string method; public float time; }
 		static readonly List<Invocation> invocations = new List<Invocation>();
 
 		public static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName = null)
@@ -142,9 +133,9 @@ namespace UnityEngine
 			}
 		}
 
-		public static void Invoke(MonoBehaviour owner, string method, float time, float repeat)
+		public static void Invoke(MonoBehaviour owner, string method, float time)
 		{
-			invocations.Add(new Invocation { owner = owner, method = method, time = Time.time + time, repeat = repeat });
+			invocations.Add(new Invocation { owner = owner, method = method, time = Time.time + time });
 		}
 		public static void CancelInvoke(MonoBehaviour owner, string method) { invocations.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method)); }
 		public static bool IsInvoking(MonoBehaviour owner, string method) { return invocations.Any(i => i.owner == (object)owner && (method == null || i.method == method)); }
@@ -156,7 +147,7 @@ namespace UnityEngine
 				if (!invocations.Contains(inv)) continue;
 				if (inv.owner.destroyed) { invocations.Remove(inv); continue; }
 				if (Time.time < inv.time) continue;
-				if (inv.repeat > 0f) inv.time += inv.repeat; else invocations.Remove(inv);
+				invocations.Remove(inv);
 				if (inv.owner.gameObject.activeInHierarchy) Messages.Call(inv.owner, inv.method, null, out _);
 			}
 		}

@@ -177,9 +177,6 @@ namespace UnityEngine
 			}
 			return Player.SceneObjects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag) { return Player.SceneObjects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy); }
-		public static GameObject[] FindGameObjectsWithTag(string tag) { return Player.SceneObjects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
 
 		public static GameObject CreatePrimitive(PrimitiveType type)
 		{

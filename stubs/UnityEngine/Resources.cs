@@ -56,12 +56,6 @@ namespace UnityEngine
 		}
 		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
 		public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest { asset = Load(path, type) }; }
-		public static Object[] LoadAll(string path, Type type)
-		{
-			string dir = Path.Combine(Root, path);
-			if (!Directory.Exists(dir)) return new Object[0];
-			return Directory.GetFiles(dir).Select(f => Load(Path.Combine(path, Path.GetFileNameWithoutExtension(f)), type)).Where(o => o != null).Distinct().ToArray();
-		}
 		public static T[] FindObjectsOfTypeAll<T>() where T : Object { return FindObjectsOfTypeAll(typeof(T)).Cast<T>().ToArray(); }
 		public static Object[] FindObjectsOfTypeAll(Type type)
 		{
@@ -69,7 +63,6 @@ namespace UnityEngine
 			foreach (Object o in loaded.Values) if (o && type.IsInstanceOfType(o) && !all.Contains(o)) all.Add(o);
 			return all.ToArray();
 		}
-		public static void UnloadAsset(Object assetToUnload) { }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
 	}
 
@@ -83,7 +76,6 @@ namespace UnityEngine
 			if (!File.Exists(path)) { Debug.LogError("AssetBundle.CreateFromFile: no file at " + path); return null; }
 			return FromBytes(File.ReadAllBytes(path), Path.GetFileNameWithoutExtension(path));
 		}
-		public static AssetBundleCreateRequest CreateFromMemory(byte[] binary) { return new AssetBundleCreateRequest { assetBundle = FromBytes(binary, "bundle") }; }
 		internal static AssetBundle FromBytes(byte[] data, string name = "bundle")
 		{
 			try
@@ -101,13 +93,11 @@ namespace UnityEngine
 		public Object Load(string name) { return main; }
 		public Object Load(string name, Type type) { return type.IsInstanceOfType(main) ? main : null; }
 		public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest { asset = Load(name, type) }; }
-		public Object[] LoadAll() { return new[] { main }; }
 		public bool Contains(string name) { return main != null && main.name == name; }
 		public void Unload(bool unloadAllLoadedObjects) { if (unloadAllLoadedObjects && main) DestroyImmediate(main); destroyed = true; }
 	}
 
 	public sealed class AssetBundleRequest : AsyncOperation { public Object asset { get; internal set; } }
-	public sealed class AssetBundleCreateRequest : AsyncOperation { public AssetBundle assetBundle { get; internal set; } }
 
 	// Reads one asset file of the Resources folder or an asset bundle (formats in DESIGN.md).
 	internal static class AssetFile

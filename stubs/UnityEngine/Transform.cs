@@ -12,7 +12,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get; set; } = Vector3.zero;
 		public Quaternion localRotation { get; set; } = Quaternion.identity;
 		public Vector3 localScale { get; set; } = Vector3.one;
-		public bool hasChanged { get; set; }
 
 		public Transform parent { get { return parentValue; } set { SetParent(value, true); } }
 		public void SetParent(Transform p) { SetParent(p, true); }
@@ -41,16 +40,6 @@ namespace UnityEngine
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-		public int GetSiblingIndex() { return parentValue == null ? 0 : parentValue.children.IndexOf(this); }
-		public void SetSiblingIndex(int index)
-		{
-			if (parentValue == null) return;
-			parentValue.children.Remove(this);
-			parentValue.children.Insert(Mathf.Clamp(index, 0, parentValue.children.Count), this);
-		}
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void DetachChildren() { foreach (Transform c in children.ToArray()) c.parent = null; }
 		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentValue) if (t == p) return true; return false; }
 
 		public Transform Find(string path)
@@ -105,8 +94,6 @@ namespace UnityEngine
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public Vector3 TransformVector(Vector3 v) { return localToWorldMatrix.MultiplyVector(v); }
-		public Vector3 InverseTransformVector(Vector3 v) { return worldToLocalMatrix.MultiplyVector(v); }
 
 		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
@@ -135,13 +122,6 @@ namespace UnityEngine
 			if (relativeTo == Space.Self) localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
 			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
 		}
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
-
 		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }

@@ -26,21 +26,7 @@ public class UITable : UIWidgetContainer
 
 	public bool repositionNow { set { if (value) { mReposition = true; enabled = true; } } }
 
-	public List<Transform> GetChildList()
-	{
-		var list = new List<Transform>();
-		Transform t = transform;
-		for (int i = 0; i < t.childCount; i++)
-		{
-			Transform child = t.GetChild(i);
-			if (!hideInactive || child.gameObject.activeSelf) list.Add(child);
-		}
-		if (sorting == Sorting.Alphabetic) list.Sort(NGUIMath.SortByName);
-		else if (sorting == Sorting.Horizontal) list.Sort(NGUIMath.SortHorizontal);
-		else if (sorting == Sorting.Vertical) list.Sort(NGUIMath.SortVertical);
-		else if (sorting == Sorting.Custom && onCustomSort != null) list.Sort(onCustomSort);
-		return list;
-	}
+	public List<Transform> GetChildList() { return NGUIMath.SortedChildren(transform, hideInactive, (int)sorting, onCustomSort); }
 
 	[ContextMenu("Execute")]
 	public virtual void Reposition()
@@ -143,21 +129,7 @@ public class UIGrid : UIWidgetContainer
 
 	public bool repositionNow { set { if (value) { mReposition = true; enabled = true; } } }
 
-	public List<Transform> GetChildList()
-	{
-		var list = new List<Transform>();
-		Transform t = transform;
-		for (int i = 0; i < t.childCount; i++)
-		{
-			Transform child = t.GetChild(i);
-			if (!hideInactive || child.gameObject.activeSelf) list.Add(child);
-		}
-		if (sorting == Sorting.Alphabetic) list.Sort(NGUIMath.SortByName);
-		else if (sorting == Sorting.Horizontal) list.Sort(NGUIMath.SortHorizontal);
-		else if (sorting == Sorting.Vertical) list.Sort(NGUIMath.SortVertical);
-		else if (sorting == Sorting.Custom && onCustomSort != null) list.Sort(onCustomSort);
-		return list;
-	}
+	public List<Transform> GetChildList() { return NGUIMath.SortedChildren(transform, hideInactive, (int)sorting, onCustomSort); }
 
 	// Makes the transform a child of the grid and lays the grid out again.
 	public void AddChild(Transform trans)

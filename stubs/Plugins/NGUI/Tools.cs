@@ -215,6 +215,22 @@ public static class NGUIMath
 		return covered * 0.06f;
 	}
 
+	// The children a table or grid lays out, in its sorting (UITable.Sorting and UIGrid.Sorting share their values).
+	internal static List<Transform> SortedChildren(Transform t, bool hideInactive, int sorting, System.Comparison<Transform> custom)
+	{
+		var list = new List<Transform>();
+		for (int i = 0; i < t.childCount; i++)
+		{
+			Transform child = t.GetChild(i);
+			if (!hideInactive || child.gameObject.activeSelf) list.Add(child);
+		}
+		if (sorting == 1) list.Sort(SortByName);
+		else if (sorting == 2) list.Sort(SortHorizontal);
+		else if (sorting == 3) list.Sort(SortVertical);
+		else if (sorting == 4 && custom != null) list.Sort(custom);
+		return list;
+	}
+
 	internal static int SortByName(Transform a, Transform b) { return string.Compare(a.name, b.name); }
 	internal static int SortHorizontal(Transform a, Transform b) { return a.localPosition.x.CompareTo(b.localPosition.x); }
 	internal static int SortVertical(Transform a, Transform b) { return b.localPosition.y.CompareTo(a.localPosition.y); }
