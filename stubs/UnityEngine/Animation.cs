@@ -83,7 +83,6 @@ namespace UnityEngine
 			curves.RemoveAll(c => c.path == relativePath && c.Type == type && c.propertyName == propertyName);
 			if (curve != null) curves.Add(new ClipCurve { path = relativePath, type = type.FullName, propertyName = propertyName, curve = curve, resolved = type });
 		}
-		public void ClearCurves() { curves.Clear(); }
 	}
 
 	// Unity's base of AnimationState: a reference to engine-held data that tests false once that data is gone.
@@ -197,7 +196,6 @@ namespace UnityEngine
 			s.enabled = false;
 		}
 		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s?.clip; }
-		public int GetClipCount() { return States.Count; }
 
 		public bool Play() { return Play(PlayMode.StopSameLayer); }
 		public bool Play(PlayMode mode)
@@ -537,10 +535,7 @@ namespace UnityEngine
 		public void SetBool(string name, bool value) { Parameters[name] = value; }
 		public bool GetBool(string name) { return Parameters.TryGetValue(name, out object v) && v is bool b && b; }
 		public void SetInteger(string name, int value) { Parameters[name] = value; }
-		public int GetInteger(string name) { return Parameters.TryGetValue(name, out object v) ? (v is int i ? i : v is float f ? (int)f : 0) : 0; }
 		public void SetFloat(string name, float value) { Parameters[name] = value; }
 		public float GetFloat(string name) { return Parameters.TryGetValue(name, out object v) ? (v is float f ? f : v is int i ? i : 0f) : 0f; }
-		public void SetTrigger(string name) { Parameters[name] = true; }
-		public void ResetTrigger(string name) { Parameters[name] = false; }
 	}
 }

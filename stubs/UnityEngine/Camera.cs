@@ -110,7 +110,6 @@ namespace UnityEngine
 			float t = b.z == a.z ? 0f : (-position.z - a.z) / (b.z - a.z);
 			return cameraToWorldMatrix.MultiplyPoint(a + (b - a) * t);
 		}
-		public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
 
 		public Vector3 ScreenToViewportPoint(Vector3 position)
 		{

@@ -209,19 +209,12 @@ namespace UnityEngine
 		public static string TextField(Rect position, string text) { return Typed(text, -1); }
 		public static string TextField(Rect position, string text, int maxLength) { return Typed(text, maxLength); }
 		public static string TextField(Rect position, string text, GUIStyle style) { return Typed(text, -1); }
-		public static void DrawTexture(Rect position, Texture image) { Record("Texture", image != null ? image.name : ""); }
 	}
 
 	public static class GUILayout
 	{
 		public static GUILayoutOption Width(float width) { return new GUILayoutOption("Width", width); }
 		public static GUILayoutOption Height(float height) { return new GUILayoutOption("Height", height); }
-		public static GUILayoutOption MinWidth(float minWidth) { return new GUILayoutOption("MinWidth", minWidth); }
-		public static GUILayoutOption MaxWidth(float maxWidth) { return new GUILayoutOption("MaxWidth", maxWidth); }
-		public static GUILayoutOption MinHeight(float minHeight) { return new GUILayoutOption("MinHeight", minHeight); }
-		public static GUILayoutOption MaxHeight(float maxHeight) { return new GUILayoutOption("MaxHeight", maxHeight); }
-		public static GUILayoutOption ExpandWidth(bool expand) { return new GUILayoutOption("ExpandWidth", expand); }
-		public static GUILayoutOption ExpandHeight(bool expand) { return new GUILayoutOption("ExpandHeight", expand); }
 
 		public static void BeginHorizontal(params GUILayoutOption[] options) { }
 		public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { }
@@ -234,11 +227,7 @@ namespace UnityEngine
 		public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical, params GUILayoutOption[] options) { return scrollPosition; }
 		public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar, params GUILayoutOption[] options) { return scrollPosition; }
 		public static void EndScrollView() { }
-		public static void BeginArea(Rect screenRect) { }
-		public static void BeginArea(Rect screenRect, GUIStyle style) { }
-		public static void EndArea() { }
 		public static void Space(float pixels) { }
-		public static void FlexibleSpace() { }
 
 		public static void Label(string text, params GUILayoutOption[] options) { GUI.Record("Label", text); }
 		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.Record("Label", text); }

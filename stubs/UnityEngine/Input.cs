@@ -127,16 +127,11 @@ namespace UnityEngine
 		// The editor has no touch screen.
 		public static int touchCount { get { return 0; } }
 		public static Touch[] touches { get { return new Touch[0]; } }
-		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
 		public static bool multiTouchEnabled { get; set; } = true;
 		// The host's pointer as the one finger of a touch screen, for the gestures library's stand-in.
 		internal static Touch[] simulatedTouches { get { return (Touch[])touch.Clone(); } }
 
-		public static bool GetKey(KeyCode key) { return MouseKey(key, held) ?? keys.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return MouseKey(key, down) ?? keysDown.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return MouseKey(key, up) ?? keysUp.Contains(key); }
-		public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
-		public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
 		public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
 		public static bool anyKey { get { return held || keys.Count > 0; } }
 		public static bool anyKeyDown { get { return down || keysDown.Count > 0; } }

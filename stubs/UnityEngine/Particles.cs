@@ -166,7 +166,6 @@ namespace UnityEngine
 
 		public void Emit() { Emit((int)Mathf.Lerp(minEmission, maxEmission, (float)random.NextDouble())); }
 		public void Emit(int count) { for (int i = 0; i < count; i++) energies.Add(Mathf.Lerp(minEnergy, maxEnergy, (float)random.NextDouble())); }
-		public void ClearParticles() { energies.Clear(); }
 
 		internal override void EngineUpdate(float deltaTime)
 		{

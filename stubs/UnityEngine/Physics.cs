@@ -183,15 +183,8 @@ namespace UnityEngine
 
 		public void Sleep() { sleeping = true; }
 		public void WakeUp() { sleeping = false; }
-		public bool IsSleeping() { return sleeping; }
 
 		// No physics engine: forces only wake the body.
-		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-		public void AddForce(Vector3 force, ForceMode mode) { sleeping = false; }
-		public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
-		public void AddTorque(Vector3 torque, ForceMode mode) { sleeping = false; }
-		public void MovePosition(Vector3 position) { transform.position = position; }
-		public void MoveRotation(Quaternion rotation) { transform.rotation = rotation; }
 	}
 
 	public class ConstantForce : Behaviour

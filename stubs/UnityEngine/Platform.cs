@@ -95,7 +95,6 @@ namespace UnityEngine
 			Debug.Log("Handheld.PlayFullScreenMovie(" + path + ", " + controlMode + ", " + scalingMode + ")");
 			return true;
 		}
-		public static void Vibrate() { Debug.Log("Handheld.Vibrate()"); }
 	}
 
 	public static class StackTraceUtility

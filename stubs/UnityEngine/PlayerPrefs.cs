@@ -60,7 +60,6 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue) { return Get(key) is string v ? v : defaultValue; }
 		public static bool HasKey(string key) { lock (gate) return values.ContainsKey(key ?? ""); }
 		public static void DeleteKey(string key) { lock (gate) values.Remove(key ?? ""); }
-		public static void DeleteAll() { lock (gate) values.Clear(); }
 
 		public static void Save()
 		{
