@@ -77,7 +77,11 @@ static class Program
 				if (!Vuforia.VuforiaHost.SetFound(arg, words[0] == "found")) Console.WriteLine("host: no trackable " + arg);
 				break;
 			case "cloud":
-				if (!Vuforia.VuforiaHost.CloudResult(arg, arg, "")) Console.WriteLine("host: cloud recognition is not running");
+				// cloud NAME [WIDTH HEIGHT]: the target's size follows its name.
+				string[] cloud = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+				float[] size = cloud.Skip(1).Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
+				if (!Vuforia.VuforiaHost.CloudResult(cloud[0], cloud[0], "", size.Length > 1 ? size[0] : 1f, size.Length > 1 ? size[1] : 1f))
+					Console.WriteLine("host: cloud recognition is not running");
 				break;
 			case "camera":
 				if (!Vuforia.VuforiaHost.SetCameraImage(arg)) Console.WriteLine("host: no picture at " + arg);

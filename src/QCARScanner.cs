@@ -393,7 +393,8 @@ public class QCARScanner : ScannerBase, IConnectivityResponder
 				Utilities.Log.Warning("(" + instanceID + ")QCAR Scanner: Add Targets: No target data for " + trackableBehaviour.TrackableName);
 				continue;
 			}
-			addTarget(new QCARTargetData(data as Target, trackableBehaviour));
+			ImageTargetAbstractBehaviour imageTarget = trackableBehaviour as ImageTargetAbstractBehaviour;
+			addTarget(new QCARTargetData(data as Target, trackableBehaviour, imageTarget != null ? imageTarget.GetSize() : Vector2.zero));
 		}
 	}
 

@@ -9,7 +9,7 @@ using UnityEngine;
 public class VWSTargetData : ScannerTargetData
 {
 	TargetFinder.TargetSearchResult searchResult;
-	TrackableBehaviour trackable;
+	ImageTargetBehaviour trackable;
 
 	public VWSTargetData (TargetFinder.TargetSearchResult searchResult)
 	{
@@ -47,7 +47,7 @@ public class VWSTargetData : ScannerTargetData
 				{
 					PluginFactory.TrackerManager.StartExtendedTracking((ExtendedTrackable) trackable.Trackable);
 				}
-				target.Init(trackable.gameObject, this.GetType(), Vector2.zero, handler);
+				target.Init(trackable.gameObject, this.GetType(), trackable.GetSize(), handler);
 				addTarget(target, this);
 			}
 			else

@@ -21,7 +21,7 @@ public class ARTests : PlayerTest
 	public override void Dispose()
 	{
 		Vuforia.VuforiaHost.SetCameraImage(null);
-		foreach (string name in new[] { "poster", "flyer", "magazine" }) Vuforia.VuforiaHost.SetFound(name, false);
+		foreach (string name in new[] { "poster", "flyer", "magazine", "showcase" }) Vuforia.VuforiaHost.SetFound(name, false);
 		base.Dispose();
 		Console.SetOut(previousOut);
 	}
@@ -110,6 +110,37 @@ public class ARTests : PlayerTest
 		Assert.Equal(typeof(VWSTargetData), magazine.OriginType);
 		Assert.True(FramesUntil(() => Shown(magazine, "cube")));
 		Assert.False(PluginFactory.TrackerManager.IsCloudRecognitionActive());
+	}
+
+	// The tracker gives a cloud target its size and a pose in front of the camera: a tap on its bundle fires the bundle's
+	// touch trigger, and its slideshow is its region times that size (2x1 narrowed to the aspect ratio 1: 100 in the
+	// slideshow's 0.01 units) and shows its first image.
+	[Fact]
+	public void ACloudTargetsSizeAndPoseReachItsExperiences()
+	{
+		StartAR();
+		Assert.True(Vuforia.VuforiaHost.CloudResult("showcase", "showcase", "", 2f, 1f));
+		Assert.True(FramesUntil(() => TargetOf("showcase") != null && Shown(TargetOf("showcase"), "bundle"), 900));
+		Target showcase = TargetOf("showcase");
+		Vector3 bundle = Camera.main.WorldToScreenPoint(Created(showcase, "bundle").GetComponent<Collider>().bounds.center);
+		Assert.True(bundle.z > 0f && new Rect(0f, 0f, Screen.width, Screen.height).Contains(bundle));
+		Settle();
+		Player.Tap(bundle.x, bundle.y);
+		Assert.True(FramesUntil(() => Shown(showcase, "video"), 600));
+
+		showcase.ChangeChapterIndex(3);
+		Assert.True(FramesUntil(() => Shown(showcase, "slides") && Created(showcase, "slides") != null && Created(showcase, "slides").GetComponentInChildren<UISprite>() != null, 600));
+		GameObject slideshow = Created(showcase, "slides");
+		Assert.Equal(100, slideshow.GetComponentInChildren<UISprite>().width);
+		UITexture first = slideshow.GetComponentInChildren<UIGrid>().GetComponentsInChildren<UITexture>()[0];
+		Assert.True(first.gameObject.activeInHierarchy);
+		Assert.Equal(8, first.mainTexture.width);
+	}
+
+	static GameObject Created(Target target, string experience)
+	{
+		Transform transition = target.Experiences[experience].transitionGameObject.transform;
+		return transition.childCount > 0 ? transition.GetChild(0).gameObject : null;
 	}
 
 	[Fact]

@@ -33,7 +33,9 @@ public class TargetFinder
 		public string UniqueTargetId;
 		public string MetaData;
 		public byte TrackingRating;
+		// The target's width; its height beside it.
 		public float TargetSize;
+		internal float TargetHeight;
 	}
 
 	InitState initState = InitState.INIT_DEFAULT;
@@ -106,6 +108,7 @@ public class TargetFinder
 		if (behaviour == null) return null;
 		var target = new ImageTargetTrackable(result.TargetName, null);
 		behaviour.Attach(target);
+		behaviour.size = new Vector2(result.TargetSize, result.TargetHeight);
 		enabled.Add(target);
 		stateManager.Register(behaviour);
 		return behaviour;

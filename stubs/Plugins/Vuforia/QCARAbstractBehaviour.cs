@@ -49,7 +49,7 @@ public abstract class QCARAbstractBehaviour : MonoBehaviour
 			toInitialize.Remove(handler);
 			if (handlers.Contains(handler) && Alive(handler)) handler.OnInitialized();
 		}
-		TrackerManager.Instance.GetStateManager().UpdateTrackables(TrackerManager.Instance.GetTracker<ImageTracker>());
+		TrackerManager.Instance.GetStateManager().UpdateTrackables(TrackerManager.Instance.GetTracker<ImageTracker>(), GetComponentInChildren<Camera>());
 		foreach (ITrackerEventHandler handler in handlers.ToArray())
 			if (handlers.Contains(handler) && Alive(handler)) handler.OnTrackablesUpdated();
 	}

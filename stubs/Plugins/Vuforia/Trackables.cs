@@ -84,7 +84,26 @@ public abstract class TrackableBehaviour : MonoBehaviour
 	}
 }
 
-public abstract class ImageTargetAbstractBehaviour : TrackableBehaviour { }
+// An image target: its size (width, height in scene units) from its data set's XML or its cloud search result.
+public abstract class ImageTargetAbstractBehaviour : TrackableBehaviour
+{
+	[System.NonSerialized] internal Vector2 size;
+
+	public Vector2 GetSize()
+	{
+		return size;
+	}
+
+	// The tracker's pose: on the camera's axis, the image (the target's XZ plane, its face +Y) towards the camera, near
+	// enough that the target fills four fifths of the view in its tighter direction.
+	internal void PlaceInFrontOf(Camera camera)
+	{
+		float tan = 0.8f * Mathf.Tan(camera.fieldOfView * 0.5f * Mathf.Deg2Rad);
+		float distance = Mathf.Max(size.x / (2f * tan * camera.aspect), size.y / (2f * tan));
+		transform.position = camera.transform.position + camera.transform.forward * distance;
+		transform.rotation = camera.transform.rotation * Quaternion.Euler(-90f, 0f, 0f);
+	}
+}
 public abstract class MultiTargetAbstractBehaviour : TrackableBehaviour { }
 public abstract class CylinderTargetAbstractBehaviour : TrackableBehaviour { }
 public abstract class MarkerAbstractBehaviour : TrackableBehaviour { }
@@ -115,8 +134,9 @@ public class StateManager
 	}
 
 	// One camera frame: a trackable whose picture the host shows is tracked while the image tracker runs and
-	// tracks it; one that leaves the view stays extended tracked if extended tracking is on for it.
-	internal void UpdateTrackables(ImageTracker tracker)
+	// tracks it, posed in front of the AR camera; one that leaves the view stays extended tracked if extended
+	// tracking is on for it.
+	internal void UpdateTrackables(ImageTracker tracker, Camera camera)
 	{
 		foreach (TrackableBehaviour behaviour in GetTrackableBehaviours())
 		{
@@ -129,6 +149,8 @@ public class StateManager
 				next = TrackableBehaviour.Status.EXTENDED_TRACKED;
 			else next = TrackableBehaviour.Status.NOT_FOUND;
 			behaviour.extendedReset = false;
+			if (next == TrackableBehaviour.Status.TRACKED && camera != null && behaviour is ImageTargetAbstractBehaviour image)
+				image.PlaceInFrontOf(camera);
 			behaviour.SetStatus(next);
 		}
 	}

@@ -129,8 +129,8 @@ public class DataSet
 		return Load(name, StorageType.STORAGE_APPRESOURCE);
 	}
 
-	// Reads the ImageTarget names of the data set's XML and gives each a trackable behaviour: one of the scene
-	// waiting for that name, or a new GameObject of that name with the factory's image target behaviour.
+	// Reads the ImageTargets of the data set's XML (name, size "width height") and gives each a trackable behaviour:
+	// one of the scene waiting for that name, or a new GameObject of that name with the factory's image target behaviour.
 	public bool Load(string path, StorageType storageType)
 	{
 		if (Path != null || string.IsNullOrEmpty(path)) return false;
@@ -143,11 +143,10 @@ public class DataSet
 		}
 		if (!System.IO.Path.HasExtension(file)) file += ".xml";
 		file = System.IO.Path.GetFullPath(file);
-		List<string> names;
+		List<XElement> imageTargets;
 		try
 		{
-			names = XDocument.Load(file).Descendants("ImageTarget")
-				.Select(e => (string)e.Attribute("name")).Where(n => !string.IsNullOrEmpty(n)).ToList();
+			imageTargets = XDocument.Load(file).Descendants("ImageTarget").Where(e => !string.IsNullOrEmpty((string)e.Attribute("name"))).ToList();
 		}
 		catch (Exception e)
 		{
@@ -157,14 +156,18 @@ public class DataSet
 		Path = file;
 
 		StateManager stateManager = TrackerManager.Instance.GetStateManager();
-		foreach (string name in names)
+		foreach (XElement imageTarget in imageTargets)
 		{
+			string name = (string)imageTarget.Attribute("name");
 			var target = new ImageTargetTrackable(name, this);
 			ImageTargetAbstractBehaviour behaviour = UnityEngine.Object.FindObjectsOfType<ImageTargetAbstractBehaviour>()
 				.FirstOrDefault(b => b.Trackable == null && b.TrackableName == name);
 			if (behaviour == null) behaviour = CreateBehaviour(name);
 			if (behaviour == null) continue;
 			behaviour.Attach(target);
+			float[] size = ((string)imageTarget.Attribute("size") ?? "0 0").Split(' ', StringSplitOptions.RemoveEmptyEntries)
+				.Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+			behaviour.size = new Vector2(size[0], size[1]);
 			trackables.Add(target);
 			stateManager.Register(behaviour);
 		}

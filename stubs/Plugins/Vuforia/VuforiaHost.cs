@@ -19,11 +19,11 @@ namespace Vuforia
 			return TrackerManager.Instance.GetStateManager().GetTrackableBehaviours().Any(b => b.TrackableName == targetName);
 		}
 
-		// A picture the cloud database knows comes into view: cloud recognition reports it while it recognizes.
-		// Answers whether cloud recognition is running.
-		public static bool CloudResult(string targetName, string uniqueId, string metaData)
+		// A picture the cloud database knows, of that width and height, comes into view: cloud recognition reports it
+		// while it recognizes. Answers whether cloud recognition is running.
+		public static bool CloudResult(string targetName, string uniqueId, string metaData, float width = 1f, float height = 1f)
 		{
-			cloudTargets[targetName] = new TargetFinder.TargetSearchResult { TargetName = targetName, UniqueTargetId = uniqueId, MetaData = metaData };
+			cloudTargets[targetName] = new TargetFinder.TargetSearchResult { TargetName = targetName, UniqueTargetId = uniqueId, MetaData = metaData, TargetSize = width, TargetHeight = height };
 			inView.Add(targetName);
 			ImageTracker tracker = TrackerManager.Instance.GetTracker<ImageTracker>();
 			return tracker != null && tracker.TargetFinder.IsRequesting();
