@@ -21,7 +21,7 @@ public class ARTests : PlayerTest
 	public override void Dispose()
 	{
 		Vuforia.VuforiaHost.SetCameraImage(null);
-		foreach (string name in new[] { "poster", "flyer", "magazine", "showcase" }) Vuforia.VuforiaHost.SetFound(name, false);
+		foreach (string name in new[] { "poster", "flyer", "magazine", "showcase", "tree" }) Vuforia.VuforiaHost.SetFound(name, false);
 		base.Dispose();
 		Console.SetOut(previousOut);
 	}
@@ -135,6 +135,22 @@ public class ARTests : PlayerTest
 		UITexture first = slideshow.GetComponentInChildren<UIGrid>().GetComponentsInChildren<UITexture>()[0];
 		Assert.True(first.gameObject.activeInHierarchy);
 		Assert.Equal(8, first.mainTexture.width);
+	}
+
+	// A bundle whose behaviour tree names the bundle's own object by nodeID: the instance's tree holds that instance, and a
+	// tap on it (the target's centre) fires the tree's touch trigger, which changes the chapter.
+	[Fact]
+	public void ABundlesTreeReachesTheObjectItReferences()
+	{
+		StartAR();
+		Assert.True(Vuforia.VuforiaHost.CloudResult("tree", "tree", ""));
+		Assert.True(FramesUntil(() => TargetOf("tree") != null && Shown(TargetOf("tree"), "tree"), 900));
+		Target tree = TargetOf("tree");
+		GameObject bundle = Created(tree, "tree");
+		Assert.Same(bundle, bundle.GetComponent<BehaviorTree>().objectReferenceDataList[0].objectReference);
+		Settle();
+		Player.Tap(540f, 960f);
+		Assert.True(FramesUntil(() => Shown(tree, "cube"), 600));
 	}
 
 	static GameObject Created(Target target, string experience)

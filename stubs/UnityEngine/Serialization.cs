@@ -32,6 +32,14 @@ namespace UnityEngine
 			return levels.SelectMany(t => t.GetFields(Flags)).Where(IsSerialized);
 		}
 
+		// As Unity's serializer creates a serializable value: by its parameterless constructor where it has one, else
+		// with no constructor run.
+		static object New(Type t)
+		{
+			return t.IsValueType || t.GetConstructor(Flags, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+		}
+
 		// Copies the serialized fields of one object into another of the same type; references found in map are remapped.
 		internal static void CopyFields(object from, object to, Dictionary<Object, Object> map, int depth = 0)
 		{
@@ -77,7 +85,7 @@ namespace UnityEngine
 			if (t.IsValueType) return value;
 			if (t.IsDefined(typeof(SerializableAttribute), false) && !(value is IDictionary) && !t.FullName.StartsWith("System."))
 			{
-				object copy = Activator.CreateInstance(t, true);
+				object copy = New(t);
 				CopyFields(value, copy, map, depth + 1);
 				return copy;
 			}
@@ -140,7 +148,7 @@ namespace UnityEngine
 			}
 			if (token is JObject obj && !typeof(IDictionary).IsAssignableFrom(type) && (type.IsValueType || type.IsClass && !type.IsAbstract))
 			{
-				object value = Activator.CreateInstance(type, true);
+				object value = New(type);
 				SetFields(value, obj, convert);
 				return value;
 			}
