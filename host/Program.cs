@@ -19,6 +19,8 @@ static class Program
 		foreach (string proxy in new[] { "HTTP_PROXY", "HTTPS_PROXY" })
 			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable(proxy)))
 				Environment.SetEnvironmentVariable(proxy, "http://127.0.0.1:8480");
+		// The desktop's commands that the app starts (`open`, to print) are stand-ins next to the binaries.
+		Environment.SetEnvironmentVariable("PATH", Path.Combine(AppContext.BaseDirectory, "Device") + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
 		Player.Init(AppContext.BaseDirectory, dataFolder);
 		StartupScene.Load();
 

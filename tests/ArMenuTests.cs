@@ -209,19 +209,14 @@ public class ArMenuTests : PlayerTest
 		string preview = ReviewManager.PathToImageFile;
 		Click("Cancel Button");
 		Settle();
-		// As a card's print: its preview reviewed, its full image printed.
+		// As a card's print: its preview reviewed, its downloaded full image printed.
+		File.Copy(preview, preview + ".full");
 		ReviewManager.ShowReview(preview, "AR", UI.AppMenu.ImageReview.ReviewType.Print, preview + ".full");
 		Assert.True(FramesUntil(() => UIManager.CurrentState == "ShowPrint" && !UIManager.Transitioning));
 		Settle();
-		// The editor's bindings hand the picture to the desktop's `open` command (macOS); here a script that notes it.
-		string bin = Path.Combine(DataFolder, "bin"), path = Environment.GetEnvironmentVariable("PATH");
-		Directory.CreateDirectory(bin);
-		File.WriteAllText(Path.Combine(bin, "open"), "#!/bin/sh\necho \"$1\" > \"$(dirname \"$0\")/printed\"\n");
-		File.SetUnixFileMode(Path.Combine(bin, "open"), UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
-		Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
-		try { Click("Print Button"); }
-		finally { Environment.SetEnvironmentVariable("PATH", path); }
-		Assert.Equal(preview + ".full", File.ReadAllText(Path.Combine(bin, "printed")).Trim());
+		// The editor's bindings hand the picture to the desktop's `open` command and log the line it answers.
+		Click("Print Button");
+		Assert.Contains("line:open: " + preview + ".full (" + new FileInfo(preview + ".full").Length + " bytes)", log.ToString());
 		Settle();
 		Assert.Equal("AR", UIManager.CurrentState);
 	}

@@ -14,12 +14,13 @@ public abstract class PlayerTest : IDisposable
 	protected readonly string DataFolder = Path.Combine(Root, Guid.NewGuid().ToString("N"));
 
 	// As the host's start: the server stand-in is the proxy that answers the outside hosts (the IP check, the weather
-	// lookups); local addresses go direct.
+	// lookups), local addresses go direct; the desktop's commands are the stand-ins next to the binaries.
 	static PlayerTest()
 	{
 		foreach (string proxy in new[] { "HTTP_PROXY", "HTTPS_PROXY" })
 			Environment.SetEnvironmentVariable(proxy, "http://127.0.0.1:" + Server.Program.DefaultPort);
 		Environment.SetEnvironmentVariable("NO_PROXY", "127.0.0.1,localhost");
+		Environment.SetEnvironmentVariable("PATH", Path.Combine(AppContext.BaseDirectory, "Device") + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
 		try { Directory.Delete(Root, true); } catch (IOException) { }
 	}
 
