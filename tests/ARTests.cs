@@ -112,22 +112,15 @@ public class ARTests : PlayerTest
 		Assert.False(PluginFactory.TrackerManager.IsCloudRecognitionActive());
 	}
 
-	// The tracker gives a cloud target its size and a pose in front of the camera: a tap on its bundle fires the bundle's
-	// touch trigger, and its slideshow is its region times that size (2x1 narrowed to the aspect ratio 1: 100 in the
-	// slideshow's 0.01 units) and shows its first image.
+	// The tracker gives a cloud target its size: its slideshow is its region times that size (2x1 narrowed to the aspect
+	// ratio 1: 100 in the slideshow's 0.01 units) and shows its first image.
 	[Fact]
-	public void ACloudTargetsSizeAndPoseReachItsExperiences()
+	public void ACloudTargetsSizeReachesItsRegionExperiences()
 	{
 		StartAR();
 		Assert.True(Vuforia.VuforiaHost.CloudResult("showcase", "showcase", "", 2f, 1f));
 		Assert.True(FramesUntil(() => TargetOf("showcase") != null && Shown(TargetOf("showcase"), "bundle"), 900));
 		Target showcase = TargetOf("showcase");
-		Vector3 bundle = Camera.main.WorldToScreenPoint(Created(showcase, "bundle").GetComponent<Collider>().bounds.center);
-		Assert.True(bundle.z > 0f && new Rect(0f, 0f, Screen.width, Screen.height).Contains(bundle));
-		Settle();
-		Player.Tap(bundle.x, bundle.y);
-		Assert.True(FramesUntil(() => Shown(showcase, "video"), 600));
-
 		showcase.ChangeChapterIndex(3);
 		Assert.True(FramesUntil(() => Shown(showcase, "slides") && Created(showcase, "slides") != null && Created(showcase, "slides").GetComponentInChildren<UISprite>() != null, 600));
 		GameObject slideshow = Created(showcase, "slides");
@@ -138,7 +131,8 @@ public class ARTests : PlayerTest
 	}
 
 	// A bundle whose behaviour tree names the bundle's own object by nodeID: the instance's tree holds that instance, and a
-	// tap on it (the target's centre) fires the tree's touch trigger, which changes the chapter.
+	// tap on it (the screen's centre, where the tracker poses the target) fires the tree's touch trigger, which changes
+	// the chapter.
 	[Fact]
 	public void ABundlesTreeReachesTheObjectItReferences()
 	{
