@@ -46,7 +46,7 @@ public abstract class AAnalyticsReporterBase : IAnalyticsReporter
 
 	  Dictionary<string, object> timestamp = new Dictionary<string, object>()
 	  {
-			{ AnalyticsKeys.Core.EVENT_TIME, System.DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.ff") },
+			{ AnalyticsKeys.Core.EVENT_TIME, System.DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.ff", System.Globalization.CultureInfo.InvariantCulture) },
 			{ AnalyticsKeys.Core.TIME_ZONE, System.TimeZone.CurrentTimeZone.IsDaylightSavingTime(System.DateTime.Now) ? System.TimeZone.CurrentTimeZone.DaylightName : System.TimeZone.CurrentTimeZone.StandardName },
 			{ AnalyticsKeys.Core.ENVIRONMENT, request.Host },
 
