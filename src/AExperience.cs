@@ -71,7 +71,7 @@ public abstract class AExperience : ITransitionable
     {
         // Returns -1 when no card is bound; AddToFavorites treats any value of 0 or more as an
         // explicit card id.
-        get { return cardBase != null ? cardBase.ID : -1; }
+        get { return cardBase != null ? cardBase.ID : (card != null && card.GetCard(this) != null ? card.GetCard(this).ID : -1); }
     }
 
     public string CardURL
