@@ -35,7 +35,7 @@ public abstract class AnalogClockBehaviorImpl : BehaviorBase
 	{
 		// A tick is detected by comparing the seconds hand's rotation against the value stored
 		// after the last tick, so the sound plays once per change of whole second.
-		secondsChecker = secondsHand.localRotation.eulerAngles.z;
+		secondsChecker = secondsHand != null ? secondsHand.localRotation.eulerAngles.z : secondsStorage;
 
 		if (secondsChecker != secondsStorage)
 		{
