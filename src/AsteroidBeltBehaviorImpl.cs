@@ -57,9 +57,9 @@ public abstract class AsteroidBeltBehaviorImpl : BehaviorBase {
 
    public override void UpdateBehavior()
    {
-      // The loop runs to numInstances and not to instances.Length, so changing numInstances after
-      // activation goes past the end of the array.
-      for (int i = 0; i < numInstances; i++)
+      // The loop runs to instances.Length and not to numInstances, so changing numInstances after
+      // activation has no effect.
+      for (int i = 0; instances != null && i < instances.Length; i++)
       {
          // speed is in radians per second. At speed 10 one full circle takes about 0.63 seconds.
          Vector3 pos = new Vector3(instances[i].radius * Mathf.Cos(instances[i].speed * Time.time + instances[i].offset), instances[i].vertOffset, instances[i].radius * Mathf.Sin(instances[i].speed * Time.time + instances[i].offset));
