@@ -114,7 +114,7 @@ public class AudioPlayer : MediaPlayer
 					float currTime = cachedMedia.position;
 					if(currTime > timeToBeginFade)
 					{
-						needToStartFadeOut = false;
+						cachedMedia.volume = Mathf.Clamp01((length - currTime) / fadeOutSeconds);
 					}
 				}
 
