@@ -102,9 +102,11 @@ public class BehaviorTreeData {
             return false;
         }
 
-        // These lookups throw on an unknown hook name before the null checks below are reached.
-        NodeHookBase outHook = outNode.outputs[link.outHookName];
-        NodeHookBase inHook = inNode.inputs[link.inHookName];
+        // These lookups leave the hook null on an unknown hook name, so the null checks below handle it.
+        NodeHookBase outHook;
+        NodeHookBase inHook;
+        outNode.outputs.TryGetValue(link.outHookName, out outHook);
+        inNode.inputs.TryGetValue(link.inHookName, out inHook);
 
         if (outHook == null) {
             Debug.LogWarning("Couldn't find hook " + link.outHookName);
