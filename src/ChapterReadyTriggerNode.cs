@@ -63,10 +63,11 @@ public class ChapterReadyTriggerNode : BehaviorNode, iTriggerNode
 					fired						= true;
 					return;
 				}
+				if(handler != null)
+					return;
 			}
 			
-			// Logged every frame until the chapter is ready, including when tree and handler exist
-			// but the chapter is not ready yet.
+			// Logged every frame while the tree or handler is missing.
 			Debug.LogError(TREE_HANDLER_NULL_ERROR);
 		}
 	}
