@@ -169,8 +169,15 @@ public abstract class ConstantRotationReactorImpl : FireReactorBase {
             LogWarning(GetType().ToString() + " [ " + GetInstanceID().ToString() + " ] - Final Rotation: " + currentRotation + " != " + (numberOfRotations*360).ToString() + ", Adjusting....... ");
             float totalRotations = Mathf.RoundToInt(numberOfRotations*360);
             LogWarning(GetType().ToString() +" [ " + GetInstanceID().ToString() + " ] - New Rotation: "+ (totalRotations).ToString());
-            // Sets only the selected axis to the target angle and zeroes the other two axes.
-            HardSetOrientation(totalRotations);
+            // Turns the initial orientation by the target angle on the selected axis, in the rate's direction.
+            float signedRotation = Mathf.Sign(rotationRate) * totalRotations;
+            Vector3 axisAngles = selectedAxis == RotationAxis.X ? new Vector3(signedRotation, 0, 0) : (selectedAxis == RotationAxis.Y ? new Vector3(0, signedRotation, 0) : new Vector3(0, 0, signedRotation));
+            if(relativeToWorld){
+                transform.rotation = Quaternion.Euler(axisAngles) * initialOrientation;
+            }
+            else{
+                transform.localRotation = initialOrientation * Quaternion.Euler(axisAngles);
+            }
         }
     }
     /// <summary>
@@ -213,31 +220,30 @@ public abstract class ConstantRotationReactorImpl : FireReactorBase {
     /// </summary>
     /// <param name="orientation">Orientation.</param>
     void HardSetOrientation(Quaternion orientation){
-        // Keeps only the selected axis component of the orientation and sets the other two axes to
-        // zero.
+        // Sets the whole orientation, on all three axes.
         switch(selectedAxis){
         case RotationAxis.X:
             if(relativeToWorld){
-                transform.rotation = Quaternion.Euler(new Vector3(orientation.eulerAngles.x, 0, 0));
+                transform.rotation = orientation;
             }
             else{
-                transform.localRotation = Quaternion.Euler(new Vector3(orientation.eulerAngles.x, 0, 0));
+                transform.localRotation = orientation;
             }
             break;
         case RotationAxis.Y:
             if(relativeToWorld){
-                transform.rotation = Quaternion.Euler(new Vector3(0, orientation.eulerAngles.y, 0));
+                transform.rotation = orientation;
             }
             else{
-                transform.localRotation = Quaternion.Euler(new Vector3(0, orientation.eulerAngles.y, 0));
+                transform.localRotation = orientation;
             }
             break;
         case RotationAxis.Z:
             if(relativeToWorld){
-                transform.rotation = Quaternion.Euler(new Vector3(0, 0, orientation.eulerAngles.z));
+                transform.rotation = orientation;
             }
             else{
-                transform.localRotation = Quaternion.Euler(new Vector3(0, 0, orientation.eulerAngles.z));
+                transform.localRotation = orientation;
             }
             break;
         default:
@@ -300,9 +306,9 @@ public abstract class ConstantRotationReactorImpl : FireReactorBase {
     public IEnumerator StopAtStartingPoint(bool reset, StopConstantRotationReactorImpl stopReactor){
         delayedStop = true;
         while(delayedStop){
-            // Compares the world rotation with initialOrientation whatever relativeToWorld is. The
+            // Compares the world or local orientation, per relativeToWorld, with initialOrientation. The
             // loop ends only once the two are within 1 degree.
-            if(Quaternion.Angle(transform.rotation, initialOrientation) < 1){
+            if(Quaternion.Angle(GetOrientation(), initialOrientation) < 1){
                 processingRotation = false;
                 delayedStop = false;
                 HardSetOrientation(initialOrientation);
