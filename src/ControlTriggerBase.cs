@@ -66,7 +66,10 @@ public abstract class ControlTriggerBase : TriggerBase {
 		
 		foreach (ControlReactorBase control in controls) 
 		{
-			control.RegisterTrigger(this);
+			if(control!=null)
+				control.RegisterTrigger(this);
+			else
+				Debug.LogError("Reactor not specified in trigger.");
 		}
 	}
 }
