@@ -172,10 +172,15 @@ public class DebugMenu
 	/// </summary>
 	public void Destroy()
 	{
-		// This destroys only the views tracked in the kittens list.
+		// This destroys the views tracked in the kittens list and the test card view.
 		foreach (INativeWebView kitten in this.kittens)
 		{
 			kitten.Destroy();
+		}
+		if (this.cardView != null)
+		{
+			this.cardView.Destroy();
+			this.cardView = null;
 		}
 	}
 
@@ -1062,12 +1067,22 @@ public class DebugMenu
 
     IEnumerator saveTestImage()
     {
-    	WWW copyTheThing = new WWW(Path.Combine(Application.streamingAssetsPath, "test_image.jpg"));
+    	string imageSource = Path.Combine(Application.streamingAssetsPath, "test_image.jpg");
+    	if (imageSource.Contains("://") == false)
+    	{
+    		imageSource = "file://" + imageSource;
+    	}
+    	WWW copyTheThing = new WWW(imageSource);
 		// The loop yields one frame at a time until the read finishes. The bytes are only valid
 		// once isDone is true.
 		while (copyTheThing.isDone == false)
 		{
 			yield return null;
+		}
+		if (string.IsNullOrEmpty(copyTheThing.error) == false)
+		{
+			ErrorSystem.RaiseSoftError(new IOException("Debug Menu: Save Test Image: " + copyTheThing.error));
+			yield break;
 		}
     	Utilities.Log.Debug("saveTestImage wrote " + copyTheThing.bytes.Length + " bytes");
 		File.WriteAllBytes(Path.Combine(Utilities.DeviceData.ApplicationCachePath, "test_image.jpg"), copyTheThing.bytes);
