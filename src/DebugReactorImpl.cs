@@ -17,8 +17,8 @@ public abstract class DebugReactorImpl : FireReactorBase {
     
 	public override void Fire ()
     {
-        // currentTime is cleared only on deactivate, so a refire after the time has run out hides
-        // the box again on the next update.
+        // Each fire restarts the timer, so the box shows for the full display time.
+        currentTime = 0.0f;
         debugDisplayActive = true;
     }
 	public override void UpdateBehavior ()
