@@ -116,12 +116,17 @@ public class DownloadManager : IConnectivityResponder
 
         // A url already in flight only gets this callback added; removing it first keeps the same
         // delegate from being added twice and called twice.
-        if (this.downloadCallbacks.ContainsKey(url))
+        bool inFlight;
+        lock (this.downloadCallbacks)
         {
-            this.downloadCallbacks[url] -= downloadRequestCompleteCallback;
-            this.downloadCallbacks[url] += downloadRequestCompleteCallback;
+            inFlight = this.downloadCallbacks.ContainsKey(url);
+            if (inFlight)
+            {
+                this.downloadCallbacks[url] -= downloadRequestCompleteCallback;
+                this.downloadCallbacks[url] += downloadRequestCompleteCallback;
+            }
         }
-        else
+        if (!inFlight)
         {
             var localUrl = url;
 
@@ -141,16 +146,24 @@ public class DownloadManager : IConnectivityResponder
                 }
                 else
                 {
-                    if (!this.downloadCallbacks.ContainsKey(localUrl))
+                    bool startDownload;
+                    lock (this.downloadCallbacks)
                     {
-                        this.downloadCallbacks.Add(localUrl, localDownloadRequestCompleteCallback);
-
-                        this.fileDownloader.CreateDownload(localUrl, localPath, DownloadComplete, localHttpMethod, localPostData);
+                        startDownload = !this.downloadCallbacks.ContainsKey(localUrl);
+                        if (startDownload)
+                        {
+                            this.downloadCallbacks.Add(localUrl, localDownloadRequestCompleteCallback);
+                        }
+                        else
+                        {
+                            this.downloadCallbacks[localUrl] -= localDownloadRequestCompleteCallback;
+                            this.downloadCallbacks[localUrl] += localDownloadRequestCompleteCallback;
+                        }
                     }
-                    else
+
+                    if (startDownload)
                     {
-                        this.downloadCallbacks[localUrl] -= localDownloadRequestCompleteCallback;
-                        this.downloadCallbacks[localUrl] += localDownloadRequestCompleteCallback;
+                        this.fileDownloader.CreateDownload(localUrl, localPath, DownloadComplete, localHttpMethod, localPostData);
                     }
                 }
             });
@@ -159,25 +172,28 @@ public class DownloadManager : IConnectivityResponder
 
     public void CancelCallback(string url, IOManager.DownloadComplete requestCompleteCallback)
     {
-        if (this.downloadCallbacks.ContainsKey(url))
+        bool cancel = false;
+        lock (this.downloadCallbacks)
         {
-            this.downloadCallbacks[url] -= requestCompleteCallback;
-
-            // Once the last subscriber is removed the combined delegate becomes null, which is the
-            // signal to cancel the transfer itself.
-            if (this.downloadCallbacks[url] == null)
+            if (this.downloadCallbacks.ContainsKey(url))
             {
-                this.CancelDownload(url);
+                this.downloadCallbacks[url] -= requestCompleteCallback;
+
+                // Once the last subscriber is removed the combined delegate becomes null, which is the
+                // signal to cancel the transfer itself.
+                cancel = this.downloadCallbacks[url] == null;
             }
+        }
+
+        if (cancel)
+        {
+            this.CancelDownload(url);
         }
     }
 
     public void CancelDownload(string url)
     {
         this.fileDownloader.CancelDownload(url);
-        // Cancelling any single download also aborts the current upload thread, even when the url
-        // is unrelated to it.
-        CancelUploadFile();
     }
 
     public void CancelDownloads()
@@ -216,19 +232,23 @@ public class DownloadManager : IConnectivityResponder
         }
         // The entry is removed before the callbacks are queued, so a Download for the same url
         // made from inside a callback starts a fresh request.
-        if (this.downloadCallbacks.ContainsKey(url))
+        IOManager.DownloadComplete methodToCall = null;
+        lock (this.downloadCallbacks)
         {
-            var methodToCall = this.downloadCallbacks[url];
-            this.downloadCallbacks.Remove(url);
-            if (methodToCall != null)
+            if (this.downloadCallbacks.TryGetValue(url, out methodToCall))
             {
-                string localURL = url;
-                string localError = error;
-                // The url and error are copied into locals before being captured, and the
-                // delegates run on the main thread because this can be called from the
-                // downloader's thread.
-                Loom.QueueOnMainThread(() => methodToCall(localURL, localError));
+                this.downloadCallbacks.Remove(url);
             }
+        }
+
+        if (methodToCall != null)
+        {
+            string localURL = url;
+            string localError = error;
+            // The url and error are copied into locals before being captured, and the
+            // delegates run on the main thread because this can be called from the
+            // downloader's thread.
+            Loom.QueueOnMainThread(() => methodToCall(localURL, localError));
         }
     }
 
@@ -303,18 +323,39 @@ public class DownloadManager : IConnectivityResponder
         byte[] headerbytes = Encoding.UTF8.GetBytes(header);
         rs.Write(headerbytes, 0, headerbytes.Length);
 
-        FileStream fileStream = new FileStream(file, FileMode.Open, FileAccess.Read);
-        byte[] buffer = new byte[4096];
-        int bytesRead = 0;
-        while ((bytesRead = fileStream.Read(buffer, 0, buffer.Length)) != 0)
+        FileStream fileStream = null;
+        try
         {
-            rs.Write(buffer, 0, bytesRead);
-        }
-        fileStream.Close();
+            fileStream = new FileStream(file, FileMode.Open, FileAccess.Read);
+            byte[] buffer = new byte[4096];
+            int bytesRead = 0;
+            while ((bytesRead = fileStream.Read(buffer, 0, buffer.Length)) != 0)
+            {
+                rs.Write(buffer, 0, bytesRead);
+            }
 
-        byte[] trailer = Encoding.ASCII.GetBytes("\r\n--" + boundary + "--\r\n");
-        rs.Write(trailer, 0, trailer.Length);
-        rs.Close();
+            byte[] trailer = Encoding.ASCII.GetBytes("\r\n--" + boundary + "--\r\n");
+            rs.Write(trailer, 0, trailer.Length);
+            rs.Close();
+        }
+        catch (Exception e)
+        {
+            wr.Abort();
+            Loom.QueueOnMainThread(() =>
+            {
+                Utilities.Log.Error(e.ToString());
+                callback(null);
+            });
+
+            return;
+        }
+        finally
+        {
+            if (fileStream != null)
+            {
+                fileStream.Close();
+            }
+        }
 
         WebResponse wresp = null;
         try
