@@ -47,7 +47,8 @@ public abstract class DragAndDropReactorImpl : VectorControlReactorBase
         }
 
         // Kinematic while dragging, so physics does not move the body between position writes.
-        rigidbody.isKinematic = true;
+        if (gameObject.GetComponent<Rigidbody>() != null)
+            rigidbody.isKinematic = true;
 
 
         if (x)
