@@ -124,7 +124,7 @@ class DraggableViewQueue : MonoBehaviour
         }
 
         // This local hides the field, and the lambda below keeps this value.
-        int next_view = 0;
+        int next_view = -1;
 
         ViewTransition.Intent intent = ViewTransition.Intent.Forward;
 

@@ -42,6 +42,10 @@ public class MenuTests : PlayerTest
 		Player.Drag(new Vector2(900, 1000), new Vector2(100, 1000), 6);
 		Frames(20);
 		Assert.Contains("Intro Page 3", Shown());
+		// Nor on a vertical swipe.
+		Player.Drag(new Vector2(540, 1500), new Vector2(540, 500), 6);
+		Frames(20);
+		Assert.Contains("Intro Page 3", Shown());
 
 		Click("Done Button");
 		Settle();
