@@ -63,8 +63,13 @@ public abstract class EnableDisableObjectByPrefixReactorImpl : FireReactorBase {
     void EnableObjectsInList(List<GameObject> objectList){
         if(objectList.Count > 0){
             foreach(GameObject o in objectList){
-                // Enabling has no null check and no experience-root check, unlike disabling.
-                o.SetActive(true);
+                // Enabling has no experience-root check, unlike disabling.
+                if(o == null){
+                    Debug.LogWarning("There is an object within the enabled object's list that is null ");
+                }
+                else{
+                    o.SetActive(true);
+                }
             }
         }
     }
