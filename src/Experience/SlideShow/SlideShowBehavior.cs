@@ -123,8 +123,8 @@ namespace Experience.SlideShow
 			this.slidesIterator = slides.GetEnumerator();
 			slidesIterator.MoveNext();
 			this.startSlide = slidesIterator.Current;
-			while(slidesIterator.MoveNext()){}// Move to the end of the slides
-			this.endSlide = slidesIterator.Current;// Track the last slide.
+			this.endSlide = this.startSlide;
+			while(slidesIterator.MoveNext()){ this.endSlide = slidesIterator.Current; }// Move to the end of the slides, tracking the last slide.
 			slidesIterator.Reset();
 			slidesIterator.MoveNext();// Move back to the first slide.
 			uiCenterOnSlide.onFinished = DoOnCenterUpdated;
