@@ -106,7 +106,7 @@ namespace Experience.SlideShow
 				return;
 			}
 
-			foreach(string url in requestedURLs)
+			foreach(string url in new HashSet<string>(requestedURLs))
 			{
 				IOManager.GetTexture(url, TextureRetrieved, MAX_TEXTURE_DIMENSION);
 			}
