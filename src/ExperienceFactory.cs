@@ -58,8 +58,8 @@ public abstract class ExperienceFactory
 		
         // A zero scale would divide by zero, so 1 is used instead.
         var parentLossyScaleX = parentLossyScale.x == 0 ? 1 : parentLossyScale.x;
-        var parentLossyScaleY = parentLossyScale.y == 0 ? 1 : parentLossyScale.y;
+        var parentLossyScaleZ = parentLossyScale.z == 0 ? 1 : parentLossyScale.z;
 
-        return new Vector3((x / parentLossyScaleX), 0, (y / parentLossyScaleY));
+        return new Vector3((x / parentLossyScaleX), 0, (y / parentLossyScaleZ));
     }
 }
