@@ -204,7 +204,7 @@ public class FileCacheManager : IFileCacheManager
                     // favoured over freshness.
                     if(headers.ContainsKey("error") && !string.IsNullOrEmpty(headers["error"]))
                     {
-                        localCallback(true, GenerateLocalPath(localUrl));
+                        localCallback(true, cacheData.localPath);
                         return;
                     }
                     
@@ -247,8 +247,13 @@ public class FileCacheManager : IFileCacheManager
                     // Reached when neither validator matched or the server sent neither. The copy
                     // is deleted and a fresh local path is returned for a new download.
                     Log("File Cache Manager: File in Cache, In Cache, Not Up to Date: " + localUrl);
-                    RemoveFile(localUrl, cacheData, true);
-                    localCallback(false, GenerateLocalPath(localUrl));
+                    string newPath;
+                    lock(cacheLock)
+                    {
+                        RemoveFile(localUrl, cacheData, true);
+                        newPath = GenerateLocalPath(localUrl);
+                    }
+                    localCallback(false, newPath);
                     return;
                 });
             }
@@ -326,6 +331,7 @@ public class FileCacheManager : IFileCacheManager
             else
             {
                 Utilities.Log.Debug(string.Format("UpdateCacheLocalPath called for '{0}', which is not in cache.", url));
+                ClearDirtyBit();
             }
         }
     }
@@ -345,6 +351,7 @@ public class FileCacheManager : IFileCacheManager
                 }
                 cache[url].flags.Add(flag, data);
             }
+            WriteCache();
         }
     }
     
