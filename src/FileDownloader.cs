@@ -218,13 +218,15 @@ public class FileDownloader : IFileDownloader
                         
                         // Totals only ever grow, whether set by the header probe or by progress
                         // events, so a later smaller value cannot shrink the total.
+                        long lastTotal = totalAmount;
                         if (totalAmount < contentLengthLong)
                         {
                             totalAmount = contentLengthLong;
                         }
-                        // Reports the known size with 0 received. The aggregator uses last=0 to
-                        // add this total into the combined size.
-                        Loom.QueueOnMainThread(()=>requestUpdated(url, 0, totalAmount, 0, 0));
+                        long newTotal = totalAmount;
+                        // Reports the known size with 0 received. The aggregator uses the previous
+                        // total to apply only the change to the combined size.
+                        Loom.QueueOnMainThread(()=>requestUpdated(url, 0, newTotal, 0, lastTotal));
                     }
                 });
             }
@@ -300,6 +302,7 @@ public class FileDownloader : IFileDownloader
             Loom.QueueOnMainThread(()=>
                                         {
                                            Utilities.Log.DeadLock("FileDownload::HandleClientDownloadFileCompleted before lock");
+                                           Action tempCallback = null;
                                            lock(completeNotifierLock)
                                             {
                                                 if(completedNotifier != null)
@@ -313,12 +316,15 @@ public class FileDownloader : IFileDownloader
                                                     // The notifier is cleared before it is invoked, so a
                                                     // re-entrant cancel or completion will not fire it
                                                     // again.
-                                                    Action tempCallback = completedNotifier;
+                                                    tempCallback = completedNotifier;
                                                     completedNotifier = null;
-                                                    tempCallback();
                                                 }
                                             }
                                             Utilities.Log.DeadLock("FileDownload::HandleClientDownloadFileCompleted before lock");
+                                            if(tempCallback != null)
+                                            {
+                                                tempCallback();
+                                            }
                                         });
         }
         
@@ -339,7 +345,9 @@ public class FileDownloader : IFileDownloader
                 totalAmount = e.TotalBytesToReceive;
             }
             
-            Loom.QueueOnMainThread(()=> requestUpdated(url, DownloadedAmount, TotalAmount, lastBytesRecieved, lastTotalBytesToRecieve));
+            long currentBytesRecieved = downloadedAmount;
+            long currentTotalBytesToRecieve = totalAmount;
+            Loom.QueueOnMainThread(()=> requestUpdated(url, currentBytesRecieved, currentTotalBytesToRecieve, lastBytesRecieved, lastTotalBytesToRecieve));
         }
         
         private void ClearFileDownload()
