@@ -74,6 +74,8 @@ public class FloatLerpNode : BehaviorNode, iReactorNode
 		// Restarting the clock here lets every react trigger replay the interpolation with freshly
 		// read inputs.
 		startTime = Time.time;
+		// NaN never equals end, so Update pushes values again until end is reached.
+		result = float.NaN;
 	}
 
 	public override void Update () 
