@@ -70,7 +70,7 @@ public abstract class GeoInstParticleScalerBehaviorImpl : BehaviorBase {
             Vector3 v = Vector3.Lerp(pos, parsPos[i] + pos, (scale));
             particles[i].position = v;
          }
-         particleSystem.SetParticles(particles, particles.Length);
+         particleSystem.SetParticles(particles, pN);
       }
    }
 }
