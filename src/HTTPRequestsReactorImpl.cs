@@ -95,12 +95,12 @@ public abstract class HTTPRequestsReactorImpl : FireReactorBase
         catch (WebException webex)
         {
             Debug.LogError("Finish Updating IP: WebException raised! " + webex.Message + " " + webex.Status + " Source : " + webex.Source + " ResponseUri: " + (webex.Response != null ? webex.Response.ResponseUri : null));
-            this.webRequest.Abort();
+            (result.AsyncState as WebRequest).Abort();
         }
         catch (Exception ex)
         {
             Debug.LogError("Finish Updating IP: Exception raised! Source : " + ex.Source + "Message : " + ex.Message);
-            this.webRequest.Abort();
+            (result.AsyncState as WebRequest).Abort();
         }
     }
 
