@@ -48,6 +48,10 @@ public class IOAnalyticsReporter : IAnalyticsReporter
 		// The path is built lazily because the parameterless constructor leaves it empty.
 		if (string.IsNullOrEmpty( filePath ))
 		{
+			if (filename == null)
+			{
+				return null;
+			}
 			filePath = System.IO.Path.Combine( Utilities.DeviceData.ApplicationCachePath, filename );
 		}
 
