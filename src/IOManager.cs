@@ -389,8 +389,8 @@ public class IOManager : MonoBehaviour
                 yield break;
             }
 
-            // The parent folders of root are not created here, so a nested root fails if they do
-            // not already exist.
+            // The parent folders of root are created first, so a nested root can be written.
+            Directory.CreateDirectory(Path.GetDirectoryName(persistentPath));
             File.WriteAllBytes(persistentPath, readWWW.bytes);
         }       
 
