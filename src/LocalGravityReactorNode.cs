@@ -31,14 +31,14 @@ public class LocalGravityReactorNode : BehaviorNode, iReactorNode
         Quaternion yRotation;
         Quaternion zRotation;
 
-        // Target angles are zero, so each rotation undoes the object's current local Euler angle
+        // Base angles are zero, so each rotation applies the object's current local Euler angle
         // on that axis.
-        xRotation = Quaternion.AngleAxis(x - Object.transform.localRotation.eulerAngles.x, Vector3.right);
-        yRotation = Quaternion.AngleAxis(y - Object.transform.localRotation.eulerAngles.y, Vector3.up);
-        zRotation = Quaternion.AngleAxis(z - Object.transform.localRotation.eulerAngles.z, Vector3.forward);
+        xRotation = Quaternion.AngleAxis(x + Object.transform.localRotation.eulerAngles.x, Vector3.right);
+        yRotation = Quaternion.AngleAxis(y + Object.transform.localRotation.eulerAngles.y, Vector3.up);
+        zRotation = Quaternion.AngleAxis(z + Object.transform.localRotation.eulerAngles.z, Vector3.forward);
 
         Vector3 localUp = Vector3.up;
-        localUp = (xRotation * yRotation * zRotation) * localUp;
+        localUp = (yRotation * xRotation * zRotation) * localUp;
         // Example: magnitude -9.8 with no rotation gives (0, -9.8, 0).
         localMagnitude = localUp * magnitude;
 
