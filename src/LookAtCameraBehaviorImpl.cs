@@ -30,6 +30,7 @@ public abstract class LookAtCameraBehaviorImpl : BehaviorBase
     private void GetCamera()
     {
         // The camera is taken to be the object holding the QCARBehaviour.
-        myCamera = (FindObjectOfType(typeof (QCARBehaviour)) as QCARBehaviour).gameObject;
+        QCARBehaviour qcar = FindObjectOfType(typeof (QCARBehaviour)) as QCARBehaviour;
+        if (qcar != null) myCamera = qcar.gameObject;
     }
 }
