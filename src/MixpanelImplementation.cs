@@ -79,8 +79,15 @@ public class MixpanelImplementation : AAnalyticsImplementation
     {
         ThreadPool.QueueUserWorkItem(delegate (object state)
         {
-            string url = GetURL(analyticEvents);
-            WebRequestSendEvent(url);
+            try
+            {
+                string url = GetURL(analyticEvents);
+                WebRequestSendEvent(url);
+            }
+            catch (Exception e)
+            {
+                Log.Warning("MixPanelImplementation: SendEventsAsync: Send Error: " + e.Message);
+            }
         });
     }
 
