@@ -54,10 +54,16 @@ public class NodeLink {
         return true;
     }
     /// <summary>
-    /// Returns the reference hash, so two equal links usually hash differently and hash-based
-    /// lookups will not match them.
+    /// Returns a hash built from all four fields, so two equal links hash alike.
     /// </summary>
     public override int GetHashCode() {
-        return base.GetHashCode();
+        unchecked {
+            int hash = 17;
+            hash = hash * 31 + (outNodeID == null ? 0 : outNodeID.GetHashCode());
+            hash = hash * 31 + (outHookName == null ? 0 : outHookName.GetHashCode());
+            hash = hash * 31 + (inNodeID == null ? 0 : inNodeID.GetHashCode());
+            hash = hash * 31 + (inHookName == null ? 0 : inHookName.GetHashCode());
+            return hash;
+        }
     }
 }
