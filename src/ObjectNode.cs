@@ -116,9 +116,9 @@ public class ObjectNode : AssetNode {
 	}
 	
 	private void SetScale(Vector3 scale, NodeHookBase hook) {
-		// The incoming scale is passed through the world-to-local matrix as a point, so the
-		// object's own translation also feeds into the result.
-		Obj.transform.localScale = Obj.transform.worldToLocalMatrix.MultiplyPoint3x4(scale);
+		// The incoming scale is passed through the world-to-local matrix as a vector, so the
+		// object's own translation does not feed into the result.
+		Obj.transform.localScale = Obj.transform.worldToLocalMatrix.MultiplyVector(scale);
 	}
 	
 	private void SetLocalPosition(Vector3 locPos, NodeHookBase hook) {
