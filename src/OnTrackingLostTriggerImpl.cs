@@ -35,7 +35,7 @@ public abstract class OnTrackingLostTriggerImpl : FireTriggerBase
 
         // Fires only on the frame the status changes from exactly "Tracking" to exactly
         // "Untracked".
-        if (previousStatus == "Tracking" && coreTrackableEventHandler.GetTrackingStatus() == "Untracked")
+        if (previousStatus == "Tracking" && coreTrackableEventHandler != null && coreTrackableEventHandler.GetTrackingStatus() == "Untracked")
         {
             BehaviorBase.LogWarning("Tracking Lost!!!!!!!!", null);
 
