@@ -812,8 +812,8 @@ public class PluginBindingsAndroid : NativePluginBindingsBase,
 			// Cache the memory.
 			if (memory == null)
 			{
-				// The memory figures are fetched once and cached, so free memory reported later is
-				// the value from the first read.
+				// The memory figures are fetched once here; Free and Used fetch them again on each
+				// read.
 				GetMemoryInfo();
 			}
 
@@ -1027,11 +1027,8 @@ public class PluginBindingsAndroid : NativePluginBindingsBase,
 				InitializeAndroidPlugin();
 			}
 
-			// Cache the memory.
-			if (memory == null)
-			{
-				GetMemoryInfo();
-			}
+			// Refresh the memory.
+			GetMemoryInfo();
 
 			// Return the free memory
 			return memory[1];                
@@ -1053,11 +1050,8 @@ public class PluginBindingsAndroid : NativePluginBindingsBase,
 				InitializeAndroidPlugin();
 			}
 
-			// Cache the memory.
-			if (memory == null)
-			{
-				GetMemoryInfo();
-			}
+			// Refresh the memory.
+			GetMemoryInfo();
 
 			// Return the used memory
 			return memory[0] - memory[1];    
@@ -1071,6 +1065,12 @@ public class PluginBindingsAndroid : NativePluginBindingsBase,
 
     public void FlurryLog(string eventName, Dictionary<string, string> paramsData)
     {
+        // Acquire the android plugin. We check these for null.
+        if (galdarixTools == null)
+        {
+            InitializeAndroidPlugin();
+        }
+
         // The event name is wrapped as a java.lang.String and disposed at the end of the block,
         // which releases the JNI reference.
         using (AndroidJavaObject javaEventName = new AndroidJavaObject("java.lang.String", eventName))
