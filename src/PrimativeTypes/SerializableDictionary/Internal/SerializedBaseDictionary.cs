@@ -1,6 +1,7 @@
 namespace PrimativeTypes.SerializableDictionary.Internal
 {
 	using System;
+	using System.Reflection;
 	#if UNITY_EDITOR
 	using UnityEditor;
 	#endif
@@ -38,12 +39,19 @@ namespace PrimativeTypes.SerializableDictionary.Internal
 		{
 			if (value == null)
 			{
-				sourceValue = new List<T>();
+				sourceValue.Clear();
 				return;
 			}
-			sourceValue =
+			sourceValue.Clear();
+			sourceValue.AddRange(
 				value.ConvertAll(
-					new Converter<SerializedBaseKeyValuePair<string, Tvalue>, T>(x => (T) Activator.CreateInstance(typeof (T), x.Key, x.Value)));
+					new Converter<SerializedBaseKeyValuePair<string, Tvalue>, T>(x => CreatePair<T>(x.Key, x.Value))));
+		}
+
+		private static T CreatePair<T>(string key, Tvalue value)
+		{
+			return (T) Activator.CreateInstance(typeof (T), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
+				null, new object[] { key, value }, null);
 		}
 
 		protected static void SetKeyValuePairConverter<T>(List<T> values, string key, Tvalue value)
@@ -57,11 +65,11 @@ namespace PrimativeTypes.SerializableDictionary.Internal
 					values.RemoveAt(index);
 					return;
 				}
-				else values[index] = (T) Activator.CreateInstance(typeof (T), key, value);
+				else values[index] = CreatePair<T>(key, value);
 				return;
 			}
 
-			values.Add((T) Activator.CreateInstance(typeof (T), key, value));
+			values.Add(CreatePair<T>(key, value));
 		}
 
 		private static SerializedBaseKeyValuePair<string, Tvalue> aat<T>(T x)
