@@ -10,6 +10,7 @@ public abstract class PunchScaleReactorImpl : FireReactorBase {
 
 	private bool scaling;
 	private float scaleTime;
+	private bool punched;
 	
 	public override void Fire()
 	{
@@ -17,6 +18,7 @@ public abstract class PunchScaleReactorImpl : FireReactorBase {
 		{
 			this.scaling = true;
 			this.scaleTime = 0;
+			this.punched = false;
 		}
 	}
 	
@@ -32,9 +34,12 @@ public abstract class PunchScaleReactorImpl : FireReactorBase {
 			
 			this.scaleTime += dt;
 			Vector3 currScale = this.transform.localScale;
-			// A new punch is started on every frame of the duration, each time from the scale
-			// restored on the next line.
-			iTween.PunchScale(this.gameObject, scale, this.duration);
+			// The punch is started once, on the first frame of the duration.
+			if(!this.punched)
+			{
+				this.punched = true;
+				iTween.PunchScale(this.gameObject, scale, this.duration);
+			}
 			this.transform.localScale = currScale;
 			if(this.scaleTime >= this.duration)
 				this.scaling = false;
