@@ -140,7 +140,7 @@ public class QRScanner : ScannerBase
 				}
 			}
 			
-			Thread.Sleep (scanInterval);
+			Thread.Sleep (Math.Max (scanInterval, 0));
 		} while (currentThreadKey == threadKey && this.Status == ObjectStatus.Active);
 	}
 }
