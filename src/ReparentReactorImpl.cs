@@ -67,7 +67,11 @@ public abstract class ReparentReactorImpl : FireReactorBase {
 	{
 		Camera cam = null;
 		
-		cam = (FindObjectOfType(typeof(QCARBehaviour)) as QCARBehaviour).gameObject.camera;
+		QCARBehaviour qcar = FindObjectOfType(typeof(QCARBehaviour)) as QCARBehaviour;
+		if (qcar)
+		{
+			cam = qcar.gameObject.camera;
+		}
 		
 		return cam;
 	}
