@@ -55,10 +55,14 @@ public abstract class RotateTowardsObjectImpl : BehaviorBase
 
 	/// <summary>
 	/// This runs in LateUpdate rather than UpdateBehavior, so it rotates whether or not the
-	/// behavior is active, and target must not be null.
+	/// behavior is active, and does nothing while target is null.
 	/// </summary>
 	private void LateUpdate()
 	{
+		if (target == null)
+		{
+			return;
+		}
 		LookAtObject(target, worldUpDirection);
 	}
 
