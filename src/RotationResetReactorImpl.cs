@@ -92,6 +92,7 @@ public abstract class RotationResetReactorImpl : FireReactorBase {
 	{
 		// Stopped here so a slerp does not continue while the behaviour is inactive.
 		StopCoroutine("ApplySlerp");
+		processingRotation = false;
 	}
 	
 	protected override void DoOnDestroy()
