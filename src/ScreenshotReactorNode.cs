@@ -82,6 +82,7 @@ public class ScreenshotReactorNode : BehaviorNode, iReactorNode
         }
         // The file is always written to the same name, so each capture overwrites the last.
         File.WriteAllBytes(filePath, texture.EncodeToPNG());
+        UnityEngine.Object.Destroy(texture);
 
         // Marks that a fresh file exists so GetScreenshot reloads it instead of returning a stale
         // texture.
@@ -130,7 +131,7 @@ public class ScreenshotReactorNode : BehaviorNode, iReactorNode
                 return null;
             }
         }
-        else {
+        else if (screenShot == null) {
             Debug.LogError(ERROR_STRING_TEXTURE_NULL);
             return null;
         }
@@ -143,7 +144,9 @@ public class ScreenshotReactorNode : BehaviorNode, iReactorNode
             Byte[] imgBuffer = File.ReadAllBytes(fileName);
 
             // Size 0x0 is a placeholder; LoadImage resizes the texture to the image's dimensions.
-            screenShot = new Texture2D(0, 0, TextureFormat.RGB24, false);
+            if (screenShot == null) {
+                screenShot = new Texture2D(0, 0, TextureFormat.RGB24, false);
+            }
             screenShot.LoadImage(imgBuffer);
         }
 
