@@ -93,20 +93,20 @@ public class SequenceReactorNode : BehaviorNode, iReactorNode, iDynamicHooks
 
             int numConnections = 0;
 
-            for (int i = 0; i < outputs.Count; i++) {
+            for (int i = seqCount; i < outputs.Count; i++) {
                 if (outputs.ContainsKey(TRIGGER_HOOK_NAME + i) && ((outputs[TRIGGER_HOOK_NAME + i] as TriggerHook).GetHook() != null)) {
                     numConnections++;
                 }
             }
-            // Refuses to shrink when more outputs are linked than the new count could keep.
-            if (numConnections > seqCount) {
+            // Refuses to shrink when any output at or above the new count is linked.
+            if (numConnections > 0) {
                 Debug.LogError(LINK_ERROR);
 
                 return false;
             }
 
             // Removes from the highest index down, skipping linked hooks, until the count fits.
-            for (int i = outputs.Count - 1; i >= 0 && outputs.Count > seqCount; i--) {
+            for (int i = outputs.Count - 1; i >= seqCount && outputs.Count > seqCount; i--) {
                 if (outputs.ContainsKey(TRIGGER_HOOK_NAME + i) && ((outputs[TRIGGER_HOOK_NAME + i] as TriggerHook).GetHook() == null)) {
                     outputs.Remove(TRIGGER_HOOK_NAME + i);
                 }
