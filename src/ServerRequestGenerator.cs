@@ -1,5 +1,4 @@
 using GlobalDataKeys;
-using System.IO;
 
 /// <summary>
 /// Class to manage server requests
@@ -17,9 +16,8 @@ public class ServerRequestGenerator
     public string GetTargetRequestURL(string targetID)
     {
         // The result has the form base/target/vws_target/id/platform?mobile_app_id=app.
-        // Path.Combine uses '\' as the separator on Windows.
         string protocol = GetBaseRequest(IO.ServerRequests.RequestTypes.TARGET_GET, targetID);
-        protocol = Path.Combine(protocol, App.Main.Configuration.CoreIdentity.Platform);
+        protocol = (protocol.EndsWith("/") ? protocol : protocol + "/") + App.Main.Configuration.CoreIdentity.Platform;
         protocol = protocol + @"?mobile_app_id=" + ConfigurationManager.CurrentIdentity.AppID;
         return protocol;
     }
@@ -84,8 +82,9 @@ public class ServerRequestGenerator
 
     public string GetScreenshotUploadURL()
     {
-        // Path.Combine inserts a separator between the base and screenshots.json only when the
+        // A '/' is inserted between the base and screenshots.json only when the
         // base does not already end with one.
-        return Path.Combine(ConfigurationManager.CurrentIdentity.BaseRequestURL, IO.ServerRequests.RequestTypes.SCREENSHOT_UPLOAD);
+        string baseURL = ConfigurationManager.CurrentIdentity.BaseRequestURL;
+        return (baseURL.EndsWith("/") ? baseURL : baseURL + "/") + IO.ServerRequests.RequestTypes.SCREENSHOT_UPLOAD;
     }
 }

@@ -43,7 +43,7 @@ namespace GlobalDataKeys
             {
                 public static readonly string SCREENSHOT = "screenshots";
                 /// <summary>
-                /// Combined with the base URL by Path.Combine rather than by a template.
+                /// Joined to the base URL with a '/' rather than by a template.
                 /// </summary>
                 public static readonly string SCREENSHOT_UPLOAD = "screenshots.json";
                 public static readonly string CONFIGURATION = "configuration";
