@@ -73,7 +73,7 @@ public abstract class SpiralGalaxyBehaviorImpl : BehaviorBase
     public override void UpdateBehavior()
     {
 	    //Rotate the galaxy
-	    transform.Rotate(-rotationSpeed*transform.up*Time.deltaTime);
+	    transform.Rotate(-rotationSpeed*Vector3.up*Time.deltaTime);
 
 	    //Update components
 	    scaleParSystem(galaxyClouds.particleSystem, baseParsPos);
@@ -101,7 +101,7 @@ public abstract class SpiralGalaxyBehaviorImpl : BehaviorBase
 	            // Archimedean spiral: the radius grows linearly with the angle. With the defaults,
 	            // step 10 has angle 1.0 and rho = originOffset + 2.
 	            rho = originOffset + turnDistance * angle;
-	            Vector3 parPosition = transform.position;
+	            Vector3 parPosition = Vector3.zero;
 	            
 	            parPosition.x += rho*Mathf.Cos(angle);
 	            parPosition.z += rho*Mathf.Sin(angle);
