@@ -38,7 +38,7 @@ public abstract class SuperTimerTriggerImpl : FireTriggerBase
         {
             foreach (FireReactorBase fireBase in timeAndFireList.fires)
             {
-                fireBase.RegisterTrigger(this);
+                if (fireBase != null) { fireBase.RegisterTrigger(this); }
             }
         }
     }
