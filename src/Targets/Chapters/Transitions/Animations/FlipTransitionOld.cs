@@ -82,9 +82,9 @@ namespace Targets.Chapters.Transitions.Animations
 				new List<Keyframe>(),
 				new List<Keyframe>()
 			};
-			// Time advances by 1/steps per key, so 20 steps over a length of 2.0 cover only times
-			// 0.05 to 1.0, and pct reaches 0.5 at most.
-			float stepLength = 1f / steps;
+			// Time advances by curveLength/steps per key, so the keys run up to curveLength and pct
+			// reaches 1.0.
+			float stepLength = curveLength / steps;
 			float traveled = 0;
 			for (float i = 0; i < steps; i++)
 			{
@@ -124,6 +124,7 @@ namespace Targets.Chapters.Transitions.Animations
 			List<Keyframe>[] keyframes = {
 				new List<Keyframe>(),
 				new List<Keyframe>(),
+				new List<Keyframe>(),
 				new List<Keyframe>()
 			};
 			float stepLength = 1f / steps;
@@ -144,11 +145,10 @@ namespace Targets.Chapters.Transitions.Animations
 					Utilities.Log.Warning("CUR ROT: " + current.eulerAngles);
 				}
 
-				for (int i = 0; i < 3; i++)
+				for (int i = 0; i < 4; i++)
 				{
-					// Writing Euler components into localRotation curves can wrap at 0/360 between
-					// keys and spin the long way round.
-					Keyframe curveKeyframe = new Keyframe(traveled, current.eulerAngles[i]);
+					// The localRotation curves take the quaternion components x, y, z and w.
+					Keyframe curveKeyframe = new Keyframe(traveled, current[i]);
 					keyframes[i].Add(curveKeyframe);
 				}
 
@@ -156,9 +156,9 @@ namespace Targets.Chapters.Transitions.Animations
 			}
 
 
-			for (int i = 0; i < 3; i++)
+			for (int i = 0; i < 4; i++)
 			{
-				clip.SetCurve(string.Empty, typeof(Transform), string.Format("{0}.{1}", "localRotation", (char)('x' + i)), new AnimationCurve(keyframes[i].ToArray()));
+				clip.SetCurve(string.Empty, typeof(Transform), string.Format("{0}.{1}", "localRotation", "xyzw"[i]), new AnimationCurve(keyframes[i].ToArray()));
 			}
 		}
 
