@@ -32,8 +32,8 @@ namespace Targets.Chapters.Transitions
 		{
 			this.transitionablesLeaving = new List<ITransitionable>(transitionablesLeaving);
 			this.transitionablesEntering = new List<ITransitionable>(transitionablesEntering);
-			// Union drops duplicates, so an item both leaving and entering is waited for once.
-			transitionablesNotReady = new List<ITransitionable>(transitionablesLeaving.Union(transitionablesEntering));
+			// Concat keeps duplicates, so an item both leaving and entering is waited for once per preparation.
+			transitionablesNotReady = new List<ITransitionable>(transitionablesLeaving.Concat(transitionablesEntering));
 			
 			this.transitionOut = transitionOut;
 			this.transitionIn = transitionIn;
@@ -253,6 +253,7 @@ namespace Targets.Chapters.Transitions
 				Log.Warning(string.Format(
 					"Targets.Chapters.Transitions.TransitionController: TransitionIsReadyToPresent: Was not waiting for this experience named {0}.",
 					transitionable.name));
+				return;
 			}
 			
 			// Playback begins only once every item, leaving and entering, has reported ready.
