@@ -57,7 +57,8 @@ namespace Targets.Chapters.Transitions
 					center = targetGameObject.transform.InverseTransformPoint(center);
 					// Local size is rotated into the target frame and divided by its world scale,
 					// e.g. world size 2 at scale 4 gives 0.5.
-					size = Vector3.Scale(targetGameObject.transform.InverseTransformDirection(size), inverseLossyScale);
+					size = targetGameObject.transform.InverseTransformDirection(size);
+					size = Vector3.Scale(new Vector3(Mathf.Abs(size.x), Mathf.Abs(size.y), Mathf.Abs(size.z)), inverseLossyScale);
 				}
 
 				Bounds innerBounds = new Bounds(center, size);
