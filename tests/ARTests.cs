@@ -112,6 +112,29 @@ public class ARTests : PlayerTest
 		Assert.False(PluginFactory.TrackerManager.IsCloudRecognitionActive());
 	}
 
+	// The cap is one target: a target lost to extended tracking keeps its place when it is found again, and gives it
+	// up to a new target.
+	[Fact]
+	public void AnExtendedTrackedTargetIsFoundAgainOrGivesWayToANewTarget()
+	{
+		StartAR();
+		Assert.True(Vuforia.VuforiaHost.CloudResult("magazine", "magazine", ""));
+		Assert.True(FramesUntil(() => TargetOf("magazine") != null && Shown(TargetOf("magazine"), "cube")));
+		Target magazine = TargetOf("magazine");
+		GameObject cube = Created(magazine, "cube");
+		Vuforia.VuforiaHost.SetFound("magazine", false);
+		Assert.True(FramesUntil(() => magazine.CurrentTrackingStatus == Targets.TrackingStatus.ExtendedTracking));
+		Vuforia.VuforiaHost.SetFound("magazine", true);
+		Assert.True(FramesUntil(() => magazine.CurrentTrackingStatus == Targets.TrackingStatus.Tracking));
+		Frames(2);
+		Assert.True(cube != null && Shown(magazine, "cube"));
+
+		Vuforia.VuforiaHost.SetFound("magazine", false);
+		Assert.True(FramesUntil(() => magazine.CurrentTrackingStatus == Targets.TrackingStatus.ExtendedTracking));
+		Assert.True(Found("poster", TargetOf("poster"), "cube"));
+		Assert.Equal(Targets.TrackingStatus.Unloaded, magazine.CurrentTrackingStatus);
+	}
+
 	// The tracker gives a cloud target its size: its slideshow is its region times that size (2x1 narrowed to the aspect
 	// ratio 1: 100 in the slideshow's 0.01 units) and shows its first image.
 	[Fact]

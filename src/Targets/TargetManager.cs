@@ -213,7 +213,7 @@ namespace Targets
             {
                 return;
             }
-			if (RoomForTarget())
+			if (RoomForTarget(target))
             {
 				ClearInactiveTargetsToLimit(target);
 				// Status is read before Activate, so Untracked means this target was not yet
@@ -227,8 +227,8 @@ namespace Targets
                 target.Activate(trackingEffectsManager);
                 _trackingFoundEvent(target);
 				// Cloud recognition stops after a cloud target is found or once tracked targets
-				// reach the cap; with a cap of -1 the count check is always true.
-				if (target.OriginType.Equals(typeof(VWSTargetData)) || GetTargetsByStatus(TrackingStatus.Tracking).Count >= maximumTargets) // If the max number of targets are on, stop looking for cloud targets
+				// reach the cap; with a cap of -1 the count check is skipped.
+				if (target.OriginType.Equals(typeof(VWSTargetData)) || (maximumTargets != -1 && GetTargetsByStatus(TrackingStatus.Tracking).Count >= maximumTargets)) // If the max number of targets are on, stop looking for cloud targets
 				{
 					PluginFactory.TrackerManager.StopCloudRecognition();
 				}
@@ -278,24 +278,27 @@ namespace Targets
 			}
 		}
 
-		private bool RoomForTarget()
+		private bool RoomForTarget(IARTarget incomingTarget = null)
 		{
 			List<IARTarget> activeTargets = GetTargetsByStatus(TrackingStatus.Tracking);
 			List<IARTarget> extendedTargets = GetTargetsByStatus(TrackingStatus.ExtendedTracking);
-			// Example with a cap of 3, one tracked and three extended targets: remove = 4 - 3 = 1,
-			// so the oldest extended target is disposed, leaving 3, which is still not below 3, so
-			// this returns false. Tracked targets are never evicted.
+			// An extended tracked target found again keeps its own place, so it is not counted and
+			// never evicted to make room for itself.
+			extendedTargets.Remove(incomingTarget);
+			// Example with a cap of 3, one tracked and three extended targets: remove = 4 - 3 + 1 = 2,
+			// so the two oldest extended targets are disposed, leaving 2, which is below 3, so
+			// this returns true. Tracked targets are never evicted.
 			if (activeTargets.Count + extendedTargets.Count < maximumTargets || maximumTargets == -1)
 			{
 				return true;
 			}
-            int removeTargets = (extendedTargets.Count + activeTargets.Count) - maximumTargets;
+            int removeTargets = (extendedTargets.Count + activeTargets.Count) - maximumTargets + 1;
 			while (removeTargets > 0 && extendedTargets.Count() > 0)
 			{
 				IARTarget removeTarget = extendedTargets[0];
 				extendedTargets.RemoveAt(0);
 				removeTarget.Dispose();
-				removeTargets = (extendedTargets.Count + activeTargets.Count) - maximumTargets;
+				removeTargets = (extendedTargets.Count + activeTargets.Count) - maximumTargets + 1;
 			}
 			return (activeTargets.Count + extendedTargets.Count < maximumTargets || maximumTargets == -1);
 		}
