@@ -67,6 +67,7 @@ namespace TrackingEffects.EffectBehaviors
         protected override void DoDeActivate ()
 		{
             StopAllCoroutines();
+            emmiter.Stop ();
             emmiter.Clear ();
 		}
 
