@@ -75,6 +75,7 @@ namespace TrackingEffects.Galdarix
             // Coroutines are started by name so that ShutDown can stop Fade by name and
             // StopAllCoroutines can end them all.
             StartCoroutine("PlayEffect");
+            StartCoroutine("Spin");
             return true;
         }
 
