@@ -147,6 +147,7 @@ public class ArMenuTests : PlayerTest
 		Assert.False((bool)Camera("torch"));
 		Player.Pause(false);
 		Frames(1);
+		Assert.Equal("iconFlashlight", icon.spriteName);
 	}
 
 	[Fact]

@@ -63,6 +63,13 @@ namespace UI.AppMenu.ArMenu {
 			button.Icon.MakePixelPerfect();
 			
 		}
+		void OnApplicationPause(bool pause) {
+			// refresh button state on resume
+			if (!pause && button != null) {
+				button.Icon.spriteName = flashlightStateIconNames[(int)state];
+				button.Icon.MakePixelPerfect();
+			}
+		}
 		
 		/// <summary>
 		/// Removes call back.
