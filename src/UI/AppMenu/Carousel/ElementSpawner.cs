@@ -132,6 +132,7 @@ namespace UI.AppMenu.Carousel {
             break;
         }
 
+        this.index = index;
         this.rootName = rootName;
       }
     }
