@@ -5,6 +5,7 @@ using Utilities;
 namespace UI.AppMenu.Intro {
 	[RequireComponent(typeof(DraggableViewQueue))]
 	public class IntroPageFilter : MonoBehaviour {
+		private ViewQueueEntry[] originalViews;
 		
 	#region Unity Methods  
 		void OnEnable () {
@@ -15,15 +16,18 @@ namespace UI.AppMenu.Intro {
 			}
 			// Bit i set hides page i, e.g. filter 5 hides pages 0 and 2; 0 keeps all.
 			if (UIManager.introPageFilter != 0) {
+					if (originalViews == null) {
+						originalViews = queue.views;
+					}
 					List<ViewQueueEntry> tmpViews = new List<ViewQueueEntry>();
-					for (int i = 0, cnt = queue.views.Length; i < cnt; ++i) {
+					for (int i = 0, cnt = originalViews.Length; i < cnt; ++i) {
 						int bit = 1 << i;
 						if ((bit & UIManager.introPageFilter) == 0) {
-							tmpViews.Add(queue.views[i]);
+							tmpViews.Add(originalViews[i]);
 						}
 					}
-					// Pages are filtered away permanently, so enabling again filters the shorter
-					// list.
+					// Filtering always starts from the original pages, so enabling again gives the
+					// same result.
 					queue.views = tmpViews.ToArray();
 			}
 			// The queue is enabled only after filtering.
