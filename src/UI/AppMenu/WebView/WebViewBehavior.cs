@@ -130,9 +130,9 @@ namespace UI.AppMenu.WebView {
 			if(mCorners.Length == 0) return Vector2.zero;
 			
 			Vector3 vTopLeft = viewCamera.WorldToScreenPoint(worldCorners[1]);
-			Vector3 vBotRight = viewCamera.WorldToScreenPoint(worldCorners[2]);
+			Vector3 vBotRight = viewCamera.WorldToScreenPoint(worldCorners[3]);
 			
-			// Corners 1 and 2 give the widget's top-left and bottom-right; height is top minus
+			// Corners 1 and 3 give the widget's top-left and bottom-right; height is top minus
 			// bottom because screen y grows upward.
 			Vector2 v = new Vector2(Mathf.Ceil(vBotRight.x - vTopLeft.x), Mathf.Ceil(vTopLeft.y - vBotRight.y));
 			return v;
