@@ -34,6 +34,7 @@ namespace UI.Cards.Columns {
 		}
 
 		private readonly CuratedList<CardBase> curatedList;
+		private readonly int maxCards;
 		/// <summary>
 		/// The empty default handler lets Add and Remove invoke the event without a null check.
 		/// </summary>
@@ -50,6 +51,7 @@ namespace UI.Cards.Columns {
 			if (cardRemovedAction != null) {
 				cardRemovedEvent += cardRemovedAction;
 			}
+			this.maxCards = maxCards;
 			curatedList = new CuratedList<CardBase>(prefKey);
 			// Cards restored from the saved list are rebuilt without their constructors, so their
 			// button masks are recomputed here.
@@ -68,6 +70,10 @@ namespace UI.Cards.Columns {
 
 		public override bool Add (CardBase card)
 		{
+			// maxCards of zero or less means no limit, as for the card stream.
+			if (maxCards > 0 && curatedList.GetList().Count >= maxCards) {
+				return false;
+			}
 			if (curatedList.Add (card)) {
 				cardAddedEventInternal.Invoke (card);
 				return true;
