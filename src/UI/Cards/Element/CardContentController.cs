@@ -199,6 +199,8 @@ namespace UI.Cards.Element
                 yield return new WaitForEndOfFrame();
             }
 
+            currentHeightRatio = _currentHeightRatio;
+
             // Set the reference to null before we end our routine in case
             // we need to check if we are running or not.
             checkHeightProcess = null;
