@@ -183,6 +183,13 @@ public class CardTests : PlayerTest
 		Assert.True(FramesUntil(() => card.FlipAnimation.State == CardState.None && UIManager.CurrentState == "CarouselMenu" && !UIManager.Transitioning));
 		Assert.True(content == null);
 		Assert.True(FramesUntil(() => Ids(CardColumnType.Discover).Length == 6, 300));
+
+		// The back key while a card still opens closes it once it is open.
+		card = Element(CardColumnType.Discover, 101);
+		Click(CardPath(CardColumnType.Discover, 101) + "/Header");
+		Assert.True(FramesUntil(() => card.FlipAnimation.IsTransitioning && card.ContentController.currentHeightRatio > 0f));
+		Player.Key(KeyCode.Escape);
+		Assert.True(FramesUntil(() => card.FlipAnimation.State == CardState.None && UIManager.CurrentState == "CarouselMenu" && Ids(CardColumnType.Discover).Length == 6, 300));
 	}
 
 	[Fact]

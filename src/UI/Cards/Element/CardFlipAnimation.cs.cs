@@ -92,11 +92,14 @@ namespace UI.Cards.Element
             set
             {
                 // The same target again is ignored, so a running animation is not restarted; a new
-                // target restarts the loop from the state reached so far.
+                // target is picked up by the running loop after its current step.
                 if (value != LastStateTransition)
                 {
                     LastStateTransition = value;
-                    StartAnimatingContent();
+                    if (animateContentProcess == null)
+                    {
+                        StartAnimatingContent();
+                    }
                 }
             }
         }
