@@ -57,9 +57,9 @@ namespace UI.Cards.Lists
             {
                 if (gesture.Phase == ContinuousGesturePhase.Updated)
                 {
-                    // Compares signed deltas, so this triggers when y exceeds x, not on absolute
-                    // size; disabling also turns off the collider and recognizer.
-                    if (gesture.DeltaMove.x < gesture.DeltaMove.y)
+                    // Compares delta magnitudes, so this triggers when the drag moves more vertically
+                    // than horizontally; disabling also turns off the collider and recognizer.
+                    if (Mathf.Abs(gesture.DeltaMove.x) < Mathf.Abs(gesture.DeltaMove.y))
                     {
                         enabled = false;
                     }
