@@ -101,10 +101,13 @@ namespace UI.UISystem.Data
 					return false;
 			}
 			
-			// Every key of this object must exist in the other, or the indexer throws. Lists are
+			// A key of this object missing from the other makes them unequal. Lists are
 			// compared element by element only when they are not the same reference.
 			foreach( string key in states.Keys )
 			{
+				if( !val.states.ContainsKey( key ) )
+					return false;
+				
 				if( val.states[key] == null || states[key] != val.states[key] )
 				{
 					if( states[key].Count != val.states[key].Count )
