@@ -58,11 +58,12 @@ namespace Utilities
 				{
 				                                           try {
 					var request2 = (HttpWebRequest)iar.AsyncState;
-					var response = (HttpWebResponse)request2.EndGetResponse(iar);
+					using (var response = (HttpWebResponse)request2.EndGetResponse(iar)) {
 					foreach (var k in response.Headers.AllKeys) {
 						// Add throws on a duplicate key; that would fall into the general catch
 						// and report an error entry.
 						headerDictionary.Add (k, response.Headers [k]);
+					}
 					}
 					responseAction(headerDictionary);
 				} catch (WebException e) {
@@ -70,6 +71,7 @@ namespace Utilities
 					if (response != null) {
 						headerDictionary["statusCode"] = response.StatusCode.ToString();	
 					}
+					if (e.Response != null) e.Response.Close();
 					headerDictionary["error"] = e.Message;
 					responseAction(headerDictionary);
 				} catch (Exception e) {
