@@ -61,6 +61,10 @@ public class Vector2LerpNode : BehaviorNode, iReactorNode
 	{		
 		SetupInputs ();
 		startTime = Time.time;
+		result = start;
+		if (outputs["result"].GetHook () != null) {
+			((Vector2OutHook)outputs["result"]).SetValue (result);
+		}
 	}
 	
 	public override void Update ()
