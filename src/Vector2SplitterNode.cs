@@ -83,9 +83,10 @@ public class Vector2SplitterNode : BehaviorNode, iRelayNode
 	private void SetX (float x, NodeHookBase hook)
 	{
 		if (outputs ["vector2"].GetHook () != null) {
-			// The other component is read from the vector2 input. When that input is not
-			// connected, GetY logs and supplies 0.
-			Vector2 newV = new Vector2 (x, GetY (hook));
+			// The other component is read from the Y input. When that input is not
+			// connected, 0 is supplied.
+			float y = inputs ["Y"].GetHook () != null ? ((FloatInHook) inputs ["Y"]).GetValue () : 0f;
+			Vector2 newV = new Vector2 (x, y);
 			((Vector2OutHook) outputs ["vector2"]).SetValue (newV);
 		} else {
 			Debug.LogError (error);
@@ -94,7 +95,8 @@ public class Vector2SplitterNode : BehaviorNode, iRelayNode
 	private void SetY (float y, NodeHookBase hook)
 	{
 		if (outputs ["vector2"].GetHook () != null) {
-			Vector2 newV = new Vector2 (GetX (hook), y);
+			float x = inputs ["X"].GetHook () != null ? ((FloatInHook) inputs ["X"]).GetValue () : 0f;
+			Vector2 newV = new Vector2 (x, y);
 			((Vector2OutHook) outputs ["vector2"]).SetValue (newV);
 		} else {
 			Debug.LogError (error);
