@@ -66,6 +66,12 @@ public class Vector3LerpNode : BehaviorNode, iReactorNode
 	{		
 		SetupInputs ();
 		startTime = Time.time;
+		if (inputsSetup) {
+			result = start;
+			if (outputs["result"].GetHook () != null) {
+				((Vector3OutHook)outputs["result"]).SetValue (result);
+			}
+		}
 	}
 	
 	public override void Update ()
