@@ -99,9 +99,10 @@ public class Vector3SplitterNode : BehaviorNode, iRelayNode
 	private void SetX (float x, NodeHookBase hook)
 	{
 		if (outputs ["vector3"].GetHook () != null) {
-			// The other two components are read from the vector3 input. When that input is not
-			// connected, each getter logs and supplies 0, so setting X to 5 sends (5, 0, 0).
-			Vector3 newV = new Vector3 (x, GetY (hook), GetZ (hook));
+			// The other two components are read from the Y and Z inputs. Unless all three
+			// component inputs are connected they are 0, so setting X to 5 sends (5, 0, 0).
+			Vector3 newV = GetVector3 (hook);
+			newV.x = x;
 			((Vector3OutHook) outputs ["vector3"]).SetValue (newV);
 		} else {
 			Debug.LogError (error);
@@ -110,7 +111,8 @@ public class Vector3SplitterNode : BehaviorNode, iRelayNode
 	private void SetY (float y, NodeHookBase hook)
 	{
 		if (outputs ["vector3"].GetHook () != null) {
-			Vector3 newV = new Vector3 (GetX (hook), y, GetZ (hook));
+			Vector3 newV = GetVector3 (hook);
+			newV.y = y;
 			((Vector3OutHook) outputs ["vector3"]).SetValue (newV);
 		} else {
 			Debug.LogError (error);
@@ -119,7 +121,8 @@ public class Vector3SplitterNode : BehaviorNode, iRelayNode
 	private void SetZ (float z, NodeHookBase hook)
 	{
 		if (outputs ["vector3"].GetHook () != null) {
-			Vector3 newV = new Vector3 (GetX (hook), GetY (hook), z);
+			Vector3 newV = GetVector3 (hook);
+			newV.z = z;
 			((Vector3OutHook) outputs ["vector3"]).SetValue (newV);
 		} else {
 			Debug.LogError (error);
