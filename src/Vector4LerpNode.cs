@@ -67,6 +67,7 @@ public class Vector4LerpNode : BehaviorNode, iReactorNode
     public void React(NodeHookBase trigger, NodeHookBase hook)
     {
         SetupInputs();
+        fraction = 0;
         // The clock restarts on every react, so a second trigger replays the blend from "start"
         // with freshly read inputs.
         startTime = Time.time;
@@ -76,9 +77,9 @@ public class Vector4LerpNode : BehaviorNode, iReactorNode
     {
         base.Update();
 
-        // Once the result reaches "end" exactly, updates stop pushing values until a react changes
-        // the inputs.
-        if (inputsSetup && result != end)
+        // Once the blend has finished and the result reaches "end", updates stop pushing values
+        // until the next react.
+        if (inputsSetup && (result != end || fraction < 1))
         {
 
             if (duration == 0)
