@@ -93,7 +93,7 @@ public class VideoExperienceFactory : MediaExperienceFactory
         VideoPlayer videoPlayer = videPlayerGo.AddComponent<VideoPlayer>();
         // Materials are looked up by part index, and null is passed for any part that was not
         // built.
-        videoPlayer.Init(movieLocalPath, startOptions.option == StartOptions.Option.AutoPlay, startOptions.fadeInSeconds, endOptions.fadeOutSeconds, DoneLoading, generator.GetPartIndex(VideoMesh.Part.Video) == -1 ? null : meshRender.materials[generator.GetPartIndex(VideoMesh.Part.Video)], generator.GetPartIndex(VideoMesh.Part.KeyFrame) == -1 ? null : meshRender.materials[(int)VideoMesh.Part.KeyFrame], generator.GetPartIndex(VideoMesh.Part.Border) == -1 ? null : meshRender.materials[generator.GetPartIndex(VideoMesh.Part.Border)]);
+        videoPlayer.Init(movieLocalPath, startOptions.option == StartOptions.Option.AutoPlay, startOptions.fadeInSeconds, endOptions.fadeOutSeconds, DoneLoading, generator.GetPartIndex(VideoMesh.Part.Video) == -1 ? null : meshRender.materials[generator.GetPartIndex(VideoMesh.Part.Video)], generator.GetPartIndex(VideoMesh.Part.KeyFrame) == -1 ? null : meshRender.materials[generator.GetPartIndex(VideoMesh.Part.KeyFrame)], generator.GetPartIndex(VideoMesh.Part.Border) == -1 ? null : meshRender.materials[generator.GetPartIndex(VideoMesh.Part.Border)]);
     }
 
     private void CreateVideoPlayerGameObject(string name, Texture2D keyFrameTexture, out GameObject videoPlayerGo, out VideoMesh meshGenerator, out MeshRenderer meshRender)
