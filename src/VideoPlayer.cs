@@ -27,6 +27,11 @@ public class VideoPlayer : MediaPlayer
             }
         }
         
+        public bool FadedOut
+        {
+            get { return !fadingIn; }
+        }
+
         private float currentFadeTime;
         private float totalFadeTime;
 
@@ -146,8 +151,7 @@ public class VideoPlayer : MediaPlayer
 
         private IEnumerator PerformFade()
         {
-            // A zero duration skips the loop, and the final CurrentAlpha = 1 below shows
-            // everything at once.
+            // A zero duration skips the loop, and the final alpha below is applied at once.
             float fadeStep = totalFadeTime > 0 ? 1 / totalFadeTime : 0;
 
             while (currentFadeTime < totalFadeTime && monoBehavior != null )
@@ -163,9 +167,8 @@ public class VideoPlayer : MediaPlayer
             }
 
             totalFadeTime = 0;
-            // Always ends at full alpha, even after a fade-out, so whatever is still drawn after
-            // the fade is opaque.
-            CurrentAlpha = 1f;
+            // Ends at full alpha after a fade-in and at zero after a fade-out.
+            CurrentAlpha = fadingIn ? 1f : 0f;
         }
 
         public void DeInit()
@@ -316,6 +319,11 @@ public class VideoPlayer : MediaPlayer
             }
             cachedMedia.volume = 1;
 
+            // A replay after the fade-out fades the video in again.
+            if (transparencyController.FadedOut)
+            {
+                transparencyController.FadeIn(fadeInSeconds);
+            }
             transparencyController.ShowVideo = true;
 
             OnPlayEvent();

@@ -127,9 +127,12 @@ public class ExperienceTests : PlayerTest
 		Assert.True(Logged("reason_stopped, \"ReachedEnd\""));
 		Assert.True(Logged("pause_count, 1"));
 		Frames(2);
+		// The video has faded out at its end, and fades in again on Replay.
+		Assert.Equal(0f, renderer.materials[0].GetFloat("_Alpha"));
 		Assert.True(GameObject.Find("Menu Replay").GetComponent<VideoPlayerInternal.MenuButton>().enabled);
 		Assert.True(UICamera.Click("Menu Replay"));
 		Assert.True(FramesUntil(() => player.GetState() == AVideoPlayerHelper.MediaState.PLAYING));
+		Assert.True(FramesUntil(() => renderer.materials[0].GetFloat("_Alpha") == 1f));
 
 		Assert.True(FramesUntil(() => player.GetState() == AVideoPlayerHelper.MediaState.REACHED_END, 200));
 		Frames(2);
