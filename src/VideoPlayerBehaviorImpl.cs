@@ -143,7 +143,7 @@ public abstract class VideoPlayerBehaviorImpl : BehaviorBase, iExperienceHandler
 		}
 		
 		// If the behavior indicated that we use a default material, or if the supplied material was unsuitable.
-		if( useDefaultShader || !validShader )
+		if( ( useDefaultShader || !validShader ) && !player.MediaLoaded )
 		{
 			SetMaterialToUseDefaultShader();
 		}
