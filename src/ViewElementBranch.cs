@@ -246,7 +246,11 @@ public class ViewElementBranch : MonoBehaviour
 		
 		foreach(SubBranch branch in branchArray)
 		{
-			SetBranchElements(branch.name, new string[0]);
+			// While view loading is disabled no transition can run, so the branch is removed directly.
+			if (ViewElementLoadingStatus.Disabled)
+				RemoveBranch(branch);
+			else
+				SetBranchElements(branch.name, new string[0]);
 		}
 		
 		// Waits until every branch has finished its empty transition and removed itself.
