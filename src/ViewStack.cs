@@ -23,10 +23,11 @@ class ViewStack
     public static void Pop()
     {
         // With an empty stack the target is null, and every element of the active view is outroed.
-        var view = view_stack.Count > 0 ? view_stack.Pop() : null;
+        if (view_stack.Count > 0)
+            view_stack.Pop();
+        var view = Peek();
 
-        // The popped view itself is transitioned to, so Back moves to the view just removed rather
-        // than to the one beneath it.
+        // The view beneath the popped one is transitioned to, so Back restores the previous view.
         var transition = ViewTransition.Prepare(view, ViewTransition.Intent.Back);
         transition.Begin();
         transition.Play(false);
