@@ -123,7 +123,8 @@ public class ViewTransition
 
                 // This throws if a name in elements was never recorded in element_instances.
                 var element = from_view.element_instances[name];
-                to_outro.Add(element);
+                if (element != null)
+                    to_outro.Add(element);
             }
         }
     }
