@@ -15,6 +15,7 @@ public class VimeoExperience : AExperience
 
 	public VimeoExperience(string id, string url)
 	{
+		this.id = id;
 		this.url = url;
 	}
 
