@@ -141,7 +141,7 @@ public abstract class WeatherReactorImpl : FireReactorBase
         }
 
         // Query for getting Woeid
-        string query = "http://gws2.maps.yahoo.com/findlocation?pf=1&locale=en_US&flags=&offset=15&q="+location.x+"%2c"+location.y+"&gflags=R";
+        string query = "http://gws2.maps.yahoo.com/findlocation?pf=1&locale=en_US&flags=&offset=15&q="+location.x.ToString(System.Globalization.CultureInfo.InvariantCulture)+"%2c"+location.y.ToString(System.Globalization.CultureInfo.InvariantCulture)+"&gflags=R";
 
         Log("Query with cordinates: " + query);
         
