@@ -63,7 +63,7 @@ public class iOSCertificateValidator : ICertificateValidation {
         // matches any single character, so "*.example.com" matches both "a.example.com" and
         // "example.com".
         if (Accepted.TryGetValue(certificate.GetCertHashString(), out matchedHostname) && // we've seen this
-            Regex.IsMatch(req.RequestUri.Host, "^" + Regex.Escape(matchedHostname).Replace("\\*\\.", "[^.]*\\.?").Replace("\\?", ".") + "$")) {
+            Regex.IsMatch(req.RequestUri.Host, "^" + Regex.Escape(matchedHostname).Replace("\\*\\.", "([^.]+\\.)?").Replace("\\?", ".") + "$")) {
             Utilities.Log.Debug(String.Format("(iOSCertificateValidator accepting '{0}' as match for '{1}' based on previous result)", req.RequestUri.Host, matchedHostname));
             return true;
         }
@@ -76,7 +76,7 @@ public class iOSCertificateValidator : ICertificateValidation {
 
         // Check the result cache again...
         if (Accepted.TryGetValue(certificate.GetCertHashString(), out matchedHostname) && // we've seen this
-            Regex.IsMatch(req.RequestUri.Host, "^" + Regex.Escape(matchedHostname).Replace("\\*\\.", "[^.]*\\.?").Replace("\\?", ".") + "$")) {
+            Regex.IsMatch(req.RequestUri.Host, "^" + Regex.Escape(matchedHostname).Replace("\\*\\.", "([^.]+\\.)?").Replace("\\?", ".") + "$")) {
 
             Utilities.Log.Debug(String.Format("(iOSCertificateValidator (synchronized) accepting '{0}' as match for '{1}' based on previous result)", req.RequestUri.Host, matchedHostname));
 
