@@ -23,7 +23,7 @@ public abstract class TimerTriggerImpl : FireTriggerBase
 
         foreach (FireReactorBase fireBase in fires)
         {
-            fireBase.RegisterTrigger(this);
+            if (fireBase != null) { fireBase.RegisterTrigger(this); }
         }
     }
 

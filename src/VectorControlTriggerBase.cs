@@ -51,7 +51,10 @@ public abstract class VectorControlTriggerBase : TriggerBase {
 		
 		foreach (VectorControlReactorBase control in controls) 
 		{
-			control.RegisterTrigger(this);
+			if(control!=null)
+				control.RegisterTrigger(this);
+			else
+				Debug.LogError("Reactor not specified in trigger.");
 		}
 	}
 }
