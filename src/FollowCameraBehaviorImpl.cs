@@ -57,7 +57,8 @@ public abstract class FollowCameraBehaviorImpl : BehaviorBase
     private void GetCamera()
     {
         // The camera is taken to be the object holding the QCARBehaviour found in the scene.
-        myCamera = (FindObjectOfType(typeof (QCARBehaviour)) as QCARBehaviour).gameObject;
+        QCARBehaviour qcar = FindObjectOfType(typeof (QCARBehaviour)) as QCARBehaviour;
+        if (qcar != null) myCamera = qcar.gameObject;
         if (myCamera != null)
         {
             cameraTransform = myCamera.transform;

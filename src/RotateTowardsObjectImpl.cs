@@ -71,7 +71,8 @@ public abstract class RotateTowardsObjectImpl : BehaviorBase
 	/// </summary>
 	private void GetCamera()
 	{
-		target = (FindObjectOfType(typeof(QCARBehaviour)) as QCARBehaviour).gameObject.transform;
+		QCARBehaviour qcar = FindObjectOfType(typeof(QCARBehaviour)) as QCARBehaviour;
+		if (qcar != null) target = qcar.gameObject.transform;
 	}
 
 	/// <summary>

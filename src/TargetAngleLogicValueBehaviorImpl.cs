@@ -22,6 +22,10 @@ public abstract class TargetAngleLogicValueBehaviorImpl : BehaviorBase
 		if (myCamera == null)
 		{
 			GetCamera();
+			if (myCamera == null)
+			{
+				return;
+			}
 		}
 
 		// Each angle is measured from the tracking object's local frame, so the result follows
@@ -54,7 +58,8 @@ public abstract class TargetAngleLogicValueBehaviorImpl : BehaviorBase
 
 	private void GetCamera()
 	{
-		myCamera = (FindObjectOfType(typeof (QCARBehaviour)) as QCARBehaviour).gameObject;
+		QCARBehaviour qcar = FindObjectOfType(typeof (QCARBehaviour)) as QCARBehaviour;
+		if (qcar != null) myCamera = qcar.gameObject;
 		if (myCamera != null)
 		{
 			cameraTransform = myCamera.transform;

@@ -20,6 +20,10 @@ public abstract class TargetDistanceLogicValueBehaviorImpl : BehaviorBase
 		if (myCamera == null)
 		{
 			GetCamera();
+			if (myCamera == null)
+			{
+				return;
+			}
 		}
 
 		// This is the world-space distance from the tracking object to the camera, in scene units,
@@ -32,7 +36,8 @@ public abstract class TargetDistanceLogicValueBehaviorImpl : BehaviorBase
 	{
 		// The camera is taken to be the object holding the QCARBehaviour, and the lookup repeats
 		// every frame until it is found.
-		myCamera = (FindObjectOfType(typeof (QCARBehaviour)) as QCARBehaviour).gameObject;
+		QCARBehaviour qcar = FindObjectOfType(typeof (QCARBehaviour)) as QCARBehaviour;
+		if (qcar != null) myCamera = qcar.gameObject;
 		if (myCamera != null)
 		{
 			cameraTransform = myCamera.transform;
