@@ -159,9 +159,10 @@ public class Vector4SplitterNode : BehaviorNode, iRelayNode
     {
         if (outputs["vector4"].GetHook() != null)
         {
-            // The other three components are read from the vector4 input; when packing, that input
-            // is not connected, so each reads back as 0 and an error is logged.
-            Vector4 vector4 = new Vector4(w, GetX(hook), GetY(hook), GetZ(hook));
+            // The other three components are read from the X, Y and Z inputs. Unless all four
+            // component inputs are connected they are 0.
+            Vector4 vector4 = GetVector4(hook);
+            vector4.w = w;
             (outputs["vector4"] as Vector4OutHook).SetValue(vector4);
         }
         else Debug.LogError(error);
@@ -171,7 +172,8 @@ public class Vector4SplitterNode : BehaviorNode, iRelayNode
     {
         if (outputs["vector4"].GetHook() != null)
         {
-            Vector4 vector4 = new Vector4(GetW(hook), x, GetY(hook), GetZ(hook));
+            Vector4 vector4 = GetVector4(hook);
+            vector4.x = x;
             (outputs["vector4"] as Vector4OutHook).SetValue(vector4);
         }
 		else Debug.LogError(error);
@@ -181,7 +183,8 @@ public class Vector4SplitterNode : BehaviorNode, iRelayNode
     {
         if (outputs["vector4"].GetHook() != null)
         {
-            Vector4 vector4 = new Vector4(GetW(hook), GetX(hook), y, GetZ(hook));
+            Vector4 vector4 = GetVector4(hook);
+            vector4.y = y;
             (outputs["vector4"] as Vector4OutHook).SetValue(vector4);
         }
 		else Debug.LogError(error);
@@ -191,7 +194,8 @@ public class Vector4SplitterNode : BehaviorNode, iRelayNode
     {
         if (outputs["vector4"].GetHook() != null)
         {
-            Vector4 vector4 = new Vector4(GetW(hook), GetX(hook), GetY(hook), z);
+            Vector4 vector4 = GetVector4(hook);
+            vector4.z = z;
             (outputs["vector4"] as Vector4OutHook).SetValue(vector4);
         }
 		else Debug.LogError(error);
