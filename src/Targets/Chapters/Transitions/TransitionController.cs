@@ -32,8 +32,8 @@ namespace Targets.Chapters.Transitions
 		{
 			this.transitionablesLeaving = new List<ITransitionable>(transitionablesLeaving);
 			this.transitionablesEntering = new List<ITransitionable>(transitionablesEntering);
-			// Concat keeps duplicates, so an item both leaving and entering is waited for once per preparation.
-			transitionablesNotReady = new List<ITransitionable>(transitionablesLeaving.Concat(transitionablesEntering));
+			// Union drops duplicates, so an item both leaving and entering is waited for once.
+			transitionablesNotReady = new List<ITransitionable>(transitionablesLeaving.Union(transitionablesEntering));
 			
 			this.transitionOut = transitionOut;
 			this.transitionIn = transitionIn;
