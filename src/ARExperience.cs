@@ -117,7 +117,7 @@ public class ARExperience : AExperience
 	protected override void DoDestory()
 	{
 		// Returns early when no scene object was ever created or it is already destroyed.
-		if((Object)this.gameObject == (Object)null)
+		if(gameObject == null)
 		{
 			return;
 		}

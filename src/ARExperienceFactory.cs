@@ -28,7 +28,7 @@ public class ARExperienceFactory : ExperienceFactory
 		{
 			if(string.IsNullOrEmpty(error))
 			{
-                if (((Object)parent != (Object)null))
+                if (parent != null)
                 {
                     if (data != null)
                     {
@@ -81,7 +81,7 @@ public class ARExperienceFactory : ExperienceFactory
 	private void InstantiateObject(Object mainAsset)
 	{
 		GameObject go = null;
-		if((Object)this.parent != (Object)null)
+		if(parent != null)
 		{
             Stopwatch sw = Stopwatch.StartNew();
 			try

@@ -234,7 +234,7 @@ public class DebugMenu
 			GUISkin staleSkin = GUI.skin;
 			GUI.skin = this.guiSkin;
 
-			float scrollWidth = (float)Screen.width;
+			float scrollWidth = Screen.width;
 			// The video test menu gets half the screen width, leaving the other half free for the
 			// fake targets.
 			if (this.menuState == MenuState.VideoTestMenu)
@@ -1680,7 +1680,7 @@ public class DebugMenu
 
 		// The reporter is cast to each analytics interface with "as". If the reporter does not
 		// implement one, the cast yields null.
-		IAnalyticsApp appWrapper = wrapper as IAnalyticsApp;
+		IAnalyticsApp appWrapper = wrapper;
 		appWrapper.LogMenuButtonPressed("UnityEngine.GUILayout.Button", "Fire Test Analytic Event");
 	}
 	/// <summary>
@@ -1690,24 +1690,24 @@ public class DebugMenu
 	{
 		Utilities.Log.Debug("Analytics Manager: Adding All Events");
 
-		IAnalyticsApp appWrapper = wrapper as IAnalyticsApp;
+		IAnalyticsApp appWrapper = wrapper;
 		appWrapper.LogAppInstalled();
 		appWrapper.LogAppUpgraded("-1", "-1");
 		appWrapper.LogSessionStarted();
 		appWrapper.LogSessionEnded();
 		appWrapper.LogMenuButtonPressed("UnityEngine.GUILayout.Button", "Fire Test Analytic Events");
 
-		IAnalyticsTarget targetWrapper = wrapper as IAnalyticsTarget;
+		IAnalyticsTarget targetWrapper = wrapper;
 		AnalyticsDefaultTargetParameters targetParameters = new AnalyticsDefaultTargetParameters("-1", "-1", "-1", "-1");
 		targetWrapper.LogTargetAcquired(targetParameters);
 		targetWrapper.LogTargetLost(targetParameters);
 
-		IAnalyticsExperience experienceWrapper = wrapper as IAnalyticsExperience;
+		IAnalyticsExperience experienceWrapper = wrapper;
 		AnalyticsDefaultExperienceParameters experienceParameters = new AnalyticsDefaultExperienceParameters("-1", "-1", "-1", "-1", "-1", "-1", "-1", "-1");
 		experienceWrapper.LogExperienceStarted(experienceParameters, -1);
 		experienceWrapper.LogExperienceEnded(experienceParameters, -1, "-1");
 
-		IAnalyticsError errorWrapper = wrapper as IAnalyticsError;
+		IAnalyticsError errorWrapper = wrapper;
 		AnalyticsDefaultErrorParameters errorParameters = new AnalyticsDefaultErrorParameters("-1", "-1");
 		errorWrapper.LogError(errorParameters);
 	}

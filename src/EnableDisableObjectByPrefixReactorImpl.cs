@@ -110,7 +110,7 @@ public abstract class EnableDisableObjectByPrefixReactorImpl : FireReactorBase {
             //check to see if the transform name starts with one of the prefixes we're looking for, if it does
             //add it to the corresponding collection.
             foreach(Transform t in transformList){
-                var transformName = t.name as string;
+                var transformName = t.name;
                 for(int i = 0; i < counter; i++){
                     if(i < enableObjectsByPrefix.Count){
                         //check to see if the name of the object starts with the prefix we're looking for, if it's not in the list add it to the enable list

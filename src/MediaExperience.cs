@@ -152,7 +152,7 @@ public abstract class MediaExperience : AExperience
 	protected override void DoHandleExperienceCreated(GameObject gameObject)
 	{
 		// On a null object the player stays unset and only an error is logged.
-		if((UnityEngine.Object)gameObject != null)
+		if(gameObject != null)
 		{
 			this.player = gameObject.GetComponent<MediaPlayer>();
 		}

@@ -108,10 +108,10 @@ public abstract class SpiralGalaxyBehaviorImpl : BehaviorBase
 	        
 	            // Rotates the spiral point about the Y axis by this arm's offset angle, so every
 	            // arm is the same curve turned around the circle.
-	            float x = (float)parPosition.x*Mathf.Cos(armOffsetAngle) + 
-	                        (float)parPosition.z*Mathf.Sin(armOffsetAngle);
-	            float z = -(float)parPosition.x*Mathf.Sin(armOffsetAngle) + 
-	                        (float)parPosition.z*Mathf.Cos(armOffsetAngle);
+	            float x = parPosition.x*Mathf.Cos(armOffsetAngle) + 
+	                        parPosition.z*Mathf.Sin(armOffsetAngle);
+	            float z = -parPosition.x*Mathf.Sin(armOffsetAngle) + 
+	                        parPosition.z*Mathf.Cos(armOffsetAngle);
 	
 	            parPosition.x = x;
 	            parPosition.z = z;
@@ -186,7 +186,7 @@ public abstract class SpiralGalaxyBehaviorImpl : BehaviorBase
 		for(int i = 0; i < baseParsPos.Count; i++){	
 			// 0 at the start of an arm, rising toward 1 at its last point; with 50 points per arm,
 			// point 60 gives 10 / 50 = 0.2.
-			float fraction = ((float)i%(float)numArmPars)/(float)numArmPars;	//The fraction of the arm complete (0,1]	
+			float fraction = ((float)i%numArmPars)/numArmPars;	//The fraction of the arm complete (0,1]	
         	float size = Random.Range(cloudsDistSizeRange.x,cloudsDistSizeRange.y)*
 				Mathf.Lerp(cloudsDistWidthRange.y,cloudsDistWidthRange.x, fraction);
 			Color parColor = cloudColors.Evaluate(fraction);
@@ -207,7 +207,7 @@ public abstract class SpiralGalaxyBehaviorImpl : BehaviorBase
 		// Steps in pairs and fills gas between point i and i + 1; stopping at i + 1 < Count keeps
 		// the second index in range for an odd count.
 		for(int i = 0; i + 1 < baseParsPos.Count; i+=2){			
-			float fraction = ((float)i%(float)numArmPars)/(float)numArmPars;	//The fraction of the arm complete (0,1]	
+			float fraction = ((float)i%numArmPars)/numArmPars;	//The fraction of the arm complete (0,1]	
 			
 			
 			float width 	= 				Mathf.Lerp(strandsDistWidthRange.y, strandsDistWidthRange.x, fraction);
@@ -215,7 +215,7 @@ public abstract class SpiralGalaxyBehaviorImpl : BehaviorBase
 			
 			// The random density is a float, so k runs up to its ceiling: 15.3 gives 16 particles.
 			for(int k=0; k < density; k++){
-				Vector3 position = 			Vector3.Lerp(baseParsPos[i], baseParsPos[i+1], (float)k/density) 
+				Vector3 position = 			Vector3.Lerp(baseParsPos[i], baseParsPos[i+1], k/density) 
 											+ width * Random.onUnitSphere;
 				
 				// Strand size drops to zero at the arm tip because of the (1 - fraction) factor.
@@ -237,7 +237,7 @@ public abstract class SpiralGalaxyBehaviorImpl : BehaviorBase
 
         for (int i = 0; i < baseParsPos.Count; i++)
         {
-            float fraction = ((float)i % (float)numArmPars) / (float)numArmPars;	//The fraction of the arm complete (0,1]	
+            float fraction = ((float)i % numArmPars) / numArmPars;	//The fraction of the arm complete (0,1]	
 		
 			float distance = Mathf.Lerp(starsDistWidthRange.y, starsDistWidthRange.x, fraction);
         	// Star count falls along the arm from starsDistNumRange.y to .x; this local hides the

@@ -38,7 +38,7 @@ public class UXMetrics : MonoBehaviour
             du_from_screen = screen_from_du = 1f;
         }
         // Half the design height as orthographic size makes one world unit one design unit.
-        float os = (float)height / 2f;
+        float os = height / 2f;
         if (camera.orthographicSize != os) camera.orthographicSize = os;
     }
 

@@ -132,7 +132,7 @@ public class VWSScanner : ScannerBase, ICloudRecoEventHandler, IConnectivityResp
 	{
 		Exception exception = new System.Exception(errorString);
 		
-		if(DateTime.UtcNow.Subtract(lastCloudContentError).TotalSeconds >= (double)errorTimeoutSeconds)
+		if(DateTime.UtcNow.Subtract(lastCloudContentError).TotalSeconds >= errorTimeoutSeconds)
 		{
 			lastCloudContentError = DateTime.UtcNow;
 			ErrorSystem.RaiseHardError(exception, errorKey);

@@ -86,7 +86,7 @@ public abstract class WeatherReactorImpl : FireReactorBase
         {
             if (tempReactor != null)
             {
-               tempReactor.Control((float)temperature);
+               tempReactor.Control(temperature);
             }
             else
             {

@@ -190,7 +190,7 @@ namespace UnityEngine
 				string componentName = (string)obj["component"];
 				if (componentName != null) return t.gameObject.GetComponent(Player.FindType(componentName));
 				if (type == typeof(GameObject) || type == typeof(Object)) return t.gameObject;
-				return typeof(Component).IsAssignableFrom(type) ? t.gameObject.GetComponent(type) : (object)t.gameObject;
+				return typeof(Component).IsAssignableFrom(type) ? t.gameObject.GetComponent(type) : t.gameObject;
 			}
 			if (token is JObject asset && asset["asset"] != null)
 			{

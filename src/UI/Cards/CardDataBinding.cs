@@ -37,17 +37,17 @@ namespace UI.Cards {
 			// Unknown or missing card types become general cards.
 			switch (cardType) {
 				case "4d":
-					return new ARCard(id, rank, title, imageThumbUrl, imageFullUrl, description, imageUrl == "http://" ? null : imageUrl, GetSharing(), (int) GetSharing() == 0 || shareUrl == "http://" ? null : shareUrl, this.sharing.favoritable, CanPrint(), videoPreviewUrl == "http://" ? null : videoPreviewUrl, videoUrl == "http://" ? null : videoUrl, youtubeURL, vimeoURL, experience);
+					return new ARCard(id, rank, title, imageThumbUrl, imageFullUrl, description, imageUrl == "http://" ? null : imageUrl, GetSharing(), GetSharing() == 0 || shareUrl == "http://" ? null : shareUrl, this.sharing.favoritable, CanPrint(), videoPreviewUrl == "http://" ? null : videoPreviewUrl, videoUrl == "http://" ? null : videoUrl, youtubeURL, vimeoURL, experience);
 				case "video":
 					// Video cards use the video preview thumbnail and preview video instead of the
 					// image fields.
-					return new VideoCard(id, rank, title, videoPreviewThumbUrl, imageFullUrl, description, videoPreviewUrl == "http://" ? null : videoPreviewUrl, GetSharing(), (int) GetSharing() == 0 || shareUrl == "http://" ? null : shareUrl, this.sharing.favoritable, CanPrint(), videoUrl == "http://" ? null : videoUrl, youtubeURL, vimeoURL, experience);
+					return new VideoCard(id, rank, title, videoPreviewThumbUrl, imageFullUrl, description, videoPreviewUrl == "http://" ? null : videoPreviewUrl, GetSharing(), GetSharing() == 0 || shareUrl == "http://" ? null : shareUrl, this.sharing.favoritable, CanPrint(), videoUrl == "http://" ? null : videoUrl, youtubeURL, vimeoURL, experience);
 				case "offer":
-					return new OfferCard(id, rank, title, imageThumbUrl, imageFullUrl, description, imageUrl == "http://" ? null : imageUrl, GetSharing(), (int) GetSharing() == 0 || shareUrl == "http://" ? null : shareUrl, this.sharing.favoritable, CanPrint(), offerCode, offerExpiration, offerRedemptionUrl, offerTermsUrl, experience);
+					return new OfferCard(id, rank, title, imageThumbUrl, imageFullUrl, description, imageUrl == "http://" ? null : imageUrl, GetSharing(), GetSharing() == 0 || shareUrl == "http://" ? null : shareUrl, this.sharing.favoritable, CanPrint(), offerCode, offerExpiration, offerRedemptionUrl, offerTermsUrl, experience);
 				case "mission":
-					return new MissionCard(id, rank, title, imageThumbUrl, imageFullUrl, description, imageUrl == "http://" ? null : imageUrl, GetSharing(), (int) GetSharing() == 0 || shareUrl == "http://" ? null : shareUrl, this.sharing.favoritable, this.CanPrint(), experience, cardIDs);
+					return new MissionCard(id, rank, title, imageThumbUrl, imageFullUrl, description, imageUrl == "http://" ? null : imageUrl, GetSharing(), GetSharing() == 0 || shareUrl == "http://" ? null : shareUrl, this.sharing.favoritable, this.CanPrint(), experience, cardIDs);
 				default:
-					return new GeneralCard(id, rank, title, imageThumbUrl, imageFullUrl, description, imageUrl == "http://" ? null : imageUrl, GetSharing(), (int) GetSharing() == 0 || shareUrl == "http://" ? null : shareUrl, this.sharing.favoritable, this.CanPrint(), experience, cardIDs);
+					return new GeneralCard(id, rank, title, imageThumbUrl, imageFullUrl, description, imageUrl == "http://" ? null : imageUrl, GetSharing(), GetSharing() == 0 || shareUrl == "http://" ? null : shareUrl, this.sharing.favoritable, this.CanPrint(), experience, cardIDs);
 			}
 		}
 

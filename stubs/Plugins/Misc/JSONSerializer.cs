@@ -236,7 +236,7 @@ namespace PathologicalGames
 
 		public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
 		{
-			if (reader.TokenType == JsonToken.Null) return objectType == typeof(UnityEngine.Vector4) ? (object)default(UnityEngine.Vector4) : null;
+			if (reader.TokenType == JsonToken.Null) return objectType == typeof(UnityEngine.Vector4) ? default(UnityEngine.Vector4) : null;
 			JObject o = JObject.Load(reader);
 			float F(string name) { return o[name] != null ? (float)o[name] : 0f; }
 			return o["h"] != null ? new UnityEngine.Vector4(F("x"), F("y"), F("w"), F("h")) : new UnityEngine.Vector4(F("x"), F("y"), F("z"), F("w"));

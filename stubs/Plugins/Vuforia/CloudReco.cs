@@ -121,7 +121,7 @@ public class TargetFinder
 		foreach (ImageTargetTrackable target in enabled)
 		{
 			TrackableBehaviour behaviour = stateManager.Find(target);
-			if (behaviour != null) Object.Destroy(destroyGameObjects ? (Object)behaviour.gameObject : behaviour);
+			if (behaviour != null) Object.Destroy(destroyGameObjects ? behaviour.gameObject : behaviour);
 		}
 		enabled.Clear();
 	}

@@ -198,7 +198,7 @@ public class DataSet
 	{
 		if (!trackables.Remove(trackable)) return false;
 		TrackableBehaviour behaviour = TrackerManager.Instance.GetStateManager().Find(trackable);
-		if (behaviour != null) UnityEngine.Object.Destroy(destroyGameObject ? (UnityEngine.Object)behaviour.gameObject : behaviour);
+		if (behaviour != null) UnityEngine.Object.Destroy(destroyGameObject ? behaviour.gameObject : behaviour);
 		return true;
 	}
 }

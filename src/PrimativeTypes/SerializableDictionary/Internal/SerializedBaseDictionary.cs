@@ -30,7 +30,7 @@ namespace PrimativeTypes.SerializableDictionary.Internal
 		{
 			return
 				valueList.ConvertAll(
-					new Converter<T, SerializedBaseKeyValuePair<string, Tvalue>>(x => (SerializedBaseKeyValuePair<string, Tvalue>) x));
+					new Converter<T, SerializedBaseKeyValuePair<string, Tvalue>>(x => x));
 		}
 
 		protected static void SetKeyValuePairsConverter<T>(List<T> sourceValue,
@@ -75,7 +75,7 @@ namespace PrimativeTypes.SerializableDictionary.Internal
 		private static SerializedBaseKeyValuePair<string, Tvalue> aat<T>(T x)
 			where T : SerializedBaseKeyValuePair<string, Tvalue>
 		{
-			return (SerializedBaseKeyValuePair<string, Tvalue>) x;
+			return x;
 		}
 	}
 }

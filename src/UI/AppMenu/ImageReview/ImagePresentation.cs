@@ -28,7 +28,7 @@ namespace UI.AppMenu.ImageReview {
 
       uiTexture.mainTexture = ReviewManager.ReviewTexture;
 
-      float aspectRatio = (float)ReviewManager.ReviewTexture.width / (float)ReviewManager.ReviewTexture.height;
+      float aspectRatio = ReviewManager.ReviewTexture.width / (float)ReviewManager.ReviewTexture.height;
       Vector2 screenSize = new Vector2 (anchorForScreenSize.width, anchorForScreenSize.height);
 
       Vector2 imageSize = Vector2.zero;

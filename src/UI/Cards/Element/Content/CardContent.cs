@@ -119,7 +119,7 @@ namespace UI.Cards.Element.Content {
             int width = data.width;
             int height = data.height;
             // For example, 1024 x 512 gives 2.0.
-            float aspectRatio = (float)width / (float)height;
+            float aspectRatio = width / (float)height;
             int bottomBound = front ? maxHeightFront : maxHeightBack;
             
             // Portrait images take the full height bound. Landscape images are sized by width and
