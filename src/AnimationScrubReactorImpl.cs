@@ -19,7 +19,7 @@ public abstract class AnimationScrubReactorImpl : ControlReactorBase
 
     public override void Control(float val)
     {
-        float vvv = val * multiplier;
+        float delta = val * multiplier;
         if (animComponent != null)
         {
             // Play is called only when the clip is not already playing, so the position is not
@@ -33,19 +33,19 @@ public abstract class AnimationScrubReactorImpl : ControlReactorBase
             // Speed 0 freezes the clip, so only this method moves it.
             animComponent[clip.name].speed = 0;
 
-            float tttt = animComponent[clip.name].normalizedTime;
-            tttt += vvv;
+            float normalizedTime = animComponent[clip.name].normalizedTime;
+            normalizedTime += delta;
             // Clamped to 0..1 so scrubbing stops at either end instead of wrapping; at 0.9 with a
             // step of 0.3 it stays at 1.
-            if (tttt < 0)
+            if (normalizedTime < 0)
             {
-                tttt = 0;
+                normalizedTime = 0;
             }
-            if (tttt > 1.0f)
+            if (normalizedTime > 1.0f)
             {
-                tttt = 1.0f;
+                normalizedTime = 1.0f;
             }
-            animComponent[clip.name].normalizedTime = tttt;
+            animComponent[clip.name].normalizedTime = normalizedTime;
         }
     }
 }

@@ -20,7 +20,7 @@ public abstract class AnimationSpeedReactorImpl : ControlReactorBase
 
     public override void Control(float val)
     {
-        float vvv = val * multiplier;
+        float delta = val * multiplier;
 
         if (animComponent != null)
         {
@@ -28,13 +28,13 @@ public abstract class AnimationSpeedReactorImpl : ControlReactorBase
             {
                 // The value is added to the current speed rather than set, so repeated calls build
                 // up and can drive the speed to zero or below.
-                a.speed = a.speed + vvv;
+                a.speed = a.speed + delta;
             }
         }
 
         if (animator != null)
         {
-            animator.speed = animator.speed + vvv;
+            animator.speed = animator.speed + delta;
         }
     }
 }

@@ -72,7 +72,7 @@ namespace PrimativeTypes.SerializableDictionary.Internal
 			values.Add(CreatePair<T>(key, value));
 		}
 
-		private static SerializedBaseKeyValuePair<string, Tvalue> aat<T>(T x)
+		private static SerializedBaseKeyValuePair<string, Tvalue> AsBasePair<T>(T x)
 			where T : SerializedBaseKeyValuePair<string, Tvalue>
 		{
 			return x;
