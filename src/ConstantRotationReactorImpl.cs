@@ -221,67 +221,11 @@ public abstract class ConstantRotationReactorImpl : FireReactorBase {
     /// <param name="orientation">Orientation.</param>
     void HardSetOrientation(Quaternion orientation){
         // Sets the whole orientation, on all three axes.
-        switch(selectedAxis){
-        case RotationAxis.X:
-            if(relativeToWorld){
-                transform.rotation = orientation;
-            }
-            else{
-                transform.localRotation = orientation;
-            }
-            break;
-        case RotationAxis.Y:
-            if(relativeToWorld){
-                transform.rotation = orientation;
-            }
-            else{
-                transform.localRotation = orientation;
-            }
-            break;
-        case RotationAxis.Z:
-            if(relativeToWorld){
-                transform.rotation = orientation;
-            }
-            else{
-                transform.localRotation = orientation;
-            }
-            break;
-        default:
-            break;
+        if(relativeToWorld){
+            transform.rotation = orientation;
         }
-    }
-    /// <summary>
-    /// Hards the set orientation.
-    /// </summary>
-    /// <param name="degrees">Degrees.</param>
-    void HardSetOrientation(float degrees){
-        switch(selectedAxis){
-        case RotationAxis.X:
-            if(relativeToWorld){
-                transform.rotation = Quaternion.Euler(new Vector3(degrees, 0, 0));
-            }
-            else{
-                transform.localRotation = Quaternion.Euler(new Vector3(degrees, 0, 0));
-            }
-            break;
-        case RotationAxis.Y:
-            if(relativeToWorld){
-                transform.rotation = Quaternion.Euler(new Vector3(0, degrees, 0));
-            }
-            else{
-                transform.localRotation = Quaternion.Euler(new Vector3(0, degrees, 0));
-            }
-            break;
-        case RotationAxis.Z:
-            if(relativeToWorld){
-                transform.rotation = Quaternion.Euler(new Vector3(0, 0, degrees));
-            }
-            else{
-                transform.localRotation = Quaternion.Euler(new Vector3(0, 0, degrees));
-            }
-            break;
-        default:
-            break;
+        else{
+            transform.localRotation = orientation;
         }
     }
     /// <summary>

@@ -7,7 +7,6 @@ public class IOAnalyticsReporter : IAnalyticsReporter
 	string filePath;
 	ISerializationHandler serializationHandler;
 	System.Action<AnalyticEvent[]> enqueueEvents;
-	string filename;
 
 	/// <summary>
 	/// With this constructor neither the file path nor the enqueue delegate is set, so
@@ -45,14 +44,10 @@ public class IOAnalyticsReporter : IAnalyticsReporter
 
 	AnalyticEvent[] ReadIOAnalytics()
 	{
-		// The path is built lazily because the parameterless constructor leaves it empty.
+		// The parameterless constructor leaves the path empty, so there is no file to read.
 		if (string.IsNullOrEmpty( filePath ))
 		{
-			if (filename == null)
-			{
-				return null;
-			}
-			filePath = System.IO.Path.Combine( Utilities.DeviceData.ApplicationCachePath, filename );
+			return null;
 		}
 
 		if (System.IO.File.Exists( filePath ))
