@@ -443,7 +443,7 @@ public class IOManager : MonoBehaviour
             if (string.IsNullOrEmpty(response))
             {
                 Log.Error("Upload Screenshot At Path: Upload Failed!");
-                callback(null, null, response);
+                callback(null, null, "ERROR");
                 return;
             }
 

@@ -120,7 +120,12 @@ public class ArMenuTests : PlayerTest
 		Settle();
 		Assert.Equal(ARMenuState.Tier1, menu.state);
 		Assert.Equal("AR", UIManager.CurrentState);
+		// Closing draws the tier's buttons in during its outro.
+		Tier1 tier1 = UnityEngine.Object.FindObjectOfType<Tier1>();
+		float open = tier1.Rotation;
 		Click("AR Menu Button");
+		Frames(3);
+		Assert.True(tier1.Rotation < open / 2 && tier1.GetComponentsInChildren<TierButton>().All(b => b.targetLocalRotation < open / 2));
 		Settle();
 		Assert.Equal(ARMenuState.Closed, menu.state);
 		Assert.False(Has("Tier1 Menu(Clone)"));
@@ -236,6 +241,23 @@ public class ArMenuTests : PlayerTest
 		Assert.Contains("Error System: Hard Error: uploadError", log.ToString());
 		Assert.True(GameObject.Find("Cancel Button").GetComponent<UIButton>().isEnabled);
 		Assert.Equal("ShowPhoto", UIManager.CurrentState);
+	}
+
+	[Fact]
+	public void AShareUploadThatTheServerRefusesOpensNoSharePanel()
+	{
+		ARMenu menu = StartAr();
+		TakePhoto(menu);
+		// The app's server is down: a local port that nothing listens on.
+		var closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		closed.Start();
+		ConfigurationManager.CurrentIdentity.BaseRequestURL = "http://127.0.0.1:" + ((System.Net.IPEndPoint)closed.LocalEndpoint).Port;
+		closed.Stop();
+		Click("Share Button");
+		Assert.True(FramesUntil(() => log.ToString().Contains("Upload Screenshot At Path: Upload Failed!"), 600));
+		Frames(5);
+		Assert.DoesNotContain("Show Share Panel", log.ToString());
+		Assert.False(GameObject.Find("Cancel Button").GetComponent<UIButton>().isEnabled);
 	}
 
 	[Fact]

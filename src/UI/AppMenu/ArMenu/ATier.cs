@@ -9,6 +9,7 @@ namespace UI.AppMenu.ArMenu
 	public abstract class ATier : ViewElementBranch
 	{
 		private const int MAX_BUTTONS = 4;
+		private const float CLOSING_STRENGTH = 10f;
 
 		private const string BUTTON_NOT_FOUND_ERROR = "ATier::RemoveButton - Could not find button with name \"{0}\".";
 		private const string BUTTON_ALREADY_EXISTS_ERROR = "ATier::{0} - Button already exists for name \"{1}\". Destroying/aborting.";
@@ -150,10 +151,11 @@ namespace UI.AppMenu.ArMenu
 
 		private IEnumerator HideElements()
 		{
-			// closingLerp is never changed in this class and stays at 0, so the values scale by 1
-			// each frame until the component is disabled.
+			// The values spring towards 0 each frame, as the buttons spring after them, until the
+			// component is disabled.
 			while (enabled)
 			{
+				closingLerp = NGUIMath.SpringLerp(CLOSING_STRENGTH, Time.deltaTime);
 				float delta = 1 - closingLerp;
 				foreach (TierButton tierButton in tierButtons)
 				{
