@@ -187,6 +187,9 @@ public class CardTests : PlayerTest
 		// The back key while a card still opens closes it once it is open.
 		card = Element(CardColumnType.Discover, 101);
 		Click(CardPath(CardColumnType.Discover, 101) + "/Header");
+		// It opens once its content has loaded: the flip starts with its image there.
+		Assert.True(FramesUntil(() => card.FlipAnimation.LastStateTransition == CardState.Front));
+		Assert.NotNull(card.ContentController.transform.Find("ContentARCard(Clone)/Front/Image").GetComponent<UITexture>().mainTexture);
 		Assert.True(FramesUntil(() => card.FlipAnimation.IsTransitioning && card.ContentController.currentHeightRatio > 0f));
 		Player.Key(KeyCode.Escape);
 		Assert.True(FramesUntil(() => card.FlipAnimation.State == CardState.None && UIManager.CurrentState == "CarouselMenu" && Ids(CardColumnType.Discover).Length == 6, 300));

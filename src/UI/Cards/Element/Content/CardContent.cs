@@ -53,10 +53,11 @@ namespace UI.Cards.Element.Content {
                 }
                 else {
                     Utilities.Log.Warning("UI.Cards.Element.Content.CardContent: Load: uniqueUrls returned an empty array.");
+                    // With nothing to download, ready is reported at once; otherwise the
+                    // subclass reports it once its downloads are done, or DownloadsFinished
+                    // reports the error.
+                    CallInitFinshed(null);
                 }
-                // Ready is reported without waiting for the downloads. When a download fails,
-                // DownloadsFinished reports again with the error.
-                CallInitFinshed(null);
             }
             // This always returns true, including when there were no URLs.
             return true;
