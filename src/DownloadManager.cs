@@ -644,10 +644,14 @@ public class DownloadManager : IConnectivityResponder
                 // if the decompressed file already exists, use that, otherwise create it
                 if (!File.Exists(request.destPath))
                 {
-                    // The decompressor's success is judged only by whether the output file exists
-                    // afterwards; the returned code is logged and ignored, and the error string
-                    // passed in is never written back here.
-                    DecompressFile(localPath, request.destPath, error);
+                    // A failed decompression (a code other than 0) may leave a partial output
+                    // file: it is removed, so the check below reports the failure and a later
+                    // request does not take it for the decompressed file. The error string passed
+                    // in is never written back here.
+                    if (DecompressFile(localPath, request.destPath, error) != 0 && File.Exists(request.destPath))
+                    {
+                        File.Delete(request.destPath);
+                    }
 
                     // destSize stays -1 if the file is missing, but that path sets error and
                     // returns before HandleCaching, so a cached size of -1 is never recorded from
@@ -684,7 +688,7 @@ public class DownloadManager : IConnectivityResponder
         }
     }
 
-    private void DecompressFile(string inPath, string outPath, string error)
+    private int DecompressFile(string inPath, string outPath, string error)
     {
         IDecompressor decompressor = PluginFactory.AssetBundleDecompressor;
 
@@ -692,6 +696,7 @@ public class DownloadManager : IConnectivityResponder
         Utilities.Log.Debug("DownloadManagerAssetBundle::DecompressFile -- InPath: " + inPath + ", OutPath: " + outPath + ", UsingCSharpImpl: " + c);
         int result = decompressor.Decompress(inPath, outPath, error);
         Utilities.Log.Debug("DownloadManagerAssetBundle::DecompressFile -- Result: " + result);
+        return result;
     }
 
     private void HandleCaching(AssetBundleJob request)
